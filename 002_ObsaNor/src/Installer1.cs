@@ -129,6 +129,18 @@ namespace ObsaNor
                 string directory0 = this.Context.Parameters["INSTALLDIR"];
 
 
+                string folderName = "DataVS2 GUI";
+                // The folder name is the second-to-last part of INSTALLDIR split on
+                // backslashes, so a trailing backslash changes the result. Example:
+                // "C:\A\B\C\" splits into five parts and gives "C", while "C:\A\B\C"
+                // splits into four and gives "B". With fewer than three parts the
+                // default name is kept.
+                string[] directories = directory0.Split(new char[] { '\\' });
+                if (directories.Length > 2)
+                {
+                    folderName = directories[directories.Length - 2];
+                }
+
                 System.IO.DirectoryInfo di0 = new System.IO.DirectoryInfo(directory0);
                 if (di0.Exists)
                 {
@@ -137,17 +149,6 @@ namespace ObsaNor
                         if (dir.Name.Equals("Projects") || dir.Name.Equals("Images"))
                         {
                             string projectsDirInAppData = dir.FullName;
-                            string folderName = "DataVS2 GUI";
-                            // The folder name is the second-to-last part of INSTALLDIR split on
-                            // backslashes, so a trailing backslash changes the result. Example:
-                            // "C:\A\B\C\" splits into five parts and gives "C", while "C:\A\B\C"
-                            // splits into four and gives "B". With fewer than three parts the
-                            // default name is kept.
-                            string[] directories = directory0.Split(new char[] { '\\' });
-                            if (directories.Length > 2)
-                            {
-                                folderName = directories[directories.Length - 2];
-                            }
 
                             string newDirName = System.IO.Path.Combine(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), folderName), dir.Name);
                             if (!System.IO.Directory.Exists(newDirName)) System.IO.Directory.CreateDirectory(newDirName);
@@ -165,10 +166,8 @@ namespace ObsaNor
                     }
                 }
 
-                // Takes the two parts before the last one. Example: "C:\A\B\C\" gives "B\C", so
-                // this pass cleans common application data\B\C while the copy above went to common
-                // application data\C.
-                string appFolderName = FileAssociation.GetNameFromPath(directory0);
+                // Cleans the folder that the copy above went to, keeping Projects and Images.
+                string appFolderName = folderName;
 
                 di0 = new System.IO.DirectoryInfo(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), appFolderName));
                 if (di0.Exists)
@@ -576,13 +575,13 @@ namespace ObsaNor
             // create/open requested verb sub sub key
             Microsoft.Win32.RegistryKey verbkey = shell.CreateSubKey(verb.Name);
 
-            if (verb.Description.Length > 0)
+            if (!string.IsNullOrEmpty(verb.Description))
             {
                 verbkey.SetValue("", verb.Description);
             }
             else
             {
-                verbkey.DeleteValue("");
+                verbkey.DeleteValue("", false);
             }
             // create/open the commandline
             Microsoft.Win32.RegistryKey verbCommand = verbkey.CreateSubKey("command");
@@ -802,7 +801,7 @@ namespace ObsaNor
                 {
                     using (StreamWriter sw = new StreamWriter(fs))
                     {
-                        sw.WriteLine(CompanyFolderPath + " non esistente!");
+                        sw.WriteLine(CompanyFolderPath + " gia' esistente!");
                         sw.Close();
                     }
                 }
@@ -829,7 +828,7 @@ namespace ObsaNor
                 {
                     using (StreamWriter sw = new StreamWriter(fs))
                     {
-                        sw.WriteLine(ApplicationFolderPath + " non esistente!");
+                        sw.WriteLine(ApplicationFolderPath + " gia' esistente!");
                         sw.Close();
                     }
                 }
