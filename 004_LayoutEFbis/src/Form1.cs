@@ -257,7 +257,7 @@ namespace LayoutEFbis
 		private string _currentSVSIP;
 		private string _currentSVSMask;
 		private string _currentSVSName;
-		private int    _SVSPort;
+		private int    _SVSPort = 5092;
 		private string _currentDiscoveryData;
 		private int    _debugMODE;
 		private bool _chooseOnLineOption;
