@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Controls;
 using VisionToolLibrary5;
-using WPFResourceLibrary.ImageManagement;
 using WPFResourceLibrary.Shared;
 
 namespace VisionToolLibrary5

@@ -24,9 +24,9 @@ namespace VisionToolLibrary5
         #region Public property
 
         /// <summary>
-        ///  Returns the view type of the current control panel.
+        ///  Returns the view type of the current control panel (the kinds are in ViewType).
         /// </summary>
-        public int ViewType
+        public int CurrentViewType
         {
             get { return _viewType; }
         }

@@ -1,17 +1,9 @@
-using ToolBoxUserInterface;
-using VisionCore.Utilities;
-using VisionCore.Events;
-using EasyImageLib.Classes;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using VPMNetInterface;
 using System.Windows.Controls.Primitives;
-using VisionCore.Colors;
-using VisionCore.Classes;
-using VisionCore.Debug;
 using WPFResourceLibrary.Shared;
 
 namespace VisionToolLibrary5

@@ -1,12 +1,6 @@
-using ToolBoxUserInterface;
-using VisionCore.Utilities;
-using EasyImageLib.Classes;
-using VPMNetInterface;
 using System;
 using System.Drawing;
 using WPFResourceLibrary.Shared;
-using StaticInfoLib;
-using VisionCore.Classes;
 
 namespace VisionToolLibrary5
 {
@@ -516,7 +510,7 @@ namespace VisionToolLibrary5
         /// </summary>
         public override void ParamChanged(object sebder, ParamEventArgs pe)
         {
-            switch (pe.type)
+            switch ((ParameterViewTypes)pe.type)
             {
                 case ParameterViewTypes.ROIx:
                     xRoi = int.Parse(pe.value.ToString());

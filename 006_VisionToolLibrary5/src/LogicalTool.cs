@@ -38,6 +38,10 @@ namespace VisionToolLibrary5
         protected int PartFailCounter;
 
 		protected int FlagPreRunMode = 1 ;
+		/// <summary>
+		/// The pre-run mode in which the tool is set up; the other mode, 0, runs it.
+		/// </summary>
+		public const int PRE_RUN = 1;
 		protected bool Input_Adjustable;
 		protected bool GetResult_Adjustable;
 		protected bool Name_Adjustable;
@@ -195,6 +199,14 @@ namespace VisionToolLibrary5
                 }
 			}
 		}
+
+        /// <summary>
+        /// The IntResult code of a pass.
+        /// </summary>
+        public int TOOL_OK
+        {
+            get { return 0; }
+        }
 
         /// <summary>
         /// 0 means pass; any other code, including the initial -1, becomes false.
@@ -512,9 +524,7 @@ namespace VisionToolLibrary5
             
         }
         /// <summary>
-        /// The match is by name, but the removal is by reference; if a different object with the
-        /// same name is passed, nothing is removed yet true is still returned and the event still
-        /// fires.
+        /// The input is matched by name, so another object with the same name removes it as well.
         /// </summary>
         public virtual bool RemoveInput(LogicalTool input)
         {
@@ -525,7 +535,7 @@ namespace VisionToolLibrary5
                 {
                     // The loop breaks right after the removal, so changing the list during the
                     // foreach does not throw.
-                    inputs.Remove(input);
+                    inputs.Remove(t);
                     UpdateLevelAndConnected();
                     if (InputChanged != null)
                     {

@@ -377,7 +377,7 @@ namespace VisionToolLibrary5
                 case ParamView.ParamValueType.TOOL_NAME:
                     old = ToolName;
                     this.ToolName = (string)pe.value;
-                    te = new ToolEventArgs(ToolEvent.ToolNameModified, old);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.ToolNameModified, old);
                     ActivateToolEvent(te);
                     break;
                 case ParamView.ParamValueType.PEAK_MIN_DIST:
@@ -385,62 +385,62 @@ namespace VisionToolLibrary5
                     // outside the short range throw an OverflowException before anything is
                     // stored.
                     this.peakMinDist = Convert.ToInt32(pe.value);
-                    te = new ToolEventArgs(ToolEvent.ToolCustomModified, this.PEAK_MIN_DIST);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.ToolCustomModified, this.PEAK_MIN_DIST);
                     ActivateToolEvent(te);
                     break;
 
                 case ParamView.ParamValueType.COEFF_PERCENTILE:
                     this.coeffPercentile = Convert.ToDouble(pe.value);
-                    te = new ToolEventArgs(ToolEvent.ToolCustomModified, this.COEFF_PERCENTILE);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.ToolCustomModified, this.COEFF_PERCENTILE);
                     ActivateToolEvent(te);
                     break;
 
                 case ParamView.ParamValueType.MIN_SIZE_CLUSTER:
                     this.minSizeCluster = Convert.ToInt16(pe.value);
-                    te = new ToolEventArgs(ToolEvent.ToolCustomModified, this.MIN_SIZE_CLUSTER);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.ToolCustomModified, this.MIN_SIZE_CLUSTER);
                     ActivateToolEvent(te);
                     break;
 
                 case ParamView.ParamValueType.CICLI_DILATION:
                     this.cicliDilation = Convert.ToInt16(pe.value);
-                    te = new ToolEventArgs(ToolEvent.ToolCustomModified, this.CICLI_DILATION);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.ToolCustomModified, this.CICLI_DILATION);
                     ActivateToolEvent(te);
                     break;
 
                 case ParamView.ParamValueType.NUM_ISTO:
                     this.numIsto = Convert.ToInt16(pe.value);
-                    te = new ToolEventArgs(ToolEvent.ToolCustomModified, this.NUM_ISTO);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.ToolCustomModified, this.NUM_ISTO);
                     ActivateToolEvent(te);
                     break;
 
                 // Stores nothing; it only asks listeners to refresh the tool element.
                 case ParamView.ParamValueType.UPDATE_SOGLIA_PER_SCARTO_CARATTERE_DEF:
-                    te = new ToolEventArgs(ToolEvent.UpdateToolElement, null);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.UpdateToolElement, null);
                     ActivateToolEvent(te);
                     break;
                 case ParamView.ParamValueType.SOGLIA_PER_SCARTO_CARATTERE:
                     this.sogliaPerScartoCarattere = Convert.ToInt16(pe.value);
-                    te = new ToolEventArgs(ToolEvent.ToolCustomModified, this.SOGLIA_PER_SCARTO_CARATTERE);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.ToolCustomModified, this.SOGLIA_PER_SCARTO_CARATTERE);
                     ActivateToolEvent(te);
                     break;
 
                 case ParamView.ParamValueType.SOGLIA_PER_SCARTO_GLOBALE:
                     this.sogliaPerScartoGlobale = Convert.ToInt16(pe.value);
-                    te = new ToolEventArgs(ToolEvent.ToolCustomModified, this.SOGLIA_PER_SCARTO_GLOBALE);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.ToolCustomModified, this.SOGLIA_PER_SCARTO_GLOBALE);
                     ActivateToolEvent(te);
                     break;
 
                 case ParamView.ParamValueType.SOGLIA_MANUALE:
                     
                     this.sogliaManuale = Convert.ToInt16(pe.value);
-                    te = new ToolEventArgs(ToolEvent.ToolCustomModified, this.SOGLIA_MANUALE);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.ToolCustomModified, this.SOGLIA_MANUALE);
                     ActivateToolEvent(te);
                     break;
                 // The not gate changes how the region is drawn, so the event asks for a redraw
                 // instead of a custom-modified event.
                 case ParamView.ParamValueType.NOT_GATE:
                     this.NotGate = Convert.ToBoolean(pe.value);
-                    te = new ToolEventArgs(ToolEvent.RedrawRoi, null);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.RedrawRoi, null);
                     ActivateToolEvent(te);
                     break;
                 // Adding or removing an input changes the inputs list, so views of that list are
@@ -448,13 +448,13 @@ namespace VisionToolLibrary5
                 case ParamView.ParamValueType.ADD_INPUT:
                     input = Convert.ToString(pe.value);
                     AddInput(input);
-                    te = new ToolEventArgs(ToolEvent.UpdateInputsView, null);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.UpdateInputsView, null);
                     ActivateToolEvent(te);
                     break;
                 case ParamView.ParamValueType.REMOVE_INPUT:
                     input = Convert.ToString(pe.value);
                     RemoveInput(input);
-                    te = new ToolEventArgs(ToolEvent.UpdateInputsView, null);
+                    te = new ToolEventArgs(VisionToolLibrary5.ToolEvent.UpdateInputsView, null);
                     ActivateToolEvent(te);
                     break;
 

@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using System.Windows.Forms.Integration;
 using System.Collections.Generic;
 using System.Timers;
-using VisionToolLibrary5.ImageToolsPanel;
 using VisionToolLibrary5.LogicalTools;
 using WPFResourceLibrary.Shared;
 using WPFResourceLibrary.EditableCanvas;
