@@ -12,6 +12,13 @@ namespace VisionToolLibrary5
     /// </summary>
     public class BarcodeTool : Tool
     {
+        /// <summary>
+        /// The check types (BarcodeCheckType) under the names of the inspection elements.
+        /// </summary>
+        public const int CODE_COUNTING = BarcodeCheckType.TYPE_CEHCK;
+        public const int STRING_MATCHING = BarcodeCheckType.TYPE_COMPARE;
+        public const int LINE_INSPECTION = BarcodeCheckType.TYPE_QUALITY_ONLY;
+
         private BC_CODE_TYPES typeCode = BC_CODE_TYPES.TC_ANY;
         private BC_CODE_TYPES_15 typeCode_15 = BC_CODE_TYPES_15.TC_ANY;
         private bool checkSumC39 = true;

@@ -126,5 +126,50 @@ namespace VisionToolLibrary5.Properties {
                 return ((global::System.Drawing.Bitmap)(obj));
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The element could not be created.
+        /// </summary>
+        internal static string ELEMENT_CREATION_FAILED {
+            get {
+                return ResourceManager.GetString("ELEMENT_CREATION_FAILED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reading from the stream failed.
+        /// </summary>
+        internal static string READ_FAIL {
+            get {
+                return ResourceManager.GetString("READ_FAIL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The stream is null.
+        /// </summary>
+        internal static string STREAM_NULL {
+            get {
+                return ResourceManager.GetString("STREAM_NULL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Writing to the stream failed.
+        /// </summary>
+        internal static string WRITE_FAIL {
+            get {
+                return ResourceManager.GetString("WRITE_FAIL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The XML stream is not valid.
+        /// </summary>
+        internal static string XML_STREAM_INVALID {
+            get {
+                return ResourceManager.GetString("XML_STREAM_INVALID", resourceCulture);
+            }
+        }
     }
 }
