@@ -19,7 +19,7 @@ namespace VisionToolLibrary5
 
         public BCRoi(bool allowRotation)
         {
-            _allowRotation = true;
+            _allowRotation = allowRotation;
             _drawBackground = false;
         }
 

@@ -73,7 +73,7 @@ namespace VisionToolLibrary5
 
         public override string[] AdjustableFlags
         {
-            get { return new string[] { "Input_Adjustable", "GetResult_Adjustable", "Name_Adjustable", "IncludedParams_Adjustable", "Output_Adjustable" }; }
+            get { return new string[] { "Input_Adjustable", "GetResult_Adjustable", "Name_Adjustable", "IncludedParams_Adjustable", "Img_Saving_Adjustable" }; }
         }
 
         public override void ParamChanged(Object sebder, ParamEventArgs pe)

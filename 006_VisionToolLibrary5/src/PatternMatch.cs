@@ -758,18 +758,16 @@ namespace VisionToolLibrary5
                 // MaxAngle
                 case ParamEventArgs.MAXANGLE:
                     // The value goes through Convert.ToInt32, so a fractional angle is rounded
-                    // before it is stored in the float field; 12.6 becomes 13. The event raised
-                    // carries the MIN_COUNT type and the minCount value.
+                    // before it is stored in the float field; 12.6 becomes 13.
                     maxAngle = Convert.ToInt32(pe.value);
-                    teArg = new ToolEventArgs(ToolEventType.MIN_COUNT_CHANGED, minCount);
+                    teArg = new ToolEventArgs(ToolEventType.MAX_ANGLE_CHANGED, maxAngle);
                     ActivateToolEvent(teArg);
                     break;
                 // MinAngle
                 case ParamEventArgs.MINANGLE:
-                    // Also rounded to a whole degree. The event raised carries the MAX_COUNT type
-                    // and the maxCount value.
+                    // Also rounded to a whole degree.
                     minAngle = Convert.ToInt32(pe.value);
-                    teArg = new ToolEventArgs(ToolEventType.MAX_COUNT_CHANGED, maxCount);
+                    teArg = new ToolEventArgs(ToolEventType.MIN_ANGLE_CHANGED, minAngle);
                     ActivateToolEvent(teArg);
                     break;
                 case ParamEventArgs.GRAYINPUT:

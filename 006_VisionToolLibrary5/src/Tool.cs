@@ -396,11 +396,11 @@ namespace VisionToolLibrary5
         private byte[,] GetCircleMask(int width, int height)
         {
             byte[,] retMask = new byte[width, height];
-            // The circle is sized from width alone. Width 10 gives centre (5,5) and radius 5, so
-            // every pixel at distance 5 or less from the centre is set to 1.
-            Point center = new Point(width / 2, width / 2);
+            // The radius comes from the width. Width 10 gives radius 5, so every pixel at distance
+            // 5 or less from the centre (5, height/2) is set to 1.
+            Point center = new Point(width / 2, height / 2);
             int radius = width / 2;
-            for (int y = 0; y < width; y++)
+            for (int y = 0; y < height; y++)
             {
                 for (int x = 0; x < width; x++)
                 {
