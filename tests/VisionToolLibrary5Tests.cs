@@ -231,5 +231,20 @@ public class VisionToolLibrary5Tests
         Assert.Equal(new System.Drawing.Point(60, 40), tool.ToolRoi.CurrentLocation);
         tool.ToolRoi.CurrentLocation = new System.Drawing.Point(100, 50);
         Assert.Equal(new System.Drawing.Point(50, 25), tool.ToolRoi.RifLocation);
+        Assert.StartsWith("R\nROI: \nX: 50  Y: 25", tool.GetInfo());
+    }
+
+    [Fact]
+    public void BarcodeRenameTellsItsListeners()
+    {
+        BarcodeTool tool = new BarcodeTool();
+        int results = 0;
+        string oldName = null;
+        tool.ResultChanged += () => results++;
+        tool.ToolEvent += (sender, args) => oldName = (string)args.value;
+        tool.ParamChanged(null, new ParamEventArgs((int)ParamEventType.ToolName, "CODE1"));
+        Assert.Equal("CODE1", tool.ToolName);
+        Assert.Equal("BarcodeTool", oldName);
+        Assert.Equal(1, results);
     }
 }

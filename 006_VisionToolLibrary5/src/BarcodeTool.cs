@@ -433,7 +433,7 @@ namespace VisionToolLibrary5
                 // so listeners can find the tool under its previous name.
                 case ParamEventType.ToolName:       //set Tool Name
                     string prec0 = ToolName;
-                    _toolName = (string)pe.value;       //set Name
+                    ToolName = (string)pe.value;       //set Name
                     ToolEventArgs e4 = new ToolEventArgs(ToolEventTypes.NameChanged, prec0);     
                     ActivateToolEvent(e4);          //Trigger NameChanged Event on Tool
                     break;

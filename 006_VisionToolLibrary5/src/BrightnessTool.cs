@@ -168,8 +168,6 @@ namespace VisionToolLibrary5
                     break;
                 case ParamEventType.ToolName:       //set Tool Name
                     string prec0 = ToolName;
-                    // Unlike BarcodeTool, this goes through the ToolName property rather than the
-                    // field.
                     ToolName = (string)pe.value;       //set Name
                     ToolEventArgs e4 = new ToolEventArgs(ToolEventTypes.NameChanged, prec0);     
                     ActivateToolEvent(e4);          //Trigger NameChanged Event on Tool

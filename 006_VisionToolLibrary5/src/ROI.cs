@@ -313,7 +313,8 @@ namespace VisionToolLibrary5
         /// </summary>
         protected virtual void UpdateToolResults()
         {
-            Panel canvas = ((System.Windows.FrameworkElement)shape).Parent as Panel;
+            System.Windows.FrameworkElement element = shape as System.Windows.FrameworkElement;
+            Panel canvas = element == null ? null : element.Parent as Panel;
             if (canvas != null && result.Parent == null)
                 canvas.Children.Add(result);
         }

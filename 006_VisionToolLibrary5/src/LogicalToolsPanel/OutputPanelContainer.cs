@@ -76,6 +76,7 @@ namespace VisionToolLibrary5.LogicalToolsPanel
 			scrollViewer.Content = canvas;
 
 			_canvasHost.Child = scrollViewer;
+			Controls.Add(_canvasHost);
 
 			toolList = new Dictionary<string, OutputPanelUIElementBase>(255);
 
