@@ -195,18 +195,18 @@ namespace LayoutEFbis
         /// </summary>
         private void RestorePaths()
         {
-            this._curImageName = Path.Combine(this._initialDir, @"SYSTEM/CurImage.bmp");
-            this._curRefImageName = Path.Combine(this._initialDir, @"SYSTEM/RefImage.bmp");
-            this._setupImagesDir = Path.Combine(this._initialDir, @"Images");
-            this._downLoadImagesDir = Path.Combine(this._initialDir, @"DLoadImages");
-            this._diagnDir = Path.Combine(this._initialDir, @"Diagnosys");
-            this._configPath = Path.Combine(this._initialDir, @"SYSTEM/config.ini");
-            this._sensorConfigPath = Path.Combine(this._initialDir, @"SYSTEM/sensorconfig.ini");
-            this._rescueInsp = Path.Combine(this._initialDir, @"Projects/ORRescueInspection.svs");
-            this._OR_collaudoInsp = Path.Combine(this._initialDir, @"Projects/ORRescueInspection.svs");
-            this._AOR_collaudoInsp = Path.Combine(this._initialDir, @"Projects/AORRescueInspection.svs2");
-            this._ID_collaudoInsp = Path.Combine(this._initialDir, @"Projects/IDRescueInspection.svs2");
-            this._PRO_collaudoInsp = Path.Combine(this._initialDir, @"Projects/PRORescueInspection.svs2");
+            _curImageName = Path.Combine(_initialDir, @"SYSTEM/CurImage.bmp");
+            _curRefImageName = Path.Combine(_initialDir, @"SYSTEM/RefImage.bmp");
+            _setupImagesDir = Path.Combine(_initialDir, @"Images");
+            _downLoadImagesDir = Path.Combine(_initialDir, @"DLoadImages");
+            _diagnDir = Path.Combine(_initialDir, @"Diagnosys");
+            _configPath = Path.Combine(_initialDir, @"SYSTEM/config.ini");
+            _sensorConfigPath = Path.Combine(_initialDir, @"SYSTEM/sensorconfig.ini");
+            _rescueInsp = Path.Combine(_initialDir, @"Projects/ORRescueInspection.svs");
+            _OR_collaudoInsp = Path.Combine(_initialDir, @"Projects/ORRescueInspection.svs");
+            _AOR_collaudoInsp = Path.Combine(_initialDir, @"Projects/AORRescueInspection.svs2");
+            _ID_collaudoInsp = Path.Combine(_initialDir, @"Projects/IDRescueInspection.svs2");
+            _PRO_collaudoInsp = Path.Combine(_initialDir, @"Projects/PRORescueInspection.svs2");
         }
 
         private bool ConnectToSVSSimulator()
@@ -696,6 +696,7 @@ namespace LayoutEFbis
                 try
                 {
                     this.SVSsimulator = Process.Start(info);
+                    this.SVSsimulator.EnableRaisingEvents = true;
                     this.SVSsimulator.Exited += new EventHandler(this.SVSsimulator_Exited);
                 }
                 catch (Exception exception)

@@ -8,7 +8,6 @@ namespace LayoutEFbis
     using System.IO.Compression;
     using System.Windows;
     using System.Windows.Forms;
-    using CCDWrapper;
     using ColorProgressBar;
     using PresentationCore = System.Windows;
 
@@ -243,14 +242,14 @@ namespace LayoutEFbis
                 {
                     // When a locator exists, it is assumed to be tool 0. Its type sets the locator
                     // combo, which is then locked.
-                    WPFResourceLibrary.Shared.ToolType locType = _curInspection.GetToolAt(0).ToolType;
+                    WPFResourceLibrary.Shared.ToolType locType = ((VisionToolLibrary5.LogicalTool)_curInspection.GetToolAt(0)).ToolType;
                     stepsPanel1.SetLocatorComboBoxIndex(locType);
                     stepsPanel1.LocatorBoxEnabled = false;
                 }
                 //ispezione
                 for (int i = 0; i < _curInspection.InspectionToolsPool.Count; i++)
                 {
-                    WPFResourceLibrary.Shared.ToolType toolType = _curInspection.GetToolAt(i).ToolType;
+                    WPFResourceLibrary.Shared.ToolType toolType = ((VisionToolLibrary5.LogicalTool)_curInspection.GetToolAt(i)).ToolType;
                     stepsPanel1.SetToolComboBoxIndex(toolType);
                 }
             }

@@ -13,7 +13,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using PelraLor;
 using CustomSteps;
 using System.Net.NetworkInformation;
-using CCDWrapper;
 using System.Resources;
 
 namespace LayoutEFbis

@@ -5,10 +5,8 @@ using System.Threading;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing.Imaging;
-using BitmapUtilities;
 using InspManagerDLL;
 using PelraLor;
-using SVSGUIUtils;
 using VisionToolLibrary5.Utils;
 
 namespace LayoutEFbis

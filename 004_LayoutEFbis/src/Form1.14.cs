@@ -7,16 +7,11 @@ using System.IO;
 using System.Net;
 using System.Resources;
 using System.Threading;
-using InspSwitching = InspManagerDLL.InspSwitching;
 using System.Xml;
 
-using BitmapUtilities;
+using static LayoutEFbis.BitmapUtilities;
 using InspManagerDLL;
-using MessageWindows;
-using SVSConnectionManager;
 using PelraLor;
-using SVSProcessorC;
-using VisionToolLibrary5.Forms;
 using VisionToolLibrary5.Utils;
 using WPFResourceLibrary;
 
@@ -264,6 +259,8 @@ namespace LayoutEFbis
             // Fires when the timer interval elapses. It requests cancellation and shows a timeout
             // message, but it does not stop the sensor commands already sent.
             resetWorker.CancelAsync();
+            uploadOnSensorWorker.CancelAsync();
+            downloadAllInspectionsWorker.CancelAsync();
             DisplayMessage(2, workerWindow_message20);
         }
 
@@ -548,8 +545,7 @@ namespace LayoutEFbis
             if (openDlg.ShowDialog() == DialogResult.OK)
             {
                 String path = openDlg.FileName;
-                // The settings file path, not a folder, is stored in _projectDir.
-                _projectDir = path;
+                _projectDir = Path.GetDirectoryName(path);
                 _xmlDoc = new XmlDocument();
                 _xmlDoc.Load(path);
                 XmlElement elem = (XmlElement)_xmlDoc.GetElementsByTagName("ModelType").Item(0);

@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using System.Xml;
 using System.Xml.XPath;
-using CCDWrapper;
 
 using CustomSteps;
 
@@ -19,9 +18,6 @@ using InspManagerDLL;
 using PelraLor;
 
 using VisionToolLibrary5.Utils;
-using VisionToolLibrary5.Controls;
-using VisionToolLibrary5.Dialogs;
-using VisionToolLibrary5.Interfaces;
 
 using WPFResourceLibrary;
 
@@ -300,7 +296,7 @@ namespace LayoutEFbis
                 if (downloadAllInspectionsWorker.IsBusy)
                 {
                     DisplayMessage(2, workerWindow_message32);
-                    LogUtilities.PrintLogMessage("uploadOnSensorWorker busy.");
+                    LogUtilities.PrintLogMessage("downloadAllInspectionsWorker busy.");
                     return;
                 }
 
@@ -331,7 +327,7 @@ namespace LayoutEFbis
                 if (downloadAllInspectionsWorker.IsBusy)
                 {
                     DisplayMessage(2, workerWindow_message32);
-                    LogUtilities.PrintLogMessage("uploadOnSensorWorker busy.");
+                    LogUtilities.PrintLogMessage("downloadAllInspectionsWorker busy.");
                     return;
                 }
 

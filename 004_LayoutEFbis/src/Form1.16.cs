@@ -2,8 +2,7 @@ namespace LayoutEFbis
 {
     #region Usings
 
-    using AxAcroPDFLib;
-    using BitmapUtilities;
+    using static BitmapUtilities;
     using InspManagerDLL;
     using System;
     using System.Drawing;
@@ -15,9 +14,6 @@ namespace LayoutEFbis
     using System.Windows;
     using System.Windows.Forms;
     using System.Xml;
-    using VscConfig;
-    using VS2Lib;
-    using VS2Lib.Exceptions;
     using VisionToolLibrary5;
     using VisionToolLibrary5.Utils;
     using WPFResourceLibrary.Shared;

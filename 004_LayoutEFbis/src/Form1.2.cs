@@ -7,16 +7,13 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
+using Utils = VisionToolLibrary5.Utils;
 using InspManagerDLL;
 using WPFResourceLibrary.Shared;
-using VisionToolLibrary5.Interfaces;
 using System.IO.Compression;
 using System.Drawing.Imaging;
-using Svs.LayoutEF;
 using ColorProgressBar;
 using System.Reflection;
-using SVS.ModificationsViewer;
-using System.Management;
 
 namespace LayoutEFbis
 {
@@ -295,6 +292,9 @@ namespace LayoutEFbis
             workerWindow_message88 = resources.GetString("workerWindow_message88", culture);
             workerWindow_message88b = resources.GetString("workerWindow_message88b", culture);
             workerWindow_message250 = resources.GetString("workerWindow_message250", culture);
+            workerWindow_message89 = resources.GetString("workerWindow_message89", culture);
+            workerWindow_message90 = resources.GetString("workerWindow_message90", culture);
+            workerWindow_message90b = resources.GetString("workerWindow_message90b", culture);
 
             questionWindowUploadSettings_message1 = resources.GetString("questionWindowUploadSettings_message1", culture);
             questionWindowUploadSettings_message2 = resources.GetString("questionWindowUploadSettings_message2", culture);
@@ -735,22 +735,5 @@ namespace LayoutEFbis
         }
 
         #endregion
-
-        /// <summary>
-        /// Permette di creare il puntamento al metodo relativo a UpdateCulture
-        /// </summary>
-        public delegate void UpdateCultureCallBack();
-
-        /// <summary>
-        /// Puntamento al metodo relativo a LoadFastInspectionResultFromStream
-        /// </summary>
-        /// <param name="results">result array</param>
-        /// <param name="inspection">insp object</param>
-        private delegate void LoadFastInspectionResultFromStreamCallback(byte[] results, SVSInspection inspection);
-
-        /// <summary>
-        /// Puntamento al metodo relativo a ManageLoadingInspection
-        /// </summary>
-        private delegate void ManageLoadingInspCallBack();
     }
 }

@@ -15,14 +15,13 @@ using System.Windows.Forms;
 using InspManagerDLL;
 
 using VisionToolLibrary5;
-using VisionToolLibrary5.VisionTools;
 using VisionToolLibrary5.Utils;
-using VisionToolLibrary5.MainFunctions;
-using VisionToolLibrary5.Files;
 
 using CustomSteps;
 using ImageComboBox;
 using System.Diagnostics.Eventing.Reader;
+
+using ParamsTable = InspManagerDLL.ParamsTable;
 
 namespace LayoutEFbis
 {
@@ -315,10 +314,10 @@ namespace LayoutEFbis
             ControlPanel cp = (ControlPanel)splitter221.ControlPanel;
             switch (button)
             {
-                case (int)ControlPanel.ControlPanel.BUTTON_STD:
+                case (int)ControlPanel.BUTTON_STD:
                     splitter221.ControlPanel = cp.GetStandardView();
                     break;
-                case (int)ControlPanel.ControlPanel.BUTTON_EXP:
+                case (int)ControlPanel.BUTTON_EXP:
                     if (cp.HasMultipleView())
                         splitter221.ControlPanel = cp.GetExpertView();
                     else
@@ -1105,6 +1104,7 @@ namespace LayoutEFbis
                                 worker.ReportProgress(50);
                                 connectionTimer.Start();
                                 svsConnManager.GetSensorName(out svsName);
+                                _currentSVSName = svsName;
                                 worker.ReportProgress(60);
                             }
                             else

@@ -6,8 +6,6 @@ using System.Xml.XPath;
 using System.Resources;
 using System.Media;
 using System.Net.Sockets;
-using SVSIntegratedJobInterfaces;
-using LogManagerLib;
 
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
@@ -15,9 +13,10 @@ using WPFResourceLibrary;
 
 using InspManagerDLL;
 
-using CCDWrapper;
 using PelraLor;
 using CustomSteps;
+
+using ParamsTable = InspManagerDLL.ParamsTable;
 
 namespace LayoutEFbis
 {

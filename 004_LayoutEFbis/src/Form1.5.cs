@@ -7,19 +7,14 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using DotNetSkin;
 using DotNetSkin.SkinControls;
-using BitmapUtilities;
-using ThreadUtilities;
 using PelraLor;
 using SVSFilmStrip;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
-using VzLogin;
 using CustomSteps;
 using LayoutEFbis;
 using ICSharpCode.SharpZipLib.Zip;
-using MessageBoard;
 using InspManagerDLL;
-using XMLUtilities;
 
 
 namespace LayoutEFbis

@@ -4,12 +4,7 @@ using ImageComboBox;
 
 using InspManagerDLL;
 
-using SvsCcdManagerDLL;
-using SvsCcdManagerDLL2;
 
-using SVSHardware.Shared;
-using SVSHardware.SVS2;
-using SVSHardware.SVSX;
 
 using PelraLor;
 
@@ -27,16 +22,14 @@ using System.Windows.Controls;
 using ICSharpCode.SharpZipLib.Zip;
 
 using System.Runtime.Remoting;
-using TestCcdManagerDLL;
-using TestEF208;
 using System.Runtime.CompilerServices;
 using System.Diagnostics.Eventing.Reader;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
-using VisionToolLibrary5.Panels;
-using VisionToolLibrary5.Panels.Tool;
 
 #endregion
+
+using ParamsTable = InspManagerDLL.ParamsTable;
 
 namespace LayoutEFbis
 {
@@ -1146,7 +1139,7 @@ namespace LayoutEFbis
                     // The new tool is placed at the mouse position of the drop.
                     newTool.TopLeftX = mouseArgs.X;
                     newTool.TopLeftY = mouseArgs.Y;
-                    AddTool(newTool);
+                    AddTool((SVSInspectionElement)newTool);
                 }
                 else
                 {

@@ -10,12 +10,10 @@ using System.Runtime.InteropServices;
 using WPFResourceLibrary.Shared;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
-using VisionToolLibrary5.Backup;
-using BitmapUtilities;
 using CustomSteps;
 using ImageComboBox;
 using PelraLor;
-using SVSDiscoveryManager;
+using static LayoutEFbis.SVSDiscoveryManager;
 using System.Security.Principal;
 
 namespace LayoutEFbis
@@ -71,7 +69,6 @@ namespace LayoutEFbis
 
         #region Events Management for the Dynamic Loaded Objects
 
-        private delegate void ManageFSUpdatesCallBack(UserEventArgs evt);
         /// <summary>
         /// Handles film strip notifications. They can arrive from a non-UI thread, so the call is
         /// marshalled to the UI thread with a blocking Invoke before any control is touched. Action

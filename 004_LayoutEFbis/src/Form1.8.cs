@@ -11,7 +11,6 @@ using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
 
 using InspManagerDLL;
-using CCDWrapper;
 using DotNetSkin.SkinControls;
 using Microsoft.Win32;
 
@@ -682,8 +681,8 @@ namespace LayoutEFbis
                         // selects the tool whose Result and Connected flags drive the output.
                         default: // Tool output
                             int position = vars[i - 1].InputPosition;
-                            LogicalTool lt = (LogicalTool)_curInspection.GetToolAt(position);
-                            if (lt.Result && lt.Connected)
+                            LogicalTool lt1 = (LogicalTool)_curInspection.GetToolAt(position);
+                            if (lt1.Result && lt1.Connected)
                             {
                                 if (vars[i - 1].ActivationLogic == 0)
                                     vars[i - 1].IntResult = 1;

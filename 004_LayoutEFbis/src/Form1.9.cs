@@ -590,21 +590,21 @@ namespace LayoutEFbis
                 { // sender = inspOutputParam or InspImgSavingParams
                     if (sender is InspManagerDLL.InspOutputParams)
                     {
-                        // Names are rebuilt from output 0's tool type, so a match needs every
-                        // output to share that type.
+                        // Each output's name is rebuilt from its own tool type and number, as
+                        // PrepareLogicalToolContainer gave it.
                         if (((VisionToolLibrary5.LogicalTool)sender).ToolName.Equals(VisionToolLibrary5.Utils.ToolName.GetToolName(((VisionToolLibrary5.LogicalTool)(_curInspection.InspectionOutputParams[0])).ToolType + "" + 1)))
                         {
                             outputsPane.SelectOutput(1);
                         }
-                        else if (((VisionToolLibrary5.LogicalTool)sender).ToolName.Equals(VisionToolLibrary5.Utils.ToolName.GetToolName(((VisionToolLibrary5.LogicalTool)(_curInspection.InspectionOutputParams[0])).ToolType + "" + 2)))
+                        else if (((VisionToolLibrary5.LogicalTool)sender).ToolName.Equals(VisionToolLibrary5.Utils.ToolName.GetToolName(((VisionToolLibrary5.LogicalTool)(_curInspection.InspectionOutputParams[1])).ToolType + "" + 2)))
                         {
                             outputsPane.SelectOutput(2);
                         }
-                        else if (((VisionToolLibrary5.LogicalTool)sender).ToolName.Equals(VisionToolLibrary5.Utils.ToolName.GetToolName(((VisionToolLibrary5.LogicalTool)(_curInspection.InspectionOutputParams[0])).ToolType + "" + 3)))
+                        else if (((VisionToolLibrary5.LogicalTool)sender).ToolName.Equals(VisionToolLibrary5.Utils.ToolName.GetToolName(((VisionToolLibrary5.LogicalTool)(_curInspection.InspectionOutputParams[2])).ToolType + "" + 3)))
                         {
                             outputsPane.SelectOutput(3);
                         }
-                        else if (((VisionToolLibrary5.LogicalTool)sender).ToolName.Equals(VisionToolLibrary5.Utils.ToolName.GetToolName(((VisionToolLibrary5.LogicalTool)(_curInspection.InspectionOutputParams[0])).ToolType + "" + 4)))
+                        else if (((VisionToolLibrary5.LogicalTool)sender).ToolName.Equals(VisionToolLibrary5.Utils.ToolName.GetToolName(((VisionToolLibrary5.LogicalTool)(_curInspection.InspectionOutputParams[3])).ToolType + "" + 4)))
                         {
                             outputsPane.SelectOutput(4);
                         }
@@ -699,7 +699,7 @@ namespace LayoutEFbis
 					openFromPCWorker.RunWorkerAsync(selectedFile);
 				
 					_curSVSInspPath 	= openFD.FileName;
-					_projectDir		= openFD.FileName;
+					_projectDir		= System.IO.Path.GetDirectoryName(openFD.FileName);
 				}
 			}
 			else

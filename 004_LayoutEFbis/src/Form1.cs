@@ -15,8 +15,6 @@ using System.Security.Cryptography;
 
 using WPFResourceLibrary.Shared;
 
-using Image = VisionToolLibrary5.Utils.Image.Image;
-using ImageFormat = VisionToolLibrary5.Utils.Image.ImageFormat;
 
 // From NETFramework 
 using DialogResult = System.Windows.Forms.DialogResult;
@@ -36,9 +34,7 @@ using CustomSteps;
 
 using TextDataFormat       = System.Windows.Forms.TextDataFormat;
 using VisionToolLibrary5;
-using VisionToolLibrary5.Tools.VisionTools;
 using VisionToolLibrary5.Utils;
-using ImageUtilities       = VisionToolLibrary5.Utils.ImageUtilities;
 using Timer                = System.Windows.Forms.Timer;
 using InspManagerDLL;
 using PelraLor;
@@ -291,7 +287,7 @@ namespace LayoutEFbis
 			this.toolStripNameTextBox.Enabled = true;
 			this.openFromPCWorker.RunWorkerAsync(projectPath);
 			this._curSVSInspPath = projectPath;
-			_projectDir = projectPath;
+			_projectDir = Path.GetDirectoryName(projectPath);
 			this._savedOnPC = true;
 			this._savedOnSensor = false;
 			this.saveOnPCToolStripMenuItem.Enabled = true;
@@ -585,6 +581,7 @@ namespace LayoutEFbis
 							_guiVersionZ = "X";
 							_guiVersion = _guiVersionCODE + "." + _guiVersionX + "." + _guiVersionY + "." + _guiVersionZ;
 						}
+						status_gui_message = " [" + _guiVersion + "]";
 
 						string cultureName = reader.ReadLine();
 						// Only the exact text "DEBUG" turns debug mode on; any other text,

@@ -10,16 +10,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
-using InspectionTool;
 using InspManagerDLL;
-using SVS_Prime_Tool;
-using VisionToolLibrary5.Arithmetic;
-using VisionToolLibrary5.ControllerTools;
-using VisionToolLibrary5.Measure;
-using VisionToolLibrary5.MeasureFrom;
-using VisionToolLibrary5.MiscellaneousTools;
-using VisionToolLibrary5.ObjectFind;
-using VisionToolLibrary5.ReadText;
 using VisionToolLibrary5.Utils;
 using System.Windows.Forms.Integration;
 using System.Drawing.Imaging;
@@ -28,15 +19,6 @@ using System.IO;
 using System.Xml;
 using System.Threading;
 using System.Runtime.InteropServices;
-using VisionToolLibrary5.Controller;
-using VisionToolLibrary5.ObjectFind;
-using VisionToolLibrary5.Measure;
-using VisionToolLibrary5.MeasureFrom;
-using VisionToolLibrary5.Arithmetic;
-using VisionToolLibrary5.MiscellaneousTools;
-using VisionToolLibrary5.ControllerTools;
-using SVS_Prime_Tool.VisionToolsWrappers;
-using VisionToolLibrary5.ReadText;
 using VisionToolLibrary5.Utils;
 
 namespace LayoutEFbis
@@ -743,7 +725,7 @@ namespace LayoutEFbis
         /// <param name="bw">Worker used to report the progress</param>
         /// <param name="version">Inspection version to convert to</param>
         /// <returns>-2 if the "restore" directory does not exist,
-        /// 0 otherwise</returns>
+        /// -3 if an inspection could not be restored, 0 otherwise</returns>
         private int RestoreSensorMemory(BackgroundWorker bw, string version)
         {
             int result = -1;
@@ -754,6 +736,7 @@ namespace LayoutEFbis
                 int slot = 0;
                 bw.ReportProgress(20);
                 int actToAdd = 20;
+                result = 0;
                 foreach (FileInfo file in dir.GetFiles())
                 {
                     // Names like SLOT_3.svs2 split into three parts, giving slot 3. Any other
@@ -767,8 +750,7 @@ namespace LayoutEFbis
                     {
                         slot++;
                     }
-                    // A failed slot sets -3, but the loop continues and result is then always
-                    // overwritten with 0.
+                    // A failed slot sets -3 and the loop goes on with the next file.
                     if (!RestoreInspection(slot, dir.FullName + "\\" + file.Name, version))
                     {
                         result = -3;
@@ -778,7 +760,6 @@ namespace LayoutEFbis
                     actToAdd = actToAdd + dir.GetFiles().Length / (60);
                     bw.ReportProgress(actToAdd);
                 }
-                result = 0;
             }
             else
             {
@@ -787,7 +768,6 @@ namespace LayoutEFbis
             bw.ReportProgress(100);
             return result;
         }
-        private delegate bool RestoreInspectionCallback(int slot, string inspectionPath, string version);
         private bool RestoreInspection(int slot, string inspectionPath, string version)
         {
             bool result = true;
@@ -887,7 +867,6 @@ namespace LayoutEFbis
             return result;
         }
 
-        private delegate void LoadSVSInspectionFromXmlDocumentCallBack(ref XmlDocument doc);
         private void LoadSVSInspectionFromXmlDocument(ref XmlDocument doc)
         {
             if (this.InvokeRequired)
@@ -901,7 +880,6 @@ namespace LayoutEFbis
             }
         }
 
-        private delegate byte[] GetSVSInspectionAsStreamCallBack();
         private byte[] GetSVSInspectionAsStream()
         {
             byte[] result = null;
@@ -977,6 +955,7 @@ namespace LayoutEFbis
 
                         bw.ReportProgress(40);
                         int actToAdd = 40;
+                        result = 0;
                         // Get the slot statuses
                         object[] status = svsConnManager.GetInspStatus();
                         for (int i = 0; i < status.Length; i++)
@@ -990,8 +969,7 @@ namespace LayoutEFbis
                                 if (!DumpInspection(i, _backupDir + "\\SLOT_" + i + extension))
                                 {
                                     result = 3;
-                                    // The first failed dump stops the loop, but result is then set
-                                    // to 0 unconditionally after it.
+                                    // The first failed dump stops the loop.
                                     break;
                                 }
                             }
@@ -1000,7 +978,6 @@ namespace LayoutEFbis
                             actToAdd = actToAdd + 2;
                             bw.ReportProgress(actToAdd);
                         }
-                        result = 0;
                     }
                     // _backupDir is reset to the base path after each run, so the next backup does
                     // not nest under this one's folder.
@@ -1158,7 +1135,6 @@ namespace LayoutEFbis
             return returnResult;
         }
 
-        private delegate XmlDocument GetSVSInspectionAsXmlDocumentCallBack();
         private XmlDocument GetSVSInspectionAsXmlDocument()
         {
             XmlDocument result = null;
