@@ -1492,7 +1492,8 @@ namespace CustomSteps
               index = -1;
               break;
             case 2:  // ID
-              index = 2;
+              // imageComboBoxItem32 (QRCode) is only in the menu 2 ID list.
+              index = (_menuType == 0 || _menuType == 1) ? -1 : 2;
               break;
             case 3:
               index = -1;
@@ -1501,7 +1502,8 @@ namespace CustomSteps
               index = -1;
               break;
             case 255: // PRO
-              index = 11;
+              // imageComboBoxItem32 is only in the menu 2 Pro list, at position 11.
+              index = (_menuType == 0 || _menuType == 1) ? -1 : 11;
               break;
             default: // BASIC        
               break;
@@ -1889,7 +1891,8 @@ namespace CustomSteps
                 index = -1;
                 break;
               case 255: // PRO
-                index = 3;
+                // The 4-item menu 0 list ends at the "NONE" entry, position 3.
+                index = (_menuType == 0) ? -1 : 3;
                 break;
               default: // BASIC        
                 break;
@@ -1917,7 +1920,8 @@ namespace CustomSteps
                 index = -1;
                 break;
               case 255: // PRO
-                index = 4;
+                // The 4-item menu 0 list ends at the "NONE" entry, position 3.
+                index = (_menuType == 0) ? -1 : 4;
                 break;
               default: // BASIC        
                 break;
@@ -1945,7 +1949,8 @@ namespace CustomSteps
                 index = -1;
                 break;
               case 255: // PRO
-                index = 5;
+                // The 4-item menu 0 list ends at the "NONE" entry, position 3.
+                index = (_menuType == 0) ? -1 : 5;
                 break;
               default: // BASIC        
                 break;

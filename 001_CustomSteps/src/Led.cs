@@ -14,13 +14,35 @@ namespace CustomSteps
     /// </summary>
     private int _color;
 
+    /// <summary>
+    /// The colour codes of setColor, with the names the views use (GREEN2 is GREEN, GRAY2 the
+    /// grey disabled image).
+    /// </summary>
+    public enum LedColor
+    {
+      RED = 0,
+      GREEN = 4,
+      GREEN2 = 4,
+      GRAY2 = 6,
+    }
+
+    /// <summary>
+    /// The same colour codes under the name the live pane uses: DARKRED is the red LED off.
+    /// </summary>
+    public enum colors
+    {
+      DARKRED = 3,
+    }
+
     public Led() => this.InitializeComponent();
 
     public int getColor() => this._color;
 
+    public void setColor(LedColor colorType) => this.setColor((int) colorType);
+
     /// <summary>
-    /// Codes 0, 1, 4, 5 and 6 are stored as given; any other value, including 2 and 3, shows the
-    /// default image and stores 2.
+    /// Codes 0, 1, 3, 4, 5 and 6 are stored as given; any other value, including 2, shows the
+    /// default image and stores 2. No dark red image ships, so 3 shows the red one.
     /// </summary>
     public void setColor(int colorType)
     {
@@ -33,6 +55,10 @@ namespace CustomSteps
         case 1:
           this.BackgroundImage = (Image) Resources.YELLOW_O;
           this._color = 1;
+          break;
+        case 3:
+          this.BackgroundImage = (Image) Resources.RED_ON;
+          this._color = 3;
           break;
         case 4:
           this.BackgroundImage = (Image) Resources.GREEN_ON;
@@ -51,7 +77,7 @@ namespace CustomSteps
           this._color = 2;
           break;
       }
-      this.Validate();
+      this.Invalidate();
     }
 
     protected override void Dispose(bool disposing)
