@@ -54,8 +54,9 @@ namespace CustomSteps
         #region Methods
         protected override void OnPaint(PaintEventArgs pe)
         {
-            // The caption is drawn before base.OnPaint, so the image painted by the base call
-            // covers the caption wherever the image reaches the top-left corner.
+            // The caption is drawn after base.OnPaint, so the image does not cover it.
+            base.OnPaint(pe);
+
             if (!string.IsNullOrEmpty(this.stringToDraw))
             {
                 PointF nuevoPunto = new PointF(5, 5);
@@ -65,9 +66,7 @@ namespace CustomSteps
                 pe.Graphics.DrawString(this.stringToDraw, drawFont, drawBrush, nuevoPunto);
             }
 
-            // The overlay must follow this call so that it covers the image as well as the
-            // caption.
-            base.OnPaint(pe);
+            // The overlay follows so that it covers the image as well as the caption.
 
             if (this.oscurated)
             {

@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Windows.Forms;
+using CustomSteps;
+using VisionToolLibrary5;
+using WPFResourceLibrary.Shared;
+using Xunit;
+
+public class CustomStepsTests
+{
+    private static T Find<T>(Control parent, string name) where T : Control
+    {
+        return (T)parent.Controls.Find(name, true)[0];
+    }
+
+    private static void MouseUp(Control control)
+    {
+        typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+    }
+
+    [Fact]
+    public void StepsReportUserChoicesWithTheirTypeNamesAndNotTheIndexesSetFromCode()
+    {
+        ConfigurationStep2 step2 = new ConfigurationStep2();
+        step2.ModelType = 255;
+        List<string> events = new List<string>();
+        step2.StepEvent += (s, e) => events.Add(e._type + "," + e._action + "," + e._value);
+        ComboBox locators = Find<ComboBox>(step2, "imageComboBox3"), tools = Find<ComboBox>(step2, "imageComboBox2");
+
+        step2.SetLocatorComboBoxIndex(ToolType.PatternLocator);
+        step2.SetToolComboBoxIndex(ToolType.PatternMatch2D);
+        Assert.Equal("Pattern Match", locators.SelectedItem.ToString());
+        Assert.Equal("Adv Contour Counter", tools.SelectedItem.ToString());
+        locators.SelectedIndex = 2;
+        tools.SelectedIndex = 8;
+        locators.SelectedIndex = locators.Items.Count - 1;
+        step2.ResetLocatorComboBox();
+        Assert.Equal(new[] { "2,4,PATTERNMATCHLOCATOR", "2,3,SHAPEMATCHQUALITY" }, events);
+
+        ConfigurationStep step = new ConfigurationStep();
+        events.Clear();
+        step.StepEvent += (s, e) => events.Add(e._type + "," + e._action + "," + e._value);
+        ComboBox triggers = Find<ComboBox>(step, "imageComboBox1");
+        tools = Find<ComboBox>(step, "imageComboBox2");
+        step.SetTriggerComboBoxIndex(2);
+        step.SetToolComboBoxIndex(ToolType.EdgeCount);
+        triggers.SelectedIndex = 1;
+        tools.SelectedIndex = 5;
+        Assert.Equal(new[] { "2,5,HardwareRising", "2,3,SVEPATTERNMATCH" }, events);
+    }
+
+    [Fact]
+    public void ShortMenuListsKeepTheSelectionForTypesTheyLack()
+    {
+        ConfigurationStep2 step2 = new ConfigurationStep2();
+        step2.MenuType = 0;
+        step2.ModelType = 255;
+        ComboBox locators = Find<ComboBox>(step2, "imageComboBox3"), tools = Find<ComboBox>(step2, "imageComboBox2");
+        step2.SetToolComboBoxIndex(ToolType.Brightness);
+        foreach (ToolType t in new[] { ToolType.GmcPatternLocator, ToolType.NgSearchPattern, ToolType.AdvancedContourMatch })
+        {
+            step2.SetLocatorComboBoxIndex(ToolType.Find);
+            step2.SetLocatorComboBoxIndex(t);
+            Assert.Equal("Position", locators.SelectedItem.ToString());
+        }
+        step2.SetToolComboBoxIndex(ToolType.PatternMatch);
+        Assert.Equal("Brightness", tools.SelectedItem.ToString());
+    }
+
+    [Fact]
+    public void LedShowsTheColourItIsSetTo()
+    {
+        Led led = new Led();
+        led.setColor(Led.LedColor.GRAY2);
+        Assert.Equal(6, led.getColor());
+        led.setColor((int)Led.colors.DARKRED);
+        Assert.Equal(3, led.getColor());
+        led.setColor(Led.LedColor.GREEN2);
+        Assert.Equal((int)Led.LedColor.GREEN, led.getColor());
+        led.setColor(9);
+        Assert.Equal(2, led.getColor());
+        Assert.NotNull(led.BackgroundImage);
+    }
+
+    [Fact]
+    public void StepsPanelRaisesTheActionsTheMainWindowSwitchesOn()
+    {
+        using (Form form = new Form())
+        {
+            StepsPanel panel = new StepsPanel();
+            form.Controls.Add(panel);
+            form.Show();
+            panel.Culture = new CultureInfo("en");
+            List<string> events = new List<string>();
+            panel.UserEvent += (s, e) => events.Add(e._action + "," + e._value);
+
+            panel.TaskBoxIndex = 1;
+            panel.ResetTaskBox();
+            Find<ComboBox>(panel, "taskComboBox").SelectedIndex = 2;
+            panel.OffLineChecked = true;
+            panel.OnLineChecked = true;
+            panel.RefImageButtonEnabled = true;
+            Find<Button>(panel, "refImageButton").PerformClick();
+            Assert.Equal(new[] { "1,2", "2,", "3,", "11," }, events);
+            Assert.False(panel.OffLineChecked);
+
+            events.Clear();
+            panel.SetStepEnabled(2, true);
+            panel.OutputButtonEnabled = true;
+            panel.StepSelected = 1;
+            MouseUp(Find<Control>(panel, "configurationStep2").Controls.Find("tableLayoutPanel2", true)[0]);
+            Find<ComboBox>(panel, "imageComboBox2").SelectedIndex = 0;
+            Find<ComboBox>(panel, "imageComboBox3").SelectedIndex = 0;
+            Find<Button>(panel, "customButton4").PerformClick();
+            Assert.Equal(new[] { "0,2", "5,BRIGHTNESS", "6,POSITIONLOCATOR", "10," }, events);
+
+            events.Clear();
+            panel.SetStepEnabled(3, true);
+            panel.TestButtonEnabled = panel.StartButtonEnabled = panel.SettingsButtonEnabled = true;
+            Find<Button>(panel, "testButton").PerformClick();
+            Find<Button>(panel, "startButton").PerformClick();
+            Find<Button>(panel, "settingsButton").PerformClick();
+            MouseUp(Find<Control>(panel, "step3Panel"));
+            MouseUp(Find<Control>(panel, "step1Panel"));
+            Assert.Equal(new[] { "7,", "9,", "12,", "0,3" }, events);
+        }
+    }
+
+    [Fact]
+    public void StepsPanelEnablesStepsAndButtonsAsTold()
+    {
+        StepsPanel panel = new StepsPanel();
+        Assert.True(panel.StepEnabled(1));
+        Assert.False(panel.StepEnabled(2) || panel.StepEnabled(3) || panel.TestButtonEnabled);
+
+        panel.TestButtonEnabled = true;
+        Assert.False(panel.TestButtonEnabled);
+        panel.SetStepEnabled(3, true);
+        Assert.True(panel.StepEnabled(3) && panel.TestButtonEnabled && !panel.StartButtonEnabled);
+
+        panel.TaskBoxEnabled = false;
+        panel.SetStepEnabled(1, false);
+        Assert.False(panel.StepEnabled(1) || panel.OffLineEnabled);
+        panel.SetStepEnabled(1, true);
+        Assert.True(panel.OffLineEnabled && !panel.TaskBoxEnabled);
+
+        panel.SetStepEnabled(2, true);
+        panel.OutputButtonEnabled = true;
+        Control locators = panel.Controls.Find("imageComboBox3", true)[0];
+        panel.LocatorBoxEnabled = false;
+        Assert.True(panel.StepEnabled(2) && panel.OutputButtonEnabled && !locators.Enabled);
+
+        panel.AdvancedMode = false;
+        Assert.False(panel.Controls.Find("settingsButton", true)[0].Visible);
+    }
+}
