@@ -69,21 +69,21 @@ namespace LayoutEFbis
         /// </summary>
         private enum USEREVENT_ENUM
         {
-            START_LIVE = SVSGUILib.Camera.STARTLIVE,
-            STOP_LIVE = SVSGUILib.Camera.STOPLIVE,
-            EXPOSURE_TIME_CHANGED = SVSGUILib.Camera.EXPOSURETIME,
-            GAIN_CHANGED = SVSGUILib.Camera.GAIN,
-            UPDATE_LIVE_VALUES = SVSGUILib.Camera.APPLY,
-            NORMAL = SVSGUILib.Camera.INTILLNORMAL,
-            OFF = SVSGUILib.Camera.INTILLOFF,
-            PWR = SVSGUILib.Camera.INTILLPWR,
-            EXT_OFF = SVSGUILib.Camera.EXTILLOFF,
-            EXT_ON = SVSGUILib.Camera.EXTILLON,
-            SET_TRIGGER_MODE = SVSGUILib.Camera.TRIGGERINDEX,
-            SET_TRIGGER_DELAY = SVSGUILib.Camera.TRIGGERDELAY,
-            SET_RESOLUTION = SVSGUILib.Camera.RESOLUTIONINDEX,
-            AUTO_EXPOSURE = SVSGUILib.Camera.AUTOEXPOSUREONCE,
-            SOFTWARE_TRIGGER = SVSGUILib.Camera.SOFTWARETRIGGER,
+            START_LIVE = (int)SVSGUILib.Camera.STARTLIVE,
+            STOP_LIVE = (int)SVSGUILib.Camera.STOPLIVE,
+            EXPOSURE_TIME_CHANGED = (int)SVSGUILib.Camera.EXPOSURETIME,
+            GAIN_CHANGED = (int)SVSGUILib.Camera.GAIN,
+            UPDATE_LIVE_VALUES = (int)SVSGUILib.Camera.APPLY,
+            NORMAL = (int)SVSGUILib.Camera.INTILLNORMAL,
+            OFF = (int)SVSGUILib.Camera.INTILLOFF,
+            PWR = (int)SVSGUILib.Camera.INTILLPWR,
+            EXT_OFF = (int)SVSGUILib.Camera.EXTILLOFF,
+            EXT_ON = (int)SVSGUILib.Camera.EXTILLON,
+            SET_TRIGGER_MODE = (int)SVSGUILib.Camera.TRIGGERINDEX,
+            SET_TRIGGER_DELAY = (int)SVSGUILib.Camera.TRIGGERDELAY,
+            SET_RESOLUTION = (int)SVSGUILib.Camera.RESOLUTIONINDEX,
+            AUTO_EXPOSURE = (int)SVSGUILib.Camera.AUTOEXPOSUREONCE,
+            SOFTWARE_TRIGGER = (int)SVSGUILib.Camera.SOFTWARETRIGGER,
             SAVE_REF_IMAGE = 16,
             CONNECT = 17,
             DISCONNECT = 18,
@@ -169,6 +169,15 @@ namespace LayoutEFbis
         private enum PANEL
         {
             CONFIGURATION = PanelInFocus.INPUTS
+        }
+
+        private static class ExplorerPanel
+        {
+            public enum UserEvents
+            {
+                selected = (int)CustomSteps.StepEvents.UITool_Selection,
+                right_click = 3
+            }
         }
 
         private enum TaskType

@@ -158,6 +158,8 @@ namespace LayoutEFbis
             this.fileToolStripMenuItem.Text = "File";
             this.newToolStripMenuItem.Name = "newToolStripMenuItem";
             this.newToolStripMenuItem.Text = "New";
+            this.newToolStripMenuItem.Tag = 0;
+            this.newToolStripMenuItem.Click += this.taskToolStripItem_Click;
             this.openToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
                 this.openFromPCToolStripMenuItem,
                 this.openFromSVSToolStripMenuItem});
@@ -165,9 +167,13 @@ namespace LayoutEFbis
             this.openToolStripMenuItem.Text = "Open";
             this.openFromPCToolStripMenuItem.Name = "openFromPCToolStripMenuItem";
             this.openFromPCToolStripMenuItem.Text = "Open from PC";
+            this.openFromPCToolStripMenuItem.Tag = 1;
+            this.openFromPCToolStripMenuItem.Click += this.taskToolStripItem_Click;
             this.openFromSVSToolStripMenuItem.Enabled = false;
             this.openFromSVSToolStripMenuItem.Name = "openFromSVSToolStripMenuItem";
             this.openFromSVSToolStripMenuItem.Text = "Open from sensor";
+            this.openFromSVSToolStripMenuItem.Tag = 2;
+            this.openFromSVSToolStripMenuItem.Click += this.taskToolStripItem_Click;
             this.saveToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
                 this.saveOnPCToolStripMenuItem,
                 this.saveOnPCMonitorCompatibilityModeToolStripMenuItem,
@@ -177,6 +183,7 @@ namespace LayoutEFbis
             this.saveOnPCToolStripMenuItem.Enabled = false;
             this.saveOnPCToolStripMenuItem.Name = "saveOnPCToolStripMenuItem";
             this.saveOnPCToolStripMenuItem.Text = "Save on PC";
+            this.saveOnPCToolStripMenuItem.Click += this.saveOnPCToolStripMenuItem_Click;
             this.saveOnPCMonitorCompatibilityModeToolStripMenuItem.Enabled = false;
             this.saveOnPCMonitorCompatibilityModeToolStripMenuItem.Name = "saveOnPCMonitorCompatibilityModeToolStripMenuItem";
             this.saveOnPCMonitorCompatibilityModeToolStripMenuItem.Text = "Save on PC (monitor compatibility mode)";
@@ -187,6 +194,7 @@ namespace LayoutEFbis
             this.saveOnSVSToolStripMenuItem.Click += this.saveOnSVSToolStripMenuItem_Click;
             this.exitToolStripMenuItem.Name = "exitToolStripMenuItem";
             this.exitToolStripMenuItem.Text = "Exit";
+            this.exitToolStripMenuItem.Click += this.exitToolStripMenuItem_Click;
             //
             // sensorToolStripMenuItem
             //
@@ -230,6 +238,7 @@ namespace LayoutEFbis
             this.factoryResetToolStripMenuItem.Enabled = false;
             this.factoryResetToolStripMenuItem.Name = "factoryResetToolStripMenuItem";
             this.factoryResetToolStripMenuItem.Text = "Factory reset";
+            this.factoryResetToolStripMenuItem.Click += this.factoryResetToolStripMenuItem_Click;
             this.optionsToolStripMenuItem.Name = "optionsToolStripMenuItem";
             this.optionsToolStripMenuItem.Text = "Options";
             //
@@ -280,10 +289,15 @@ namespace LayoutEFbis
             this.toolStrip1.Text = "toolStrip1";
             this.newToolStripButton.Name = "newToolStripButton";
             this.newToolStripButton.Text = "New";
+            this.newToolStripButton.Tag = 0;
+            this.newToolStripButton.Click += this.taskToolStripItem_Click;
             this.openToolStripButton.Name = "openToolStripButton";
             this.openToolStripButton.Text = "Open";
+            this.openToolStripButton.Tag = 1;
+            this.openToolStripButton.Click += this.taskToolStripItem_Click;
             this.saveToolStripButton.Name = "saveToolStripButton";
             this.saveToolStripButton.Text = "Save";
+            this.saveToolStripButton.Click += this.saveOnPCToolStripMenuItem_Click;
             this.modelToolStripSplit.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
                 this.objBasicToolStripMenuItem,
                 this.objAdvancedToolStripMenuItem,
@@ -321,12 +335,17 @@ namespace LayoutEFbis
             this.findToolStripMenuItem1.Click += this.findSVSToolStripMenuItem_Click;
             this.openFromPCToolStripMenuItem1.Name = "openFromPCToolStripMenuItem1";
             this.openFromPCToolStripMenuItem1.Text = "Open from PC";
+            this.openFromPCToolStripMenuItem1.Tag = 1;
+            this.openFromPCToolStripMenuItem1.Click += this.taskToolStripItem_Click;
             this.openFromSVSToolStripMenuItem1.Enabled = false;
             this.openFromSVSToolStripMenuItem1.Name = "openFromSVSToolStripMenuItem1";
             this.openFromSVSToolStripMenuItem1.Text = "Open from sensor";
+            this.openFromSVSToolStripMenuItem1.Tag = 2;
+            this.openFromSVSToolStripMenuItem1.Click += this.taskToolStripItem_Click;
             this.saveOnPCToolStripMenuItem1.Enabled = false;
             this.saveOnPCToolStripMenuItem1.Name = "saveOnPCToolStripMenuItem1";
             this.saveOnPCToolStripMenuItem1.Text = "Save on PC";
+            this.saveOnPCToolStripMenuItem1.Click += this.saveOnPCToolStripMenuItem_Click;
             this.saveOnPCMonitorCompatibilityModeToolStripMenuItem1.Enabled = false;
             this.saveOnPCMonitorCompatibilityModeToolStripMenuItem1.Name = "saveOnPCMonitorCompatibilityModeToolStripMenuItem1";
             this.saveOnPCMonitorCompatibilityModeToolStripMenuItem1.Text = "Save on PC (monitor compatibility mode)";
@@ -362,9 +381,11 @@ namespace LayoutEFbis
             this.FSLoadImage.Enabled = false;
             this.FSLoadImage.Name = "FSLoadImage";
             this.FSLoadImage.Text = "Load images";
+            this.FSLoadImage.Click += this.FSLoadImage_Click;
             this.FSUnload.Enabled = false;
             this.FSUnload.Name = "FSUnload";
             this.FSUnload.Text = "Unload images";
+            this.FSUnload.Click += this.FSUnload_Click;
             this.saveImageButton.Enabled = false;
             this.saveImageButton.Name = "saveImageButton";
             this.saveImageButton.Text = "Save image";
@@ -378,10 +399,13 @@ namespace LayoutEFbis
             this.helpToolStripButton.Text = "Help";
             this.ipButton.Name = "ipButton";
             this.ipButton.Text = "Image";
+            this.ipButton.Click += this.panelButton_Click;
             this.oButton.Name = "oButton";
             this.oButton.Text = "Outputs";
+            this.oButton.Click += this.panelButton_Click;
             this.sButton.Name = "sButton";
             this.sButton.Text = "Statistics";
+            this.sButton.Click += this.panelButton_Click;
             this.cButton.Name = "cButton";
             this.cButton.Text = "Console";
             //
@@ -531,6 +555,8 @@ namespace LayoutEFbis
             this.resetWorker.WorkerReportsProgress = true;
             this.resetWorker.WorkerSupportsCancellation = true;
             this.resetWorker.DoWork += this.resetWorker_DoWork;
+            this.resetWorker.ProgressChanged += this.resetWorker_ProgressChanged;
+            this.resetWorker.RunWorkerCompleted += this.resetWorker_RunWorkerCompleted;
             //
             // Form1
             //
