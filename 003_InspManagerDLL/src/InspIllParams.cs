@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using VisionToolLibrary5.Utils;
-using WPFResourceLibrary.Localization;
 
 namespace InspManagerDLL
 {

@@ -54,9 +54,9 @@ namespace InspManagerDLL
         /// <returns>Bytes que ocupan los parámetros</returns>
         public int GetDim(string version)
         {
-            // Versions between 2.1 and 3.0, and between 3.0 and 4.0, match no branch, so the value
-            // from the previous call is returned; it starts at 1.
-            if (InspVersion.CompareVersions(version, "2.1") <= 0)
+            // Versions between 3.0 and 4.0 match no branch, so the value from the previous call is
+            // returned; it starts at 1.
+            if (InspVersion.CompareVersions(version, "3.0") < 0)
                 PARAMSDIM = 1;
             else if (InspVersion.CompareVersions(version, "3.0") == 0)
                 PARAMSDIM = 4;
@@ -196,7 +196,7 @@ namespace InspManagerDLL
         {
             // Every dispatcher here uses the same three version bands. A version that falls in a
             // gap returns false, and nothing is written or read.
-            if (InspVersion.CompareVersions(version, "2.1") <= 0)
+            if (InspVersion.CompareVersions(version, "3.0") < 0)
                 return GetParamsAsStream_21(ref stream, ref offset);
             else if (InspVersion.CompareVersions(version, "3.0") == 0)
                 return GetParamsAsStream_30(ref stream, ref offset);
@@ -327,7 +327,7 @@ namespace InspManagerDLL
         /// <returns></returns>
         public bool SetParamsFromStream(ref byte[] stream, ref int offset, string version)
         {
-            if (InspVersion.CompareVersions(version, "2.1") <= 0)
+            if (InspVersion.CompareVersions(version, "3.0") < 0)
                 return SetParamsFromStream_21(ref stream, ref offset);
             else if (InspVersion.CompareVersions(version, "3.0") == 0)
                 return SetParamsFromStream_30(ref stream, ref offset);
@@ -453,7 +453,7 @@ namespace InspManagerDLL
         /// <returns></returns>
         public bool GetParamsAsXmlNode(ref XmlDocument xmlDocument, ref XmlElement outputsElement, string version)
         {
-            if (InspVersion.CompareVersions(version, "2.1") <= 0)
+            if (InspVersion.CompareVersions(version, "3.0") < 0)
                 return GetParamsAsXmlNode_21(ref xmlDocument, ref outputsElement);
             else if (InspVersion.CompareVersions(version, "3.0") == 0)
                 return GetParamsAsXmlNode_30(ref xmlDocument, ref outputsElement);
@@ -643,7 +643,7 @@ namespace InspManagerDLL
         /// <returns></returns>
         public bool SetParamsFromXmlNode(ref XmlDocument xmlDocument, string version)
         {
-            if (InspVersion.CompareVersions(version, "2.1") <= 0)
+            if (InspVersion.CompareVersions(version, "3.0") < 0)
                 return SetParamsFromXmlNode_21(ref xmlDocument);
             else if (InspVersion.CompareVersions(version, "3.0") == 0)
                 return SetParamsFromXmlNode_30(ref xmlDocument);

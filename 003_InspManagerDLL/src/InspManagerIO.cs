@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Resources;
 using System.Xml;
 using VisionToolLibrary5.Utils;
-using WPFResourceLibrary.Localization;
 
 namespace InspManagerDLL
 {

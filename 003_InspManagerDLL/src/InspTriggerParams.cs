@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using System.Reflection;
-using InspectionWLDLL;
 using VisionToolLibrary5.Utils;
 
 namespace InspManagerDLL

@@ -28,7 +28,7 @@ namespace InspManagerDLL {
         #endregion
 
         #region FIELDS
-        private ICSharpCode.SharpZipLib.Checksums.Crc32 CrcManager;
+        private ICSharpCode.SharpZipLib.Checksum.Crc32 CrcManager;
 
         private string InspName;
         private InspVersion InspVersion;
@@ -705,8 +705,8 @@ namespace InspManagerDLL {
         /// <param name="offset">Starting point in the buffer to be processed</param>
         /// <param name="len">Length of the sequence to process</param>
         private Int64 CreateCrc32(byte[] buffer, int offset, int len) {
-            CrcManager = new ICSharpCode.SharpZipLib.Checksums.Crc32();
-            CrcManager.Update(buffer, offset, len);
+            CrcManager = new ICSharpCode.SharpZipLib.Checksum.Crc32();
+            CrcManager.Update(new ArraySegment<byte>(buffer, offset, len));
 
             return CrcManager.Value;
         }
@@ -807,6 +807,7 @@ namespace InspManagerDLL {
             }
 
             ToolsPool.Clear();
+            LocatorInserted = false;
             control = null;
             logicaltool = null;
             locator = null;
@@ -2259,6 +2260,13 @@ namespace InspManagerDLL {
                                 + this.InspVersion.ToString()
                                 + ")");
             }
+
+            // Assign output to each tool allowed input tools
+            foreach(LogicalTool tool in ToolsPool)
+                tool.AllowedInputs = ToolsPool;
+            foreach(InspOutputParams output in InspectionOutputParams)
+                output.AllowedInputs = ToolsPool;
+
             _loadingInspection = false;
 
             ActivateInspectionEvent(new InspectionEventArgs(InspectionChanged.Loading));
@@ -2466,6 +2474,7 @@ namespace InspManagerDLL {
                                                     ref ByteStreamOffset)) {
                     Console.WriteLine("ERRORE IN LETTURA STRINGA ASCII");
                 }
+                ByteStreamOffset = actualOffset + toolLen;
 
                 foreach (SVSInspectionElement tool in ToolsPool) {
                     if(((LogicalTool)tool).ToolName.Equals(tName)) {
@@ -2573,6 +2582,7 @@ namespace InspManagerDLL {
                                                     ref ByteStreamOffset)) {
                     Console.WriteLine("ERRORE IN LETTURA STRINGA ASCII");
                 }
+                ByteStreamOffset = actualOffset + toolLen;
 
                 foreach (SVSInspectionElement tool in ToolsPool) {
                     if(((LogicalTool)tool).ToolName.Equals(tName)) {
@@ -2687,7 +2697,6 @@ namespace InspManagerDLL {
                         tool.SetFastResultFromStream(   ref stream,
                                                         ref ByteStreamOffset,
                                                         InspectionVersion.ToString());
-                        ByteStreamOffset += 940;
                         break;
                     }
                 }
@@ -2740,7 +2749,7 @@ namespace InspManagerDLL {
                 throw new SVSException("Error reading resLen");
 
             string name = "";
-            if(!ByteStreamUtilities.ReadASCIIString(out name, ref stream, ref ByteStreamOffset))
+            if(!ByteStreamUtilities.ReadString(out name, ref stream, ref ByteStreamOffset))
 				throw new SVSException("Error reading name");
             
             System.Console.WriteLine("Nome ispezione: "+name);
@@ -2788,7 +2797,7 @@ namespace InspManagerDLL {
 
                 // Read toolName
                 string toolName = "";
-                if(!ByteStreamUtilities.ReadASCIIString(out toolName,
+                if(!ByteStreamUtilities.ReadString(out toolName,
                                                    ref stream,
                                                    ref ByteStreamOffset))
                     throw new SVSException("Error reading toolName (tool number " + i + ")");
