@@ -4,6 +4,7 @@ using System.Resources;
 using System.Xml;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

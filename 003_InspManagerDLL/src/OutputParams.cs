@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using VisionToolLibrary5.Utils;
 using VisionToolLibrary5;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

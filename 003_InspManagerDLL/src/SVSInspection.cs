@@ -8,6 +8,7 @@ using System.Reflection;
 using WPFResourceLibrary.Shared;
 using VisionToolLibrary5.Utils;
 using VisionToolLibrary5;
+using SVSException = InspManagerDLL.SYMENIAException;
 
 namespace InspManagerDLL {
     /// <summary>
