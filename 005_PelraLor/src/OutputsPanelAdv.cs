@@ -18,7 +18,7 @@ namespace PelraLor
         #region Local variables
         CultureInfo culture = CultureInfo.CurrentCulture;   // Current system culture
         ResourceManager rm;             // Resource manager
-        SYMENIAInspection inspectionModel;     // Inspection model
+        SVSInspection inspectionModel;     // Inspection model
         bool treeViewCollapsed = true;  // Tree view Collapsed/Expanded flag
         bool _updatingModel = false;     // Updating model flag
         bool modelChanged = false;       // Changes have been made flag
@@ -49,7 +49,7 @@ namespace PelraLor
         /// <summary>
         /// Inspection model.
         /// </summary>
-        public SYMENIAInspection Model
+        public SVSInspection Model
         {
             get { return inspectionModel; }
 
@@ -65,7 +65,7 @@ namespace PelraLor
                     // This fills the separator and no-read text boxes, despite the method name.
                     UpdateComboBoxes();
                     //Subscribe to events
-                    inspectionModel.InspectionEvent += new SYMENIAInspection.InspectionEventHandler(inspectionModel_InspectionEvent);
+                    inspectionModel.InspectionEvent += new SVSInspection.InspectionEventHandler(inspectionModel_InspectionEvent);
                 }
             }
         }
