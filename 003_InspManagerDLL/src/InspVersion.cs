@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using InspectionWLDLL;
 using VisionToolLibrary5.Utils;
 
 namespace InspManagerDLL
@@ -10,6 +9,14 @@ namespace InspManagerDLL
     /// </summary>
     public class InspVersion
     {
+        // Byte-stream versions the tool elements switch on, as "Max.Min" strings.
+        public const string VERSION_1_0 = "1.0";
+        public const string VERSION_1_2 = "1.2";
+        public const string VERSION_2_0 = "2.0";
+        public const string VERSION_2_1 = "2.1";
+        public const string VERSION_2_2 = "2.2";
+        public const string VERSION_3_0 = "3.0";
+
         // Элемент структуры данных для хранения параметров версии проекта.
         public byte MaxVersion;
         /// <summary>

@@ -7,7 +7,7 @@ using WPFResourceLibrary.Shared;
 using System.Xml;
 using System.Xml.Serialization;
 using VisionToolLibrary5.Utils;
-using Vision.Semiconductor.ToolResults.ResultData;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 namespace InspManagerDLL
 {
     /// <summary>

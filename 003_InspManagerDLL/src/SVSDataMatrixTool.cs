@@ -10,6 +10,7 @@ using WPFResourceLibrary;
 
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

@@ -7,6 +7,7 @@ using System.Resources;
 using System.Globalization;
 using WPFResourceLibrary.Shared;
 using System.Collections.Generic;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {
@@ -254,35 +255,35 @@ namespace InspManagerDLL
 			}
 			
 			/* x */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempX, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 			
 			/* y */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempY, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* width */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempW, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* height */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempH, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* alpha */			
-			stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+			stream[offset++] = ParamsTable.GetByte("DOUBLE");
 			if (!ByteStreamUtilities.WriteDoubleLI(tempAlpha, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -291,56 +292,56 @@ namespace InspManagerDLL
             Console.WriteLine("EDGE COUNT: write10 -> alphaROI = " + tempAlpha);
 
             /* Variation type */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.EDGE_VARIATION, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* Threshold Ass param */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_ASS, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* Threshold Search param */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_SEARCH, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 			
 			/* Threshold Bar param */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_BAR, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* Dist Min param */
-			stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+			stream[offset++] = ParamsTable.GetByte("DOUBLE");
 			if (!ByteStreamUtilities.WriteDoubleLI(this.DIST_MIN, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 			
 			/* Dist Max param */
-			stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+			stream[offset++] = ParamsTable.GetByte("DOUBLE");
 			if (!ByteStreamUtilities.WriteDoubleLI(this.DIST_MAX, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* Count Min param */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.COUNT_MIN, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 			
 			/* Count Max param */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.COUNT_MAX, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -414,35 +415,35 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.Roi_Adjustable);
 
             /* x */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempX, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 			
 			/* y */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempY, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* width */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempW, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* height */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempH, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* alpha */			
-			stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+			stream[offset++] = ParamsTable.GetByte("DOUBLE");
 			if (!ByteStreamUtilities.WriteDoubleLI(tempAlpha, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -451,7 +452,7 @@ namespace InspManagerDLL
             Console.WriteLine("EDGE COUNT: write21 -> alphaROI = " + tempAlpha);
             
             /* shape */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             // The shape is written here but the 2.1 and 2.2 readers discard it and rely on
             // CreateToolRoi for the shape.
             if (!ByteStreamUtilities.WriteInt32LI(_toolRoi.Type, ref stream, ref offset))
@@ -460,7 +461,7 @@ namespace InspManagerDLL
             }
 
             /* UseDirection */
-            stream[offset++] = this.ParamsTable.GetByte("UCHAR");
+            stream[offset++] = ParamsTable.GetByte("UCHAR");
             stream[offset++] = Convert.ToByte(this.UseDirection);
 
             Console.WriteLine("EDGE COUNT: write21 -> UseDirection = " + UseDirection.ToString());
@@ -469,14 +470,14 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.NotGate_Adjustable);
 
             /* NotGate */
-            stream[offset++] = this.ParamsTable.GetByte("UCHAR");
+            stream[offset++] = ParamsTable.GetByte("UCHAR");
 			stream[offset++] = Convert.ToByte(this.NotGate);
 
             /* EdgeVariation ajustable */
             stream[offset++] = Convert.ToByte(this.EdgeVariation_Adjustable);
 
             /* Variation type */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.EDGE_VARIATION, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -486,7 +487,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.ThresholdAss_Adjustable);
 
             /* Threshold Ass param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_ASS, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -496,7 +497,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.ThresholdSearch_Adjustable);
 
             /* Threshold Search param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_SEARCH, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -506,7 +507,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.ThresholdBar_Adjustable);
 
             /* ThresholdBar param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_BAR, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -516,7 +517,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.DistMin_Adjustable);
 
             /* Dist Min param */
-            stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+            stream[offset++] = ParamsTable.GetByte("DOUBLE");
 			if (!ByteStreamUtilities.WriteDoubleLI(this.DIST_MIN, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -526,7 +527,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.DistMax_Adjustable);
 			
 			/* Dist Max param */
-			stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+			stream[offset++] = ParamsTable.GetByte("DOUBLE");
 			if (!ByteStreamUtilities.WriteDoubleLI(this.DIST_MAX, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -536,7 +537,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.CountMin_Adjustable);
 
             /* Count Min param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.COUNT_MIN, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -546,7 +547,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.CountMax_Adjustable);
 
             /* Count Max param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.COUNT_MAX, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -622,35 +623,35 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.Roi_Adjustable);
 
             /* x */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             if (!ByteStreamUtilities.WriteInt32LI(tempX, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
             }
 
             /* y */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             if (!ByteStreamUtilities.WriteInt32LI(tempY, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
             }
 
             /* width */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             if (!ByteStreamUtilities.WriteInt32LI(tempW, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
             }
 
             /* height */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             if (!ByteStreamUtilities.WriteInt32LI(tempH, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
             }
 
             /* alpha */
-            stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+            stream[offset++] = ParamsTable.GetByte("DOUBLE");
             if (!ByteStreamUtilities.WriteDoubleLI(tempAlpha, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
@@ -659,14 +660,14 @@ namespace InspManagerDLL
             Console.WriteLine("EDGE COUNT: write21 -> alphaROI = " + tempAlpha);
 
             /* shape */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             if (!ByteStreamUtilities.WriteInt32LI(_toolRoi.Type, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
             }
 
             /* UseDirection */
-            stream[offset++] = this.ParamsTable.GetByte("UCHAR");
+            stream[offset++] = ParamsTable.GetByte("UCHAR");
             stream[offset++] = Convert.ToByte(this.UseDirection);
 
             Console.WriteLine("EDGE COUNT: write21 -> UseDirection = " + UseDirection.ToString());
@@ -675,14 +676,14 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.NotGate_Adjustable);
 
             /* NotGate */
-            stream[offset++] = this.ParamsTable.GetByte("UCHAR");
+            stream[offset++] = ParamsTable.GetByte("UCHAR");
             stream[offset++] = Convert.ToByte(this.NotGate);
 
             /* EdgeVariation ajustable */
             stream[offset++] = Convert.ToByte(this.EdgeVariation_Adjustable);
 
             /* Variation type */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             if (!ByteStreamUtilities.WriteInt32LI(this.EDGE_VARIATION, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
@@ -692,7 +693,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.ThresholdAss_Adjustable);
 
             /* Threshold Ass param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_ASS, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
@@ -702,7 +703,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.ThresholdSearch_Adjustable);
 
             /* Threshold Search param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_SEARCH, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
@@ -712,7 +713,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.ThresholdBar_Adjustable);
 
             /* ThresholdBar param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_BAR, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
@@ -722,7 +723,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.DistMin_Adjustable);
 
             /* Dist Min param */
-            stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+            stream[offset++] = ParamsTable.GetByte("DOUBLE");
             if (!ByteStreamUtilities.WriteDoubleLI(this.DIST_MIN, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
@@ -732,7 +733,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.DistMax_Adjustable);
 
             /* Dist Max param */
-            stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+            stream[offset++] = ParamsTable.GetByte("DOUBLE");
             if (!ByteStreamUtilities.WriteDoubleLI(this.DIST_MAX, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
@@ -742,7 +743,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.CountMin_Adjustable);
 
             /* Count Min param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             if (!ByteStreamUtilities.WriteInt32LI(this.COUNT_MIN, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
@@ -752,7 +753,7 @@ namespace InspManagerDLL
             stream[offset++] = Convert.ToByte(this.CountMax_Adjustable);
 
             /* Count Max param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
             if (!ByteStreamUtilities.WriteInt32LI(this.COUNT_MAX, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
@@ -832,14 +833,14 @@ namespace InspManagerDLL
 			stream[offset++] = Convert.ToByte(this.Roi_Adjustable);
             
 			/* x */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempX, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 			
 			/* y */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempY, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -847,21 +848,21 @@ namespace InspManagerDLL
 
 
 			/* width */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempW, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* height */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(tempH, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
 
 			/* alpha */			
-			stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+			stream[offset++] = ParamsTable.GetByte("DOUBLE");
 			if (!ByteStreamUtilities.WriteDoubleLI(tempAlpha, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -873,7 +874,7 @@ namespace InspManagerDLL
 			stream[offset++] = Convert.ToByte(this.EdgeVariation_Adjustable);
             
 			/* Variation type */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.EDGE_VARIATION, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -883,7 +884,7 @@ namespace InspManagerDLL
 			stream[offset++] = Convert.ToByte(this.ThresholdAss_Adjustable);
 			
 			/* Threshold Ass param */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_ASS, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -893,7 +894,7 @@ namespace InspManagerDLL
 			stream[offset++] = Convert.ToByte(this.ThresholdSearch_Adjustable);
 			
 		    /* Threshold Search param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_SEARCH, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -903,7 +904,7 @@ namespace InspManagerDLL
 			stream[offset++] = Convert.ToByte(this.ThresholdBar_Adjustable);
 			
 			/* Threshold Bar param */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.THRESHOLD_BAR, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -913,7 +914,7 @@ namespace InspManagerDLL
 			stream[offset++] = Convert.ToByte(this.DistMin_Adjustable);
 			
 		    /* Dist Min param */
-            stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+            stream[offset++] = ParamsTable.GetByte("DOUBLE");
 			if (!ByteStreamUtilities.WriteDoubleLI(this.DIST_MIN, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -923,7 +924,7 @@ namespace InspManagerDLL
 			stream[offset++] = Convert.ToByte(this.DistMax_Adjustable);
 			
 		    /* Dist Max param */
-            stream[offset++] = this.ParamsTable.GetByte("DOUBLE");
+            stream[offset++] = ParamsTable.GetByte("DOUBLE");
 			if (!ByteStreamUtilities.WriteDoubleLI(this.DIST_MAX, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -933,7 +934,7 @@ namespace InspManagerDLL
 			stream[offset++] = Convert.ToByte(this.CountMin_Adjustable);
 			
 		    /* Count Min param */
-            stream[offset++] = this.ParamsTable.GetByte("INT");
+            stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.COUNT_MIN, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -943,7 +944,7 @@ namespace InspManagerDLL
 			stream[offset++] = Convert.ToByte(this.CountMax_Adjustable);
 			
 		    /* Count Max param */
-			stream[offset++] = this.ParamsTable.GetByte("INT");
+			stream[offset++] = ParamsTable.GetByte("INT");
 			if (!ByteStreamUtilities.WriteInt32LI(this.COUNT_MAX, ref stream, ref offset))
 			{
 				throw new SVSToolException("", this.ToolType);
@@ -2986,7 +2987,7 @@ namespace InspManagerDLL
 				respStrArray = new string[9];
 
 			respStrArray[0] = this.ToolName;
-            respStrArray[1] = rmSVSApp.GetString("inspParams_toolType", culture) + " " + rmSVSApp.GetString(this.ParamsTable.GetToolTypeAsString(this.ToolType), culture);
+            respStrArray[1] = rmSVSApp.GetString("inspParams_toolType", culture) + " " + rmSVSApp.GetString(ParamsTable.GetToolTypeAsString(this.ToolType), culture);
             respStrArray[2] = rmSVSApp.GetString("inspParams_toolCalc", culture) + " " + this.EDGE_COUNT;
             respStrArray[3] = rmSVSApp.GetString("inspParams_toolExpMin", culture) + " " + this.COUNT_MIN;
             respStrArray[4] = rmSVSApp.GetString("inspParams_toolExpMax", culture) + " " + this.COUNT_MAX;
@@ -2995,7 +2996,7 @@ namespace InspManagerDLL
 			respStrArray[5] = rmSVSApp.GetString("inspParams_toolSensitivity", culture) + " " + (100 - this.THRESHOLD_SEARCH) + "%";
             respStrArray[6] = rmSVSApp.GetString("inspParams_toolNoiseReject", culture) + " " + this.THRESHOLD_ASS;
             // Convert.ToByte throws if EDGE_VARIATION is outside 0..255.
-            respStrArray[7] = rmSVSApp.GetString("inspParams_toolVarType", culture) + " " + rmSVSApp.GetString(this.ParamsTable.GetEdgeLoactorVariationTypeAsString(Convert.ToByte(this.EDGE_VARIATION)), culture);
+            respStrArray[7] = rmSVSApp.GetString("inspParams_toolVarType", culture) + " " + rmSVSApp.GetString(ParamsTable.GetEdgeLoactorVariationTypeAsString(Convert.ToByte(this.EDGE_VARIATION)), culture);
 
 			if (this.EdgePositions != null)
 			{
@@ -3031,12 +3032,12 @@ namespace InspManagerDLL
                     respStrArray = new string[7];
 
                 respStrArray[0] = this.ToolName;
-                respStrArray[1] = rmSVSApp.GetString("inspParams_toolType", culture) + " " + rmSVSApp.GetString(this.ParamsTable.GetToolTypeAsString(this.ToolType), culture);
+                respStrArray[1] = rmSVSApp.GetString("inspParams_toolType", culture) + " " + rmSVSApp.GetString(ParamsTable.GetToolTypeAsString(this.ToolType), culture);
                 respStrArray[2] = rmSVSApp.GetString("inspParams_toolExpMin", culture) + " " + this.COUNT_MIN;
                 respStrArray[3] = rmSVSApp.GetString("inspParams_toolExpMax", culture) + " " + this.COUNT_MAX;
                 respStrArray[4] = rmSVSApp.GetString("inspParams_toolSensitivity", culture) + " " + (100 - this.THRESHOLD_SEARCH) + "%";
                 respStrArray[5] = rmSVSApp.GetString("inspParams_toolNoiseReject", culture) + " " + this.THRESHOLD_ASS;
-                respStrArray[6] = rmSVSApp.GetString("inspParams_toolVarType", culture) + " " + rmSVSApp.GetString(this.ParamsTable.GetEdgeLoactorVariationTypeAsString(Convert.ToByte(this.EDGE_VARIATION)), culture);
+                respStrArray[6] = rmSVSApp.GetString("inspParams_toolVarType", culture) + " " + rmSVSApp.GetString(ParamsTable.GetEdgeLoactorVariationTypeAsString(Convert.ToByte(this.EDGE_VARIATION)), culture);
 
                 if (this.USE_DIRECTION)
                 {
@@ -3139,7 +3140,7 @@ namespace InspManagerDLL
 
 			/* Create the type node */
 			XmlElement typeNode = xmlDocument.CreateElement(TypeNodeName);
-			typeNode.InnerText = this.ParamsTable.GetToolTypeAsString(this.ToolType);
+			typeNode.InnerText = ParamsTable.GetToolTypeAsString(this.ToolType);
 			ecNode.AppendChild(typeNode);
 
 			/* Create the name node */
@@ -3272,7 +3273,7 @@ namespace InspManagerDLL
 
 			/* Create the type node */
 			XmlElement typeNode = xmlDocument.CreateElement(TypeNodeName);
-			typeNode.InnerText = this.ParamsTable.GetToolTypeAsString(this.ToolType);
+			typeNode.InnerText = ParamsTable.GetToolTypeAsString(this.ToolType);
 			ecNode.AppendChild(typeNode);
 
 			/* Create the name node */
@@ -3423,7 +3424,7 @@ namespace InspManagerDLL
 
 			/* Create the type node */
 			XmlElement typeNode = xmlDocument.CreateElement(TypeNodeName);
-			typeNode.InnerText = this.ParamsTable.GetToolTypeAsString(this.ToolType);
+			typeNode.InnerText = ParamsTable.GetToolTypeAsString(this.ToolType);
 			ecNode.AppendChild(typeNode);
 
 			/* Create the name node */
@@ -3601,7 +3602,7 @@ namespace InspManagerDLL
 
 			/* Create the type node */
 			XmlElement typeNode = xmlDocument.CreateElement(TypeNodeName);
-			typeNode.InnerText = this.ParamsTable.GetToolTypeAsString(this.ToolType);
+			typeNode.InnerText = ParamsTable.GetToolTypeAsString(this.ToolType);
 			ecNode.AppendChild(typeNode);
 
 			/* Create the name node */

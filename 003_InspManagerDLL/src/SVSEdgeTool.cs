@@ -8,6 +8,7 @@ using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
 
 using WPFResourceLibrary.Shared;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

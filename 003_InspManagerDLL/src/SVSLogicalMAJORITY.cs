@@ -8,7 +8,7 @@ using WPFResourceLibrary;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
 using WPFResourceLibrary.Shared;
-using VisionToolLibrary5.Bricks;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

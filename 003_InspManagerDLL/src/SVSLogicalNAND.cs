@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Resources;
 using WPFResourceLibrary.Shared;
 using VisionToolLibrary5.Utils;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

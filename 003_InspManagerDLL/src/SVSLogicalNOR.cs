@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Resources;
 using System.Xml;
-using InspManagerDLL.Utilities;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
 using WPFResourceLibrary.Shared;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

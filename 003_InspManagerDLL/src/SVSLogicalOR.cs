@@ -6,6 +6,7 @@ using System.Xml;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
 using WPFResourceLibrary.Shared;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

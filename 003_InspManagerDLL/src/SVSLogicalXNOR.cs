@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Resources;
 using VisionToolLibrary5.Utils;
 using WPFResourceLibrary.Shared;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

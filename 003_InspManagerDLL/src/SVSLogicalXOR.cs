@@ -1,12 +1,12 @@
 using System;
 using System.Resources;
 using VisionToolLibrary5;
-using The_Ring;
 using VisionToolLibrary5.Utils;
 using System.Xml;
 using System.Collections.Generic;
 using WPFResourceLibrary.Shared;
 using System.Globalization;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

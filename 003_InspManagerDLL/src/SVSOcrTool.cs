@@ -8,10 +8,10 @@ using System.Xml;
 using System.Drawing;
 
 using VisionToolLibrary5;
-using VisionToolLibrary5.ManagedUtilities;
 using VisionToolLibrary5.Utils;
 
 using WPFResourceLibrary.Shared;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

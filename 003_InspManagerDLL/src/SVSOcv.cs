@@ -1,4 +1,3 @@
-using InspSheetLayout;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,6 +6,7 @@ using System.Xml;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
 using WPFResourceLibrary.Shared;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {

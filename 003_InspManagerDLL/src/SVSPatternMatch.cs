@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Xml;
 using VisionToolLibrary5;
-using VisionToolLibrary5.MIL;
 using VisionToolLibrary5.Properties;
 using System.Drawing;
 using System.Resources;
@@ -12,6 +11,7 @@ using VisionToolLibrary5.Utils;
 using System.Globalization;
 
 using WPFResourceLibrary.Shared;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
 
 namespace InspManagerDLL
 {
@@ -77,6 +77,9 @@ namespace InspManagerDLL
 
 
         protected Dictionary<string, UInt16> BitParamsTable;
+
+        // The tool's region, which Tool holds as _toolRoi.
+        private ROI toolRoi { get { return _toolRoi; } }
 
         public SVSPatternMatch()
             : base()

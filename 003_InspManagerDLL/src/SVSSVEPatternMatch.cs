@@ -7,6 +7,8 @@ using System.Drawing;
 using System.Globalization;
 using System.Resources;
 using VisionToolLibrary5.Utils;
+using SYMENIAToolFactory = InspManagerDLL.SVSToolFactory;
+using SYMENIAInspectionElement = InspManagerDLL.SVSInspectionElement;
 
 namespace InspManagerDLL
 {
@@ -64,6 +66,10 @@ namespace InspManagerDLL
         private int TOOLDIM = 386;
         private int TOOLENDIM = 4;
         private int TOOLINPUTPARAMSNUMBER = 17;
+
+        // Constructor modes: the finder sets N_COUNTER_MODE 0, the counter 1.
+        private const int evaluateMode = 0;
+        private const int countMode = 1;
 
         #endregion
 

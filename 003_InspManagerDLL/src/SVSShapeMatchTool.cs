@@ -5,11 +5,12 @@ using System.Text;
 using System.Xml;
 using System.Windows.Media;
 using VisionToolLibrary5;
-using VisionToolLibrary5.CvOverlay;
 using VisionToolLibrary5.Utils;
 using WPFResourceLibrary.Shared;
 using System.Resources;
 using System.Globalization;
+using SVSToolException = InspManagerDLL.SYMENIAToolException;
+using Roi = VisionToolLibrary5.ROI;
 
 namespace InspManagerDLL
 {

@@ -23,11 +23,11 @@ namespace InspManagerDLL
                 case ToolType.Brightness:
                     return new SVSBrightnessTool();
                 case ToolType.Contrast:
-                    return new SVSConstrastTool();
+                    return new SYMENIAConstrastTool();
                 case ToolType.PatternMatch:
                     return new SVSPatternMatch(1);
                 case ToolType.PatternMatchContour:
-                    return new SVSContourMatchTool();
+                    return new SYMENIAContourMatchTool();
                 case ToolType.Calibre:
                     return new SVSEdgeCount();
                 case ToolType.Ocv:
@@ -41,15 +41,15 @@ namespace InspManagerDLL
                 case ToolType.DataMatrixHR:
                     return new SVSDataMatrixTool(3);
                 case ToolType.Barcode:
-                    return new SVSBarcodeTool(0);
+                    return new SYMENIABarcodeTool(0);
                 case ToolType.BarcodeMR:
-                    return new SVSBarcodeTool(3);
+                    return new SYMENIABarcodeTool(3);
                 case ToolType.Edge:
                     return new SVSEdgeTool();
                 case ToolType.Caliper:
-                    return new SVSCalibre();
+                    return new SYMENIACalibre();
                 case ToolType.TemplateMatching:
-                    return new SVSEdgeLocator();
+                    return new SYMENIAEdgeLocator();
                 case ToolType.StrongPatternMatch:
                     return new SVSPatternMatch(0);
                 case ToolType.SVEPatternMatch:
@@ -63,7 +63,7 @@ namespace InspManagerDLL
                 case ToolType.GeometricalMatch:
                     return new SVSShapeMatchTool(0);
                 case ToolType.LogicalAnd:
-                    return new SVSLogicalAND();
+                    return new SYMENIALogicalAND();
                 case ToolType.LogicalOr:
                     return new SVSLogicalOR();
                 case ToolType.LogicalXor:
@@ -75,7 +75,7 @@ namespace InspManagerDLL
                 case ToolType.LogicalNor:
                     return new SVSLogicalNOR();
                 case ToolType.LogicalNot:
-                    return new SVSLogicalNOT();
+                    return new SYMENIALogicalNOT();
                 case ToolType.LogicalMajority:
                     return new SVSLogicalMAJORITY();
                 default:

@@ -9,6 +9,8 @@ using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
 using System.Text;
 using System.Collections.Specialized;
+using SYMENIAToolFactory = InspManagerDLL.SVSToolFactory;
+using SYMENIAInspectionElement = InspManagerDLL.SVSInspectionElement;
 
 namespace InspManagerDLL
 {

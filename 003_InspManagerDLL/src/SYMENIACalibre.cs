@@ -6,8 +6,10 @@ using System.Resources;
 using System.Xml;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
-using WPFResourceLibrary.DynDataDisplay.Entities;
 using WPFResourceLibrary.Shared;
+using SYMENIAToolFactory = InspManagerDLL.SVSToolFactory;
+using SYMENIAInspectionElement = InspManagerDLL.SVSInspectionElement;
+using SYMENIAToolType = WPFResourceLibrary.Shared.ToolType;
 
 namespace InspManagerDLL
 {

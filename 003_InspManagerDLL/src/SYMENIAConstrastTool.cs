@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows;
 using System.Xml;
-using ICSharpCode.SharpZipLib.Zip;
 using System.Globalization;
 using System.Resources;
 using System.Reflection;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
 using WPFResourceLibrary.Shared;
+using SYMENIAToolFactory = InspManagerDLL.SVSToolFactory;
+using SYMENIAInspectionElement = InspManagerDLL.SVSInspectionElement;
 
 namespace InspManagerDLL
 {

@@ -9,6 +9,8 @@ using System.Drawing;
 
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
+using SYMENIAToolFactory = InspManagerDLL.SVSToolFactory;
+using SYMENIAInspectionElement = InspManagerDLL.SVSInspectionElement;
 
 namespace InspManagerDLL
 {

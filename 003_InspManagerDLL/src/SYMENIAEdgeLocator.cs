@@ -1,3 +1,5 @@
+using SYMENIAToolFactory = InspManagerDLL.SVSToolFactory;
+using SYMENIAInspectionElement = InspManagerDLL.SVSInspectionElement;
 using System;using System.IO;using System.Xml;using System.Text;using System.Drawing;using Microsoft.Win32;using System.Resources;using System.Globalization;using System.Collections; using System.Collections.Generic; using InspManagerDLL; using WPFResourceLibrary.Shared; using VisionToolLibrary5;using VisionToolLibrary5.Utils;namespace InspManagerDLL
 {
     /// <summary>

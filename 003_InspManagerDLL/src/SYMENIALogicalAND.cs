@@ -7,6 +7,7 @@ using System.Xml;
 using VisionToolLibrary5.Utils;
 
 using WPFResourceLibrary.Shared;
+using SYMENIAInspectionElement = InspManagerDLL.SVSInspectionElement;
 
 namespace InspManagerDLL
 {

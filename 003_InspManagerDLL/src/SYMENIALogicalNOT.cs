@@ -9,6 +9,8 @@ using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
 using WPFResourceLibrary;
 using WPFResourceLibrary.Shared;
+using SYMENIAInspectionElement = InspManagerDLL.SVSInspectionElement;
+using InspExeVersion = InspManagerDLL.InspVersion;
 
 namespace InspManagerDLL
 {

@@ -7,9 +7,10 @@ namespace VisionToolLibrary5
     /// <summary>
     /// Maps setting names to the byte codes used for the device and back. Codes restart at 0 in
     /// each group, so one byte has different meanings across groups. Names are unique across all
-    /// groups, because Hashtable.Add throws on a duplicate key.
+    /// groups, because Hashtable.Add throws on a duplicate key. Internal: the parts that import both
+    /// libraries use the inspection's fuller table, InspManagerDLL.ParamsTable.
     /// </summary>
-    public static class ParamsTable
+    internal static class ParamsTable
     {
         static System.Collections.Hashtable codingTable;
 

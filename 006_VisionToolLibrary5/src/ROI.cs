@@ -27,6 +27,15 @@ namespace VisionToolLibrary5
         /// Region event raised when a drag on the canvas ends.
         /// </summary>
         public const int END_EDIT = 4;
+
+        /// <summary>
+        /// Region codes of the inspection's tool factory (CreateRoi) that the tools name: 6 is the
+        /// shape-match region.
+        /// </summary>
+        public enum ROI_TYPES
+        {
+            SHAPE_ROI = 6
+        }
         #endregion
 
         #region FIELDS
