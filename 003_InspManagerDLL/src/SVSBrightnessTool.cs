@@ -2551,8 +2551,8 @@ namespace InspManagerDLL
 
             // The 2.1+ layouts store the centre, so the ROI is positioned by its centre rather
             // than its top-left corner.
-            newToolRoi.RifCenterLocation = new Point(xOffset, yOffset);
             newToolRoi.RifSize = new Size(width, height);
+            newToolRoi.RifCenterLocation = new Point(xOffset, yOffset);
             newToolRoi.Alpha = alpha;
             newToolRoi.Type = shape;
 
@@ -2788,8 +2788,8 @@ namespace InspManagerDLL
             if (newToolRoi == null) throw new SVSToolException(
                     "BinReadError_ErrorReadingRoi", this.ToolType);
 
-            newToolRoi.RifCenterLocation = new Point(xOffset, yOffset);
             newToolRoi.RifSize = new Size(width, height);
+            newToolRoi.RifCenterLocation = new Point(xOffset, yOffset);
             newToolRoi.Alpha = alpha;
             newToolRoi.Type = shape;
 
@@ -2978,8 +2978,8 @@ namespace InspManagerDLL
             if (newToolRoi == null) throw new SVSToolException(
                     "BinReadError_ErrorReadingRoi", this.ToolType);
 
-            newToolRoi.RifCenterLocation = new Point(xOffset, yOffset);
             newToolRoi.RifSize = new Size(width, height);
+            newToolRoi.RifCenterLocation = new Point(xOffset, yOffset);
             newToolRoi.Alpha = alpha;
             newToolRoi.Type = shape;
 

@@ -2639,8 +2639,8 @@ namespace InspManagerDLL
 
             ROI newRoi = SVSToolFactory.CreateToolRoi(toolType, false);
             if (newRoi == null) { throw new SVSToolException("", ToolType); }
-            newRoi.RifCenterLocation = new Point(centerOffsetX, centerOffsetY);
             newRoi.RifSize = new Size(roiWidth, roiHeight);
+            newRoi.RifCenterLocation = new Point(centerOffsetX, centerOffsetY);
             newRoi.Alpha = roiAlpha;
             newRoi.Type = roiType;
             this.ToolRoi = newRoi;
@@ -2728,8 +2728,8 @@ namespace InspManagerDLL
 
             ROI newRoi = SVSToolFactory.CreateToolRoi(toolType, false);
             if (newRoi == null) { throw new SVSToolException("", ToolType); }
-            newRoi.RifCenterLocation = new Point(centerOffsetX, centerOffsetY);
             newRoi.RifSize = new Size(roiWidth, roiHeight);
+            newRoi.RifCenterLocation = new Point(centerOffsetX, centerOffsetY);
             newRoi.Alpha = roiAlpha;
             newRoi.Type = roiType;
             this.ToolRoi = newRoi;
@@ -2823,8 +2823,8 @@ namespace InspManagerDLL
 
             ROI newRoi = SVSToolFactory.CreateToolRoi(toolType, false);
             if (newRoi == null) { throw new SVSToolException("", ToolType); }
-            newRoi.RifCenterLocation = new Point(centerOffsetX, centerOffsetY);
             newRoi.RifSize = new Size(roiWidth, roiHeight);
+            newRoi.RifCenterLocation = new Point(centerOffsetX, centerOffsetY);
             newRoi.Alpha = roiAlpha;
             newRoi.Type = roiType;
             this.ToolRoi = newRoi;

@@ -88,11 +88,11 @@ namespace InspManagerDLL
             }
             else if (InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                // Example: a 4-byte name and 2 inputs give 5+4+4+2+4+4+5+5+4+4 = 41. Each input
+                // Example: a 4-byte name and 2 inputs give 5+4+5+2+4+4+5+5+4+4 = 42. Each input
                 // adds 2 bytes here, against 1 in the 2.1 layout.
                 this.TOOLDIM = 5 +                                  // Longitud del XORTool
                     System.Text.Encoding.UTF8.GetBytes(this.ToolName).Length +       // Longitud del nombre de la herramienta
-                    4 +                                             // Tipo
+                    4 + 1 +                                         // Longitud y tipo
                     1 + 1 +                                         // Nombre y entradas adjustables
                     4 +                                             // Grados de Entrada
                     2 * this.inputs.Count +                         // Grado de Entrada 1..METMAXINPUTS + Adjustable

@@ -2136,8 +2136,8 @@ namespace InspManagerDLL
             if (toolRoi == null)
                 throw new SVSToolException("", ToolType);
 
-            toolRoi.RifCenterLocation = new Point(centerX, centerY);
             toolRoi.RifSize = new Size(roiW, roiH);
+            toolRoi.RifCenterLocation = new Point(centerX, centerY);
             toolRoi.Alpha = roiA;
             toolRoi.Type = roiS;
 
@@ -2286,8 +2286,8 @@ namespace InspManagerDLL
             if (toolRoi == null)
                 throw new SVSToolException("", ToolType);
 
-            toolRoi.RifCenterLocation = new Point(centerX, centerY);
             toolRoi.RifSize = new Size(roiW, roiH);
+            toolRoi.RifCenterLocation = new Point(centerX, centerY);
             toolRoi.Alpha = roiA;
             toolRoi.Type = roiS;
 
@@ -2422,8 +2422,8 @@ namespace InspManagerDLL
             if (toolRoi == null)
                 throw new SVSToolException("", ToolType);
 
-            toolRoi.RifCenterLocation = new Point(centerX, centerY);
             toolRoi.RifSize = new Size(roiW, roiH);
+            toolRoi.RifCenterLocation = new Point(centerX, centerY);
             toolRoi.Alpha = roiA;
             toolRoi.Type = roiS;
 

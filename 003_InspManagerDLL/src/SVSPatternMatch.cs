@@ -1582,8 +1582,8 @@ namespace InspManagerDLL
             if (extROI == null)
                 throw new SVSToolException(Resources.READ_FAIL, ToolType);
 
-            extROI.RifCenterLocation = new System.Drawing.Point(erif_x2, erif_y2);
             extROI.RifSize = new System.Drawing.Size(ew2, eh2);
+            extROI.RifCenterLocation = new System.Drawing.Point(erif_x2, erif_y2);
             ExternalToolRoi = extROI;
 
             extROI.InternalROI = tmpROI1;
@@ -1830,8 +1830,8 @@ namespace InspManagerDLL
             if (extROI == null)
                 throw new SVSToolException(Resources.READ_FAIL, ToolType);
 
-            extROI.RifCenterLocation = new System.Drawing.Point(erif_x2, erif_y2);
             extROI.RifSize = new System.Drawing.Size(ew2, eh2);
+            extROI.RifCenterLocation = new System.Drawing.Point(erif_x2, erif_y2);
             ExternalToolRoi = extROI;
 
             extROI.InternalROI = tmpROI1;
@@ -2075,8 +2075,8 @@ namespace InspManagerDLL
             if (extROI == null)
                 throw new SVSToolException(Resources.READ_FAIL, ToolType);
 
-            extROI.RifCenterLocation = new System.Drawing.Point(erif_x2, erif_y2);
             extROI.RifSize = new System.Drawing.Size(ew2, eh2);
+            extROI.RifCenterLocation = new System.Drawing.Point(erif_x2, erif_y2);
             ExternalToolRoi = extROI;
 
             extROI.InternalROI = tmpROI1;

@@ -25,7 +25,7 @@ namespace InspManagerDLL
                 case ToolType.Contrast:
                     return new SYMENIAConstrastTool();
                 case ToolType.PatternMatch:
-                    return new SVSPatternMatch(1);
+                    return NewPatternMatch(1);
                 case ToolType.PatternMatchContour:
                     return new SYMENIAContourMatchTool();
                 case ToolType.Calibre:
@@ -51,7 +51,7 @@ namespace InspManagerDLL
                 case ToolType.TemplateMatching:
                     return new SYMENIAEdgeLocator();
                 case ToolType.StrongPatternMatch:
-                    return new SVSPatternMatch(0);
+                    return NewPatternMatch(0);
                 case ToolType.SVEPatternMatch:
                     return new SVSSVEPatternMatch(1);
                 case ToolType.StrongPatternMatchEPM:
@@ -121,11 +121,11 @@ namespace InspManagerDLL
                 case 1:
                     return new ROI(rotationArrowEnabled) { Type = 2 };
                 case 3:
-                    return new PMRoi();
+                    return NewPMRoi();
                 case 4:
                     return new SVEPMRoi(rotationArrowEnabled);
                 case 6:
-                    return new SMRoi();
+                    return NewSMRoi();
             }
 
             return null;
@@ -172,7 +172,7 @@ namespace InspManagerDLL
                 case ToolType.Calibre:
                     return new PosRectROI(1, allowRotation);
                 case ToolType.Ocv:
-                    return new OcvROI();
+                    return NewOcvROI();
                 case ToolType.DataMatrix:
                 case ToolType.DataMatrixAR:
                 case ToolType.DataMatrixMR:
@@ -204,11 +204,21 @@ namespace InspManagerDLL
                 case ToolType.NarrowBrightness:
                     return new IntPMROI();
                 case ToolType.OcrMaxiCode:
-                    return new OcrROI();
+                    return NewOcrROI();
             }
 
             return null;
         }
+
+        // These classes hold WPF types (PatternMatch's fields, the PMRoi, SMRoi, OcvROI and OcrROI
+        // overlays). Each is made in a method of its own, so that where WPF is missing only their
+        // kinds fail, not every call of the switch that names them.
+        private static SVSInspectionElement NewPatternMatch(int mode) { return new SVSPatternMatch(mode); }
+        private static ROI NewPMRoi() { return new PMRoi(); }
+        private static ROI NewSMRoi() { return new SMRoi(); }
+        private static ROI NewOcvROI() { return new OcvROI(); }
+        private static ROI NewOcrROI() { return new OcrROI(); }
+
         public static bool IsLocator(ToolType toolType)
         {
             return ToolUtils.IsLocator(toolType);

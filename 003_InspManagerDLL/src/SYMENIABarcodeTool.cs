@@ -3082,8 +3082,8 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException("", this.ToolType);
             }
 
-            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.RifSize = new Size(width, height);
+            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.Alpha = alpha;
             tempToolRoi.Type = type;
 
@@ -3245,8 +3245,8 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException("", this.ToolType);
             }
 
-            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.RifSize = new Size(width, height);
+            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.Alpha = alpha;
             tempToolRoi.Type = type;
 
@@ -3394,8 +3394,8 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException("", this.ToolType);
             }
 
-            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.RifSize = new Size(width, height);
+            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.Alpha = alpha;
             tempToolRoi.Type = type;
 

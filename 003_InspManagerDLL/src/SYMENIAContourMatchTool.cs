@@ -1119,8 +1119,8 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException(LibSYMENIAStrings.LIBSVS_TOOL_ROI_READ_ERROR, ToolType);
 
             // Location, size and alpha are all applied before the ROI is handed to the tool.
-            roi.RifCenterLocation = new Point(iX, iY);
             roi.RifSize = new Size(iW, iH);
+            roi.RifCenterLocation = new Point(iX, iY);
             roi.Alpha = iAlpha;
             // The ROI is replaced before the remaining parameters are read.
             ToolRoi = roi;
@@ -1257,8 +1257,8 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException(LibSYMENIAStrings.LIBSVS_TOOL_ROI_READ_ERROR, ToolType);
 
             // Location, size and alpha are all applied before the ROI is handed to the tool.
-            roi.RifCenterLocation = new Point(iX, iY);
             roi.RifSize = new Size(iW, iH);
+            roi.RifCenterLocation = new Point(iX, iY);
             roi.Alpha = iAlpha;
             // The ROI is replaced before the remaining parameters are read.
             ToolRoi = roi;
@@ -1408,8 +1408,8 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException(LibSYMENIAStrings.LIBSVS_TOOL_ROI_READ_ERROR, ToolType);
 
             // Location, size and alpha are all applied before the ROI is handed to the tool.
-            roi.RifCenterLocation = new Point(iX, iY);
             roi.RifSize = new Size(iW, iH);
+            roi.RifCenterLocation = new Point(iX, iY);
             roi.Alpha = iAlpha;
             // The ROI is replaced before the remaining parameters are read.
             ToolRoi = roi;

@@ -46,7 +46,7 @@ namespace VisionToolLibrary5
             resultStringParameterList.Add("ROI_X", true);
             resultStringParameterList.Add("ROI_Y", true);
             resultStringParameterList.Add("ROI_alpha", true);
-            resultStringParameterList.Add("objNumber", true);
+            resultStringParameterList.Add("pointsNum", true);
         }
 
         public override string[] AdjustableFlags

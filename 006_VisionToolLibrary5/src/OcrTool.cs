@@ -68,7 +68,6 @@ namespace VisionToolLibrary5
             resultStringParameterList.Add("ROI_X", true);
             resultStringParameterList.Add("ROI_Y", true);
             resultStringParameterList.Add("ROI_alpha", true);
-            resultStringParameterList.Add("resString", true);
         }
 
         public override string[] AdjustableFlags
