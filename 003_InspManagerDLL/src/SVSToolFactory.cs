@@ -23,11 +23,11 @@ namespace InspManagerDLL
                 case ToolType.Brightness:
                     return new SVSBrightnessTool();
                 case ToolType.Contrast:
-                    return new SVSConstrastTool();
+                    return new SYMENIAConstrastTool();
                 case ToolType.PatternMatch:
-                    return new SVSPatternMatch(1);
+                    return NewPatternMatch(1);
                 case ToolType.PatternMatchContour:
-                    return new SVSContourMatchTool();
+                    return new SYMENIAContourMatchTool();
                 case ToolType.Calibre:
                     return new SVSEdgeCount();
                 case ToolType.Ocv:
@@ -41,17 +41,17 @@ namespace InspManagerDLL
                 case ToolType.DataMatrixHR:
                     return new SVSDataMatrixTool(3);
                 case ToolType.Barcode:
-                    return new SVSBarcodeTool(0);
+                    return new SYMENIABarcodeTool(0);
                 case ToolType.BarcodeMR:
-                    return new SVSBarcodeTool(3);
+                    return new SYMENIABarcodeTool(3);
                 case ToolType.Edge:
                     return new SVSEdgeTool();
                 case ToolType.Caliper:
-                    return new SVSCalibre();
+                    return new SYMENIACalibre();
                 case ToolType.TemplateMatching:
-                    return new SVSEdgeLocator();
+                    return new SYMENIAEdgeLocator();
                 case ToolType.StrongPatternMatch:
-                    return new SVSPatternMatch(0);
+                    return NewPatternMatch(0);
                 case ToolType.SVEPatternMatch:
                     return new SVSSVEPatternMatch(1);
                 case ToolType.StrongPatternMatchEPM:
@@ -63,7 +63,7 @@ namespace InspManagerDLL
                 case ToolType.GeometricalMatch:
                     return new SVSShapeMatchTool(0);
                 case ToolType.LogicalAnd:
-                    return new SVSLogicalAND();
+                    return new SYMENIALogicalAND();
                 case ToolType.LogicalOr:
                     return new SVSLogicalOR();
                 case ToolType.LogicalXor:
@@ -75,7 +75,7 @@ namespace InspManagerDLL
                 case ToolType.LogicalNor:
                     return new SVSLogicalNOR();
                 case ToolType.LogicalNot:
-                    return new SVSLogicalNOT();
+                    return new SYMENIALogicalNOT();
                 case ToolType.LogicalMajority:
                     return new SVSLogicalMAJORITY();
                 default:
@@ -121,11 +121,11 @@ namespace InspManagerDLL
                 case 1:
                     return new ROI(rotationArrowEnabled) { Type = 2 };
                 case 3:
-                    return new PMRoi();
+                    return NewPMRoi();
                 case 4:
                     return new SVEPMRoi(rotationArrowEnabled);
                 case 6:
-                    return new SMRoi();
+                    return NewSMRoi();
             }
 
             return null;
@@ -172,7 +172,7 @@ namespace InspManagerDLL
                 case ToolType.Calibre:
                     return new PosRectROI(1, allowRotation);
                 case ToolType.Ocv:
-                    return new OcvROI();
+                    return NewOcvROI();
                 case ToolType.DataMatrix:
                 case ToolType.DataMatrixAR:
                 case ToolType.DataMatrixMR:
@@ -204,11 +204,21 @@ namespace InspManagerDLL
                 case ToolType.NarrowBrightness:
                     return new IntPMROI();
                 case ToolType.OcrMaxiCode:
-                    return new OcrROI();
+                    return NewOcrROI();
             }
 
             return null;
         }
+
+        // These classes hold WPF types (PatternMatch's fields, the PMRoi, SMRoi, OcvROI and OcrROI
+        // overlays). Each is made in a method of its own, so that where WPF is missing only their
+        // kinds fail, not every call of the switch that names them.
+        private static SVSInspectionElement NewPatternMatch(int mode) { return new SVSPatternMatch(mode); }
+        private static ROI NewPMRoi() { return new PMRoi(); }
+        private static ROI NewSMRoi() { return new SMRoi(); }
+        private static ROI NewOcvROI() { return new OcvROI(); }
+        private static ROI NewOcrROI() { return new OcrROI(); }
+
         public static bool IsLocator(ToolType toolType)
         {
             return ToolUtils.IsLocator(toolType);
