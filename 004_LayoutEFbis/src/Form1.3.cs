@@ -21,8 +21,6 @@ using CustomSteps;
 using ImageComboBox;
 using System.Diagnostics.Eventing.Reader;
 
-using ParamsTable = InspManagerDLL.ParamsTable;
-
 namespace LayoutEFbis
 {
 	public partial class Form1 : System.Windows.Forms.Form 

@@ -16,8 +16,6 @@ using InspManagerDLL;
 using PelraLor;
 using CustomSteps;
 
-using ParamsTable = InspManagerDLL.ParamsTable;
-
 namespace LayoutEFbis
 {
     public partial class Form1 : System.Windows.Forms.Form

@@ -29,8 +29,6 @@ using VisionToolLibrary5.Utils;
 
 #endregion
 
-using ParamsTable = InspManagerDLL.ParamsTable;
-
 namespace LayoutEFbis
 {
     /// <summary>

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows.Forms;
 using VisionToolLibrary5;
+using VisionToolLibrary5.Utils;
 
 namespace LayoutEFbis
 {
