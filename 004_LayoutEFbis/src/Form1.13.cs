@@ -456,7 +456,8 @@ namespace LayoutEFbis
                             DisplayMessage(2, workerWindow_message20);
                         }
                         break;
-                    case WorkRequested.deleteTempFolderFiles:
+                    // The protocol (inspection selection) was set: result 1.
+                    case WorkRequested.SetDigitalIO:
                         if ((int)e.Result == 1)
                         {
                             DisplayMessage(3, workerWindow_message70);
@@ -470,9 +471,9 @@ namespace LayoutEFbis
                         }
                         break;
 
-                    // The progress bar is set to full even when formatting failed. Disconnecting
-                    // happens only on success (result 1).
-                    case WorkRequested.compactFlashFormat:
+                    // The clock mode was set. The progress bar is set to full even when that
+                    // failed. Disconnecting happens only on success (result 1).
+                    case WorkRequested.SetClockMode:
                         sensorSettingsWindow.UpdateProgress(100, SensorSettingsWindow.ProgressType.Flasher);
                         if ((int)e.Result == 1)
                         {
@@ -490,10 +491,10 @@ namespace LayoutEFbis
                         sensorSettingsWindow.Close();
                         break;
 
-                // Result codes for the reboot task: 0 and 1 both disconnect and close the window,
-                // with a success or failure first part in the message. Codes 2 and 3 leave the
-                // connection and the window open.
-                case WorkRequested.rebootReboot:
+                // Result codes for protocol and clock set together: 0 and 1 (clock set) both
+                // disconnect and close the window, with a success or failure first part in the
+                // message. Codes 2 and 3 (clock not set) leave the connection and the window open.
+                case WorkRequested.SetAllDigitalIO:
                         
                         sensorSettingsWindow.UpdateProgress(100, SensorSettingsWindow.ProgressType.Flasher);
 
@@ -614,8 +615,9 @@ namespace LayoutEFbis
                         DisconnectFromSVS(true);
                         break;
 
-                // CRL loads treat 0 as success. Both outcomes show message type 3.
-                case WorkRequested.loadInternalCRLFile:
+                // Serial and trigger-string settings treat 0 as success. Both outcomes show
+                // message type 3.
+                case WorkRequested.SetSerialParam:
                         sensorSettingsWindow.Close();
                         if ((int)e.Result == 0)
                         {
@@ -628,7 +630,7 @@ namespace LayoutEFbis
                             DisplayMessage(3, workerWindowMessage, false);
                         }
                         break;
-                case WorkRequested.loadTraceCRLFile:
+                case WorkRequested.SetTriggerOnly:
                         sensorSettingsWindow.Close();
                         if ((int)e.Result == 0)
                         {

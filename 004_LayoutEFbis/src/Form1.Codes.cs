@@ -180,6 +180,25 @@ namespace LayoutEFbis
             }
         }
 
+        private enum DISCOVERYUSEREVENT_ENUM
+        {
+            CONNECT = (int)PelraLor.DiscoveryPane.EventAction.CONNECT,
+            START_BROADCAST = (int)PelraLor.DiscoveryPane.EventAction.START_BROADCAST,
+            CONFIGURE_IP = (int)PelraLor.DiscoveryPane.EventAction.CONFIGURE_IP
+        }
+
+        private enum OUTPUTSPANEL_ENUM
+        {
+            SAVING_OPTIONS = (int)PelraLor.OutputsPane2.EventAction.SAVING_OPTIONS,
+            IN4_MODE = (int)PelraLor.OutputsPane2.EventAction.IN4_MODE,
+            PASS_FAIL = (int)PelraLor.OutputsPane2.EventAction.PASS_FAIL
+        }
+
+        private enum SVSPROPERTIESPANEL_ENUM
+        {
+            OUTPUT4_MODE = (int)PelraLor.OutputsPane2.EventAction.OUTPUT4_MODE
+        }
+
         private enum TaskType
         {
             TASK_LOAD_CLOSE_SETTINGS = 2

@@ -174,12 +174,11 @@ namespace LayoutEFbis
         }
 
         /// <summary>
-        /// Loads the images in the run images folder into the film strip.
+        /// The run panel's load button: images from the PC into the film strip.
         /// </summary>
         private void FSLoad()
         {
-            if (Directory.Exists(_savingRunImagesDir))
-                LoadImages(Directory.GetFiles(_savingRunImagesDir, "*.bmp"));
+            LoadImagesIntoFilmStrip();
         }
 
         #endregion
