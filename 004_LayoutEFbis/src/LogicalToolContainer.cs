@@ -85,9 +85,14 @@ namespace LayoutEFbis
 			}
 		}
 
+		/// <summary>
+		/// No logical tool picked: the next click on the diagram places nothing.
+		/// </summary>
 		public void ResetLogicalToolComboBoxIndex()
 		{
 			logicalToolComboBox.SelectedIndex = -1;
+			if(diagram != null)
+				ArmDiagram(null);
 		}
 
 		public void AddTool(LogicalTool tool)
@@ -139,7 +144,7 @@ namespace LayoutEFbis
 			}
 		}
 
-		void logicalToolComboBox_SelectedIndexChanged(object sender, EventArgs e)
+		void logicalToolComboBox_SelectionChangeCommitted(object sender, EventArgs e)
 		{
 			string name = SelectedToolName;
 			if(name != null)
@@ -219,10 +224,16 @@ namespace LayoutEFbis
 				canvas.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(canvas_MouseLeftButtonDown);
 			}
 
+			/// <summary>
+			/// Null disarms.
+			/// </summary>
 			public void Arm(string toolName)
 			{
 				armedToolName = toolName;
-				SetCursorTypeOnCanvas((ToolType)Enum.Parse(typeof(ToolType), toolName));
+				if(toolName == null)
+					SetCursorTypeOnCanvas(null);
+				else
+					SetCursorTypeOnCanvas((ToolType)Enum.Parse(typeof(ToolType), toolName));
 			}
 
 			private void canvas_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
@@ -230,8 +241,7 @@ namespace LayoutEFbis
 				if(armedToolName == null)
 					return;
 				string toolName = armedToolName;
-				armedToolName = null;
-				SetCursorTypeOnCanvas(null);
+				Arm(null);
 				System.Windows.Point position = e.GetPosition(canvas);
 				if(ToolPlaced != null)
 					ToolPlaced(toolName, (int)position.X, (int)position.Y);
@@ -268,7 +278,7 @@ namespace LayoutEFbis
 			this.logicalToolComboBox.Name = "logicalToolComboBox";
 			this.logicalToolComboBox.Size = new Size(130, 21);
 			this.logicalToolComboBox.TabIndex = 0;
-			this.logicalToolComboBox.SelectedIndexChanged += new EventHandler(this.logicalToolComboBox_SelectedIndexChanged);
+			this.logicalToolComboBox.SelectionChangeCommitted += new EventHandler(this.logicalToolComboBox_SelectionChangeCommitted);
 
 			this.label2.Font = new Font("Tahoma", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
 			this.label2.ForeColor = Color.DarkBlue;

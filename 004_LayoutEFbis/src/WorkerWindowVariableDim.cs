@@ -138,8 +138,9 @@ namespace LayoutEFbis
 			set
 			{
 				autoHide = value;
-				if(!autoHide)
-					hideTimer.Stop();
+				hideTimer.Stop();
+				if(autoHide && this.Visible)
+					hideTimer.Start();
 			}
 		}
 
