@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
+using InspManagerDLL;
 using LayoutEFbis;
 using VisionToolLibrary5;
 using Xunit;
@@ -250,5 +251,29 @@ public class LayoutWindowsTests
         Assert.Equal(OptionsWindow.APPLY, events[0]._action);
         Assert.Equal("de-DE", ((CultureInfo)events[0]._value).Name);
         Assert.Equal(DialogResult.OK, options.DialogResult);
+    }
+
+    [Fact]
+    public void DiagnosticViewCountsThePassesAndFailsOfTheInputChosen()
+    {
+        SVSInspection inspection = new SVSInspection();
+        DiagnosticView view = new DiagnosticView(English);
+        view.Model = inspection;
+        LogicalTool tool = (LogicalTool)SVSToolFactory.CreateSVSTool(WPFResourceLibrary.Shared.ToolType.AND);
+        tool.ToolName = "AND1";
+        inspection.AddTool((SVSInspectionElement)tool);
+        ComboBox inputs = (ComboBox)view.Controls.Find("inputComboBox", true)[0];
+        Assert.Same(tool, inputs.Items[1]);
+
+        inputs.SelectedIndex = 1;
+        tool.Result = true;
+        inspection.ActivateInspectionEvent(new InspectionEventArgs(InspectionChanged.ResultsMsg));
+        tool.Result = false;
+        inspection.ActivateInspectionEvent(new InspectionEventArgs(InspectionChanged.ProdMsg));
+        inspection.ActivateInspectionEvent(new InspectionEventArgs(InspectionChanged.InspName));
+        Assert.Equal("Pass: 1   Fail: 1", view.Controls.Find("countersLabel", true)[0].Text);
+
+        view.ResetGraphPoints();
+        Assert.Equal("Pass: 0   Fail: 0", view.Controls.Find("countersLabel", true)[0].Text);
     }
 }

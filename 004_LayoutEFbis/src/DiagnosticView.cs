@@ -151,9 +151,9 @@ namespace LayoutEFbis
 				this.BeginInvoke(new SVSInspection.InspectionEventHandler(model_InspectionEvent), new object[] { sender, se });
 				return;
 			}
-			if(se._eventType == (int)InspectionChanged.ResultsMsg || se._eventType == (int)InspectionChanged.ProdMsg)
+			if(se._eventType == InspectionChanged.ResultsMsg || se._eventType == InspectionChanged.ProdMsg)
 				AddPoint();
-			else if(se._eventType == (int)InspectionChanged.ToolsPoolList)
+			else if(se._eventType == InspectionChanged.ToolsPoolList)
 				FillInputs();
 		}
 
