@@ -312,10 +312,10 @@ namespace LayoutEFbis
             ControlPanel cp = (ControlPanel)splitter221.ControlPanel;
             switch (button)
             {
-                case (int)ControlPanel.BUTTON_STD:
+                case (int)Splitter221.BUTTON_STD:
                     splitter221.ControlPanel = cp.GetStandardView();
                     break;
-                case (int)ControlPanel.BUTTON_EXP:
+                case (int)Splitter221.BUTTON_EXP:
                     if (cp.HasMultipleView())
                         splitter221.ControlPanel = cp.GetExpertView();
                     else

@@ -8,7 +8,6 @@ using System.Threading;
 using DotNetSkin;
 using DotNetSkin.SkinControls;
 using PelraLor;
-using SVSFilmStrip;
 using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
 using CustomSteps;

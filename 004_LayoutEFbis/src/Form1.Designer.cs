@@ -241,6 +241,7 @@ namespace LayoutEFbis
             this.factoryResetToolStripMenuItem.Click += this.factoryResetToolStripMenuItem_Click;
             this.optionsToolStripMenuItem.Name = "optionsToolStripMenuItem";
             this.optionsToolStripMenuItem.Text = "Options";
+            this.optionsToolStripMenuItem.Click += this.optionsToolStripMenuItem_Click;
             //
             // helpToolStripMenuItem
             //
@@ -256,10 +257,13 @@ namespace LayoutEFbis
             this.opmToolStripMenuItem.Text = "Manuals";
             this.dataVS2OPMToolStripMenuItem.Name = "dataVS2OPMToolStripMenuItem";
             this.dataVS2OPMToolStripMenuItem.Text = "Sensor manual";
+            this.dataVS2OPMToolStripMenuItem.Click += this.dataVS2OPMToolStripMenuItem_Click;
             this.talroNorToolStripMenuItem.Name = "talroNorToolStripMenuItem";
             this.talroNorToolStripMenuItem.Text = "Unit manual";
+            this.talroNorToolStripMenuItem.Click += this.talroNorToolStripMenuItem_Click;
             this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
             this.aboutToolStripMenuItem.Text = "About";
+            this.aboutToolStripMenuItem.Click += this.aboutToolStripMenuItem_Click;
             //
             // toolStrip1
             //
@@ -448,9 +452,11 @@ namespace LayoutEFbis
             this.toolContainer1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.toolContainer1.Name = "toolContainer1";
             this.toolContainer1.UserEvent += this.toolContainer2_UserEvent;
+            this.toolContainer1.MouseLeave += this.toolContainer1_MouseLeave;
             this.logicalToolContainer.Dock = System.Windows.Forms.DockStyle.Fill;
             this.logicalToolContainer.Name = "logicalToolContainer";
             this.logicalToolContainer.Visible = false;
+            this.logicalToolContainer.UserEvent += this.toolContainer2_UserEvent;
             //
             // splitter221: hosts the control panels below and the job explorer
             //

@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using VisionToolLibrary5;
@@ -51,6 +53,109 @@ namespace LayoutEFbis
                 SetButtonSelected(oButton, logicalToolContainer);
             else
                 SetButtonSelected(ipButton, toolContainer1);
+        }
+
+        private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (infoWindow == null || infoWindow.IsDisposed)
+                infoWindow = new InfoWindow(culture, this);
+            infoWindow.Show();
+        }
+
+        private void dataVS2OPMToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (manualWindow == null || manualWindow.IsDisposed)
+                manualWindow = new PDFWindow();
+            manualWindow.PDFFile = dataVS2manualPath;
+            manualWindow.WindowTitle = dataVSOPMText;
+            manualWindow.Show();
+        }
+
+        private void talroNorToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (talronor_manualWindow == null || talronor_manualWindow.IsDisposed)
+                talronor_manualWindow = new PDFWindow();
+            talronor_manualWindow.PDFFile = vSMmanualPath;
+            talronor_manualWindow.WindowTitle = talronorOPMText;
+            talronor_manualWindow.Show();
+        }
+
+        #endregion
+
+        #region Options
+
+        /// <summary>
+        /// The options window shows the values config.ini keeps; they are taken back on Apply.
+        /// </summary>
+        private void optionsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            optionsWindow = new OptionsWindow(culture, this);
+            optionsWindow.DebugView = _debugView;
+            optionsWindow.SaveFilmStrip = _saveFilmStrip;
+            optionsWindow.DisableWarnings = _disableWarnings;
+            optionsWindow.BufferSize = _bufferSize;
+            optionsWindow.MenuMode = _menuMode;
+            optionsWindow.RunImagesDir = _savingRunImagesDir;
+            optionsWindow.RunImagesCount = _nRunImagesSaving;
+            optionsWindow.UserEvent += optionsWindow_UserEvent;
+            optionsWindow.ShowDialog();
+        }
+
+        private void optionsWindow_UserEvent(object sender, UserEventArgs se)
+        {
+            _debugView = optionsWindow.DebugView;
+            _saveFilmStrip = optionsWindow.SaveFilmStrip;
+            _disableWarnings = optionsWindow.DisableWarnings;
+            _bufferSize = optionsWindow.BufferSize;
+            SVSConnectionHandler.Buffer = _bufferSize;
+            filmStripContainer1.FilmStrip.BufferSize = _bufferSize;
+            if (Directory.Exists(optionsWindow.RunImagesDir))
+                _savingRunImagesDir = optionsWindow.RunImagesDir;
+            _nRunImagesSaving = optionsWindow.RunImagesCount;
+            _menuMode = optionsWindow.MenuMode;
+            AdjustMenu();
+            culture = (CultureInfo)se._value;
+            UpdateCulture();
+        }
+
+        #endregion
+
+        #region Model and statistics windows
+
+        /// <summary>
+        /// The model chosen for a new inspection starts it; cancelling puts the task box back.
+        /// </summary>
+        private void modelSelection_UserEvent(object sender, UserEventArgs se)
+        {
+            if (se._action == ModelWindowPRO.MODEL_SELECTED)
+            {
+                SelectModelType((int)se._value);
+                modelSelected = true;
+                StartNewTask(0);
+            }
+            else
+            {
+                _newTaskPending = -1;
+                stepsPanel1.TaskBoxIndex = _currentTask;
+                menuStrip1.Enabled = true;
+                toolStrip1.Enabled = true;
+                stepsPanel1.SetStepEnabled(Steps.Open, true);
+            }
+        }
+
+        /// <summary>
+        /// A tool chosen in the statistics view gets the focus on the image, as in the job
+        /// explorer.
+        /// </summary>
+        private void diagnosticView_UserEvent(object sender, UserEventArgs se)
+        {
+            Tool tool = se._value as Tool;
+            if (se._action != DiagnosticView.INPUT_SELECTED || tool == null)
+                return;
+            if (_curToolFocused is Tool)
+                ((Tool)_curToolFocused).HasFocus = false;
+            _curToolFocused = tool;
+            tool.HasFocus = true;
         }
 
         #endregion

@@ -17,13 +17,6 @@ namespace VisionToolLibrary5
         public const int SHOW_TOOL_SETTINGS = ViewType.DETAIL_VIEW;
 
         /// <summary>
-        /// The view buttons of the panel host (Splitter221.ButtonSelected): standard view 0, expert
-        /// view 1, as _viewType numbers them.
-        /// </summary>
-        public const int BUTTON_STD = 0;
-        public const int BUTTON_EXP = 1;
-
-        /// <summary>
         /// What ParamView.UpdateValue refreshes. Tool calls it with the plain numbers 1, 2, 3 and 6.
         /// </summary>
         public enum UpdateType
