@@ -13,6 +13,17 @@ namespace LayoutEFbis
     public static class BitmapUtilities
     {
         /// <summary>
+        /// Frame sizes, numbered as SVSConnectionHandler.SetFrame and ParamsTable.GetResolutionString
+        /// take them.
+        /// </summary>
+        public enum Resolution
+        {
+            RES_640_480 = 0,
+            RES_320_240 = 1,
+            RES_160_120 = 2,
+        }
+
+        /// <summary>
         /// Frame exchanged with the camera side. FramePixel holds rows top-down, each row exactly
         /// FrameWidth*FrameBPP bytes, with no padding.
         /// </summary>

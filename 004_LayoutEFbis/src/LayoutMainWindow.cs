@@ -1,18 +1,3 @@
-using System.Windows.Forms;
-
-using VisionToolLibrary5;
-using VisionToolLibrary5.Results;
-using CCDWrapper;
-using InspManagerDLL;
-using PelraLor;
-using DotNetSkin.SkinControls;
-using LogUtilities;
-using ColorProgressBar;
-using LayoutEFbis.Utils;
-using LayoutEFbis.Clone;
-
-
-
 namespace LayoutEFbis
 {
     /// <summary>
