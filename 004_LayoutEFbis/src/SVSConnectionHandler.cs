@@ -20,6 +20,18 @@ namespace LayoutEFbis
     /// </summary>
     public class SVSConnectionHandler
     {
+        // Default size of the image ring buffer (Buffer)
+        public const int DEFAULT_BUFFERSIZE = 19;
+
+        /// <summary>
+        /// Bootloaders as GetBootLoaderType numbers them; the one that offers the turbo clock
+        /// mode is "1.2DUALFREQ".
+        /// </summary>
+        public enum BOOTLOADER_TYPES
+        {
+            RESCUE_BOOTLOADER = 1,
+        }
+
         // Campi privati della classe SVSConnectionHandler
         private static int _bufferDim = 19;
         private Thread _aliveThread;
@@ -44,6 +56,7 @@ namespace LayoutEFbis
         private int _defaultExpTime = 5000;
         private int _defaultGain = 16;
         private string _defaultIntIllStatus = "OFF";
+        private string _defaultExtIllStatus = "OFF";
         private string _defaultPointerStatus = "OFF";
         /// <summary>
         /// Resolved once, against the working directory at construction time.
@@ -171,12 +184,9 @@ namespace LayoutEFbis
                         // No header is read: the sensor sends the pixels straight after the
                         // command.
                         int count = (int)_imageFrame.SizeImg, bytesToRead = count;
-                        // Read may return fewer bytes than asked for, so the loop keeps going
-                        // until the whole frame is in.
-                        while (pos != count)
-                        {
-                            pos += this._socketStream.Read(_imageFrame.FramePixel, pos, bytesToRead - pos);
-                        }
+                        // Read may return fewer bytes than asked for, so ReadPayload keeps going
+                        // until the whole frame is in (or throws at end of stream).
+                        this.ReadPayload(count).CopyTo(_imageFrame.FramePixel, pos);
 
                         // Smaltisco eventuali dati residui (qualcosa non quadra, per cui li butto via)
                         while (this._socketStream.DataAvailable)
@@ -273,10 +283,7 @@ namespace LayoutEFbis
                             // The image follows the result block in the same answer. It is sized
                             // by the frame passed in, not by anything sent in the answer.
                             int count2 = (int)_imageFrame.SizeImg, bytesToRead2 = count2;
-                            while (pos2 != count2)
-                            {
-                                pos2 += this._socketStream.Read(_imageFrame.FramePixel, pos2, bytesToRead2 - pos2);
-                            }
+                            this.ReadPayload(count2).CopyTo(_imageFrame.FramePixel, pos2);
 
                             // Smaltisco eventuali dati residui (qualcosa non quadra, per cui li butto via)
                             while (this._socketStream.DataAvailable)
@@ -2400,7 +2407,7 @@ namespace LayoutEFbis
 
                                 // The confirmation is expected as "<status>&NEWFWSAVED&<size>",
                                 // and the third token is compared with the size sent.
-                                if (_tokens3.Length > 1 && _tokens3[1].ToUpper().Equals("NEWFWSAVED"))
+                                if (_tokens3.Length > 2 && _tokens3[1].ToUpper().Equals("NEWFWSAVED"))
                                 {
                                     if (Convert.ToInt32(_tokens3[2]) == fwSize)
                                     {
@@ -2844,7 +2851,7 @@ namespace LayoutEFbis
                     string[] tokens = answer.Split(new char[] { '&', '\n' });
                     if (tokens[0].Equals("OK"))
                     {
-                        this._defaultIntIllStatus = status;
+                        this._defaultExtIllStatus = status;
                         result = true;
                     }
                 }
@@ -4410,7 +4417,6 @@ namespace LayoutEFbis
                         result = false;
                     }
 
-                    result = true;
                     if (bw != null)
                     {
                         bw.ReportProgress(80);
@@ -5289,9 +5295,9 @@ namespace LayoutEFbis
 
             try
             {
-                // Keeps reading while the answer is empty. Nothing ends this loop except an answer
-                // or an exception, so the watchdog is what bounds the wait.
-                while (result.Equals(""))
+                // Keeps reading while the answer is empty, until an answer, an exception (the
+                // watchdog closes the stream) or the end of the stream.
+                while (result.Equals("") && currByte >= 0)
                 {
                     if (this._connectedToSVS)
                     {
@@ -5309,6 +5315,12 @@ namespace LayoutEFbis
             {
                 LogUtilities.PrintLogMessage(ex);
                 LogUtilities.PrintLogMessage("ReadServerAnswer - Last byte read: " + currByte);
+            }
+
+            // End of stream: the sensor closed the link, and the caller drops it too.
+            if (currByte < 0)
+            {
+                throw new IOException("Connection closed by the sensor");
             }
 
             return result;
@@ -5795,10 +5807,7 @@ namespace LayoutEFbis
                             // Recupero dell'immagine
                             int pos = 0;
                             int count = (int)this._frame.SizeImg, bytesToRead = count;
-                            while (pos != count)
-                            {
-                                pos += this._socketStream.Read(this._frame.FramePixel, pos, bytesToRead - pos);
-                            }
+                            this.ReadPayload(count).CopyTo(this._frame.FramePixel, pos);
 
                             // Scrivo l'immagine su file
                             this._liveImageCounter++;
@@ -5841,7 +5850,7 @@ namespace LayoutEFbis
 
                         if (_retVal == 0 && this._liveThreadEnabled)
                         {
-                            this.ActivateSVSEvent(new SVSEventArgs((int)SVSEventArgs.Label.IMMAGINI, new object[] { imageFileName }));
+                            this.ActivateSVSEvent(new SVSEventArgs((int)SVSEventArgs.Label.IMMAGINI, new object[] { imageFileName, this._frame }));
                         }
                         else
                         {
@@ -5921,10 +5930,7 @@ namespace LayoutEFbis
                                 // Recupero dell'immagine
                                 int pos = 0;
                                 int count = (int)this._frame.SizeImg, bytesToRead = count;
-                                while (pos != count)
-                                {
-                                    pos += this._socketStream.Read(this._frame.FramePixel, pos, bytesToRead - pos);
-                                }
+                                this.ReadPayload(count).CopyTo(this._frame.FramePixel, pos);
 
                                 // Scrivo l'immagine su file
                                 this._liveImageCounter++;

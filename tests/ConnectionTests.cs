@@ -1,0 +1,191 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using LayoutEFbis;
+using Xunit;
+
+/// <summary>
+/// The sensor link and the simulator link against their stand-ins on 127.0.0.1, each stand-in
+/// started and stopped here, called as the main window calls them.
+/// </summary>
+public class ConnectionTests
+{
+    // As the main window's workers are made: they report progress and can be cancelled.
+    private static BackgroundWorker Worker()
+    {
+        return new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+    }
+
+    private static int Port(TcpListener listener)
+    {
+        return ((IPEndPoint)listener.LocalEndpoint).Port;
+    }
+
+    // An inspection byte stream as the link sees it: its size (less the 8 leading bytes) at 8,
+    // its version (3.0) at 12.
+    private static byte[] Inspection()
+    {
+        byte[] stream = new byte[40];
+        stream[11] = 32;
+        stream[12] = 3;
+        for (int i = 14; i < stream.Length; i++)
+        {
+            stream[i] = (byte)(i * 7);
+        }
+
+        return stream;
+    }
+
+    [Fact]
+    public void SensorConnectLiveSlotsAndSettings()
+    {
+        TcpListener sensor = Stubs.SensorStandIn.Start("127.0.0.1", 0);
+        string images = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(images);
+        SVSConnectionHandler link = new SVSConnectionHandler { ImagesDir = images };
+        try
+        {
+            // The handshake of the main window's connection worker.
+            Assert.True(link.ConnectToSVS("127.0.0.1", Port(sensor), Worker()));
+            Assert.Equal("ST2.4.0.1", link.GetFwVersion());
+            Assert.Equal(3, link.GetHardwareRevision());
+            Assert.Equal(255, link.GetModelType());
+            string name;
+            Assert.True(link.GetSensorName(out name));
+            Assert.Equal("StandIn", name);
+            Assert.True(link.SetLiveStatus());
+
+            // Live: the first frame of each size, written as a BMP and handed on with its frame.
+            foreach (int resolution in new[] { (int)BitmapUtilities.Resolution.RES_640_480, (int)BitmapUtilities.Resolution.RES_160_120 })
+            {
+                link.SetFrame(resolution);
+                Assert.True(link.SetResolution(new[] { "VGA", "QVGA", "QQVGA" }[resolution]));
+                SVSEventArgs frameEvent = null;
+                ManualResetEvent arrived = new ManualResetEvent(false);
+                SVSConnectionHandler.SVSEventHandler handler = (sender, e) =>
+                {
+                    link.StopLive();
+                    frameEvent = e;
+                    arrived.Set();
+                };
+                link.SVSEvent += handler;
+                link.StartLive();
+                Assert.True(arrived.WaitOne(10000));
+                link.SVSEvent -= handler;
+
+                Assert.Equal((int)SVSEventArgs.Label.IMMAGINI, frameEvent.type);
+                BitmapUtilities.SVSFrame frame = (BitmapUtilities.SVSFrame)frameEvent.valueArray[1];
+                BitmapUtilities.SVSFrame file = BitmapUtilities.FileBmpToFrame((string)frameEvent.valueArray[0]);
+                Assert.Equal(640u >> resolution, frame.FrameWidth);
+                Assert.Equal(480u >> resolution, frame.FrameHeight);
+                Assert.Equal(frame.FrameWidth * frame.FrameHeight, (uint)frame.FramePixel.Length);
+                Assert.Equal(new[] { frame.FrameWidth, frame.FrameHeight }, new[] { file.FrameWidth, file.FrameHeight });
+                Assert.Equal(frame.FramePixel, file.FramePixel);
+            }
+
+            // An inspection with its reference image saved to a slot: listed as used ('1'),
+            // loaded back byte for byte.
+            byte[] inspection = Inspection();
+            byte[] reference = Enumerable.Range(0, 19200).Select(i => (byte)i).ToArray();
+            Assert.True(link.SaveInspection(5, inspection, Worker(), reference));
+            object[] slots = link.GetInspStatus();
+            Assert.Equal(49, slots[5]);
+            Assert.Equal(48, slots[4]);
+            byte[] loaded;
+            Assert.True(link.LoadInspection(out loaded, 5, Worker()));
+            Assert.Equal(inspection.Concat(reference).ToArray(), loaded);
+
+            // A setting set is read back.
+            Assert.True(link.SetExposureTime(1234));
+            Assert.Equal(1234, link.GetExposureTime());
+        }
+        finally
+        {
+            link.DisconnectFromSVS();
+            sensor.Stop();
+            Directory.Delete(images, true);
+        }
+    }
+
+    // A sensor that went away (its program ended): the next command ends at once in the
+    // lost-link event, with the link closed.
+    [Fact]
+    public void CommandToAStoppedSensorEndsInTheErrorEvent()
+    {
+        string exe = typeof(Stubs.SensorStandIn).Assembly.Location;
+        ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" 127.0.0.1 0")
+        {
+            UseShellExecute = false,
+            RedirectStandardOutput = true,
+        };
+        Process sensor = Process.Start(start);
+        SVSConnectionHandler link = new SVSConnectionHandler();
+        try
+        {
+            int port = int.Parse(sensor.StandardOutput.ReadLine());
+            Assert.True(link.ConnectToSVS("127.0.0.1", port, Worker()));
+            Assert.Equal("ST2.4.0.1", link.GetFwVersion());
+            int lost = -1;
+            link.SVSEvent += (sender, e) => lost = e.type;
+
+            sensor.Kill();
+            sensor.WaitForExit();
+            string name;
+            System.Threading.Tasks.Task<bool> command = System.Threading.Tasks.Task.Run(() => link.GetSensorName(out name));
+
+            Assert.True(command.Wait(5000));
+            Assert.False(command.Result);
+            Assert.Equal((int)SVSEventArgs.Label.MV_HLTESP_ERR, lost);
+            Assert.False(link.IsConnected);
+        }
+        finally
+        {
+            if (!sensor.HasExited)
+            {
+                sensor.Kill();
+            }
+
+            link.DisconnectFromSVS();
+        }
+    }
+
+    // The simulator link on its fixed 127.0.0.1:2045: connect, version, an inspection sent and
+    // executed on a frame gives its result, and the disconnect is told with CLOSECONNECTION.
+    [Fact]
+    public void SimulatorExecutesTheInspectionSent()
+    {
+        TcpListener simulator = Stubs.SimulatorStandIn.Start("127.0.0.1", 2045);
+        SVSSimConnectionHandler2 link = new SVSSimConnectionHandler2();
+        try
+        {
+            Assert.True(link.Connect());
+            string version;
+            Assert.True(link.GetSimulatorVersion(out version));
+            Assert.Equal("ST2.4.0.1", version.Split('\0')[0]);
+
+            Assert.True(link.SetInspection(Inspection()));
+            Assert.True(link.Execute(new byte[640 * 480]));
+            byte[] result;
+            Assert.True(link.GetResult(out result));
+            // A 3.0 result with no tools: length 13 (counting itself), execution result 0.
+            Assert.Equal(new byte[] { 0, 0, 0, 13 }, result.Take(4).ToArray());
+            Assert.Equal(new byte[9], result.Skip(4).Take(9).ToArray());
+
+            int closed = -1;
+            link.SVSEvent += (sender, e) => closed = e.type;
+            Assert.True(link.Disconnect());
+            Assert.Equal((int)SVSEventArgs.COMMANDS.CLOSECONNECTION, closed);
+            Assert.False(link.IsConnected);
+        }
+        finally
+        {
+            link.Disconnect();
+            simulator.Stop();
+        }
+    }
+}
