@@ -188,4 +188,95 @@ public class ConnectionTests
             simulator.Stop();
         }
     }
+
+    // Runs a program to its end (at most 30 s) and gives its exit code, or -1 if it cannot run.
+    private static int Run(string program, string arguments, out string output)
+    {
+        output = "";
+        try
+        {
+            ProcessStartInfo start = new ProcessStartInfo(program, arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            using (Process process = Process.Start(start))
+            {
+                output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit(30000);
+                return process.HasExited ? process.ExitCode : -1;
+            }
+        }
+        catch (Exception)
+        {
+            return -1;
+        }
+    }
+
+    // Discovery broadcasts on every interface, so it runs only inside two network namespaces made
+    // here and joined by a veth pair: the program's side in one, a sensor (a small UDP responder)
+    // in the other. Every command that sends is started with "ip netns exec", which runs nothing
+    // when its namespace is missing. Where namespaces cannot be made (no root, no ip, no C# shell)
+    // the test is skipped.
+    [SkippableFact]
+    public void DiscoveryFindsTheSensorAndChangesItsAddress()
+    {
+        string output, id = Process.GetCurrentProcess().Id.ToString();
+        string program = "lefc" + id, sensor = "lefs" + id;
+        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Skip.If(Run("csharp", "--version", out output) != 0, "no C# shell");
+        Skip.If(Run("ip", "netns add " + program, out output) != 0, "no network namespaces here");
+        Process responder = null;
+        try
+        {
+            Assert.Equal(0, Run("ip", "netns add " + sensor, out output));
+            Assert.Equal(0, Run("ip", "netns exec " + program + " ip link add vp type veth peer name vs netns " + sensor, out output));
+            Assert.Equal(0, Run("ip", "netns exec " + program + " ip addr add 192.168.77.1/24 dev vp", out output));
+            Assert.Equal(0, Run("ip", "netns exec " + sensor + " ip addr add 192.168.77.2/24 dev vs", out output));
+            Assert.Equal(0, Run("ip", "netns exec " + program + " ip link set vp up", out output));
+            Assert.Equal(0, Run("ip", "netns exec " + sensor + " ip link set vs up", out output));
+
+            // The sensor answers on the program's discovery port (5090), from its own (5091).
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "sensor.py"),
+                "import socket\n" +
+                "s = socket.socket(socket.AF_INET, socket.SOCK_DGRAM)\n" +
+                "s.bind(('', 5091))\n" +
+                "s.settimeout(30)\n" +
+                "while True:\n" +
+                "    d, (ip, port) = s.recvfrom(1024)\n" +
+                "    r = b'SVSDISCOVERREPLY&0&192.168.77.2&Cell1' if d == b'SVSDISCOVER\\0' else b'SETIPADDROK&' + d[10:].rstrip(b'\\0')\n" +
+                "    s.sendto(r, (ip, 5090))\n");
+            responder = Process.Start(new ProcessStartInfo("ip", "netns exec " + sensor + " python3 " + Path.Combine(folder, "sensor.py")) { UseShellExecute = false });
+            Thread.Sleep(500);
+
+            // The program's side: a search, then the change of the found sensor's address and
+            // name, as the main window's discovery worker runs them.
+            string bin = Path.GetDirectoryName(new Uri(typeof(SVSDiscoveryManager).Assembly.CodeBase).LocalPath);
+            File.WriteAllText(Path.Combine(folder, "program.cs"),
+                "var bw = new System.ComponentModel.BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };\n" +
+                "var manager = new LayoutEFbis.SVSDiscoveryManager();\n" +
+                "System.Console.WriteLine(\"FOUND \" + manager.SendSyncBroadcastRequest(LayoutEFbis.SVSDiscoveryManager.DISCOVERY_COMMANDS.FINDSVS, \"\", bw) + \" \" + manager.Results[0]);\n" +
+                "System.Console.WriteLine(\"CHANGED \" + manager.SendSyncBroadcastRequest(LayoutEFbis.SVSDiscoveryManager.DISCOVERY_COMMANDS.CHANGEIPCONFIG, \"SVSDISCOVERREPLY&192.168.77.9&255.255.255.0&SENSORNAME&Cell2\", bw) + \" \" + manager.Results[0]);\n");
+            Run("ip", "netns exec " + program + " env MONO_PATH=" + bin + " csharp -r:" + Path.Combine(bin, "LayoutEFbis.dll") + " " + Path.Combine(folder, "program.cs"), out output);
+
+            Assert.Contains("FOUND True SVSDISCOVERREPLY&0&192.168.77.2&Cell1\n", output);
+            Assert.Contains("CHANGED True SETIPADDROK&SVSDISCOVERREPLY&192.168.77.9&255.255.255.0&SENSORNAME&Cell2\n", output);
+        }
+        finally
+        {
+            if (responder != null && !responder.HasExited)
+            {
+                responder.Kill();
+            }
+
+            Run("ip", "netns del " + program, out output);
+            Run("ip", "netns del " + sensor, out output);
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+    }
 }
