@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Windows.Forms;
 using LayoutEFbis;
 using Xunit;
 
@@ -186,6 +187,29 @@ public class ConnectionTests
         {
             link.Disconnect();
             simulator.Stop();
+        }
+    }
+
+    // The connect dialog: labels from its resources, and the choice handed on as the main window
+    // reads it (action 1 with the address, 2 for off-line).
+    [Fact]
+    public void ConnectWindowHandsOnTheChoice()
+    {
+        using (ConnectWindow window = new ConnectWindow(System.Globalization.CultureInfo.InvariantCulture, null))
+        {
+            window.IPText = "127.0.0.1";
+            window.Show();
+            RadioButton connectTo = window.Controls.OfType<RadioButton>().Single(b => b.Name == "skinRadioButton2");
+            Assert.Equal("Connect to 127.0.0.1", connectTo.Text);
+            VisionToolLibrary5.UserEventArgs chosen = null;
+            window.UserEvent += (sender, e) => chosen = e;
+
+            connectTo.Checked = true;
+            window.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            Assert.Equal(new object[] { (int)UserEvents.SENSOR_TO_CONNECT, 1, "127.0.0.1" }, new[] { chosen._type, chosen._action, chosen._value });
+
+            window.Controls.OfType<Button>().Single(b => b.Text == "Cancel").PerformClick();
+            Assert.Equal(2, chosen._action);
         }
     }
 
