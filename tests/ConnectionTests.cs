@@ -1,18 +1,22 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
+using InspManagerDLL;
 using LayoutEFbis;
+using VisionToolLibrary5;
 using Xunit;
 
 /// <summary>
 /// The sensor link and the simulator link against their stand-ins on 127.0.0.1, each stand-in
-/// started and stopped here, called as the main window calls them.
+/// started and stopped here, called as the main window calls them; the job tree, the connect
+/// dialog and discovery (in network namespaces of its own).
 /// </summary>
 public class ConnectionTests
 {
@@ -25,21 +29,6 @@ public class ConnectionTests
     private static int Port(TcpListener listener)
     {
         return ((IPEndPoint)listener.LocalEndpoint).Port;
-    }
-
-    // An inspection byte stream as the link sees it: its size (less the 8 leading bytes) at 8,
-    // its version (3.0) at 12.
-    private static byte[] Inspection()
-    {
-        byte[] stream = new byte[40];
-        stream[11] = 32;
-        stream[12] = 3;
-        for (int i = 14; i < stream.Length; i++)
-        {
-            stream[i] = (byte)(i * 7);
-        }
-
-        return stream;
     }
 
     [Fact]
@@ -89,14 +78,16 @@ public class ConnectionTests
                 Assert.Equal(frame.FramePixel, file.FramePixel);
             }
 
-            // An inspection with its reference image saved to a slot: listed as used ('1'),
+            // A job with its reference image saved to a slot: listed as used ('1') with its name,
             // loaded back byte for byte.
-            byte[] inspection = Inspection();
+            SVSInspection job = new SVSInspection("4.0") { InspectionName = "Job" };
+            byte[] inspection = job.GetSVSInspectionAsStream("4.0");
             byte[] reference = Enumerable.Range(0, 19200).Select(i => (byte)i).ToArray();
             Assert.True(link.SaveInspection(5, inspection, Worker(), reference));
             object[] slots = link.GetInspStatus();
             Assert.Equal(49, slots[5]);
             Assert.Equal(48, slots[4]);
+            Assert.Equal("Job", link.GetInspName(5));
             byte[] loaded;
             Assert.True(link.LoadInspection(out loaded, 5, Worker()));
             Assert.Equal(inspection.Concat(reference).ToArray(), loaded);
@@ -169,13 +160,18 @@ public class ConnectionTests
             Assert.True(link.GetSimulatorVersion(out version));
             Assert.Equal("ST2.4.0.1", version.Split('\0')[0]);
 
-            Assert.True(link.SetInspection(Inspection()));
+            // As the main window tests a job offline: the job's stream, its reference frame,
+            // then a frame to execute on, and the result read into the job.
+            SVSInspection job = new SVSInspection("4.0");
+            Assert.True(link.SetInspection(job.GetSVSInspectionAsStream("4.0")));
+            Assert.True(link.Teach(new byte[640 * 480]));
             Assert.True(link.Execute(new byte[640 * 480]));
             byte[] result;
             Assert.True(link.GetResult(out result));
-            // A 3.0 result with no tools: length 13 (counting itself), execution result 0.
+            // A 4.0 result with no tools: length 13 (counting itself), execution result 0.
             Assert.Equal(new byte[] { 0, 0, 0, 13 }, result.Take(4).ToArray());
-            Assert.Equal(new byte[9], result.Skip(4).Take(9).ToArray());
+            job.LoadInspectionResultFromStream(result, "4.0");
+            Assert.True(job.CurExecutionResult);
 
             int closed = -1;
             link.SVSEvent += (sender, e) => closed = e.type;
@@ -195,13 +191,13 @@ public class ConnectionTests
     [Fact]
     public void ConnectWindowHandsOnTheChoice()
     {
-        using (ConnectWindow window = new ConnectWindow(System.Globalization.CultureInfo.InvariantCulture, null))
+        using (ConnectWindow window = new ConnectWindow(CultureInfo.InvariantCulture, null))
         {
             window.IPText = "127.0.0.1";
             window.Show();
             RadioButton connectTo = window.Controls.OfType<RadioButton>().Single(b => b.Name == "skinRadioButton2");
             Assert.Equal("Connect to 127.0.0.1", connectTo.Text);
-            VisionToolLibrary5.UserEventArgs chosen = null;
+            UserEventArgs chosen = null;
             window.UserEvent += (sender, e) => chosen = e;
 
             connectTo.Checked = true;
@@ -211,6 +207,32 @@ public class ConnectionTests
             window.Controls.OfType<Button>().Single(b => b.Text == "Cancel").PerformClick();
             Assert.Equal(2, chosen._action);
         }
+    }
+
+    // The job tree shows its inspection's sections and tools, and follows a change of the
+    // inspection (a rename raises the inspection's event, the tree is rebuilt).
+    [Fact]
+    public void JobExplorerShowsAndFollowsItsInspection()
+    {
+        SVSInspection job = new SVSInspection("4.0");
+        job.InspectionName = "Job";
+        LogicalTool or = (LogicalTool)SVSToolFactory.CreateSVSTool("OR");
+        or.ToolName = "Or1";
+        job.AddTool((SVSInspectionElement)or);
+        SVSJobExplorer explorer = new SVSJobExplorer { Culture = CultureInfo.InvariantCulture };
+        TreeView tree = explorer.Controls.OfType<TreeView>().Single();
+        Assert.Equal("No Inspection loaded", tree.Nodes[0].Text);
+
+        explorer.Model = job;
+        TreeNode root = tree.Nodes[0];
+        Assert.Equal("Job", root.Text);
+        string[] sections = root.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+        Assert.Equal(new[] { "Version: 4.0", "Camera Settings", "Trigger", "Illuminators", "Outputs", "Tools", "Logical Tools" },
+            sections.Where(t => !t.StartsWith("Model Type")).ToArray());
+        Assert.Equal("Or1", root.Nodes[7].Nodes[0].Text);
+
+        job.InspectionName = "Renamed";
+        Assert.Equal("Renamed", tree.Nodes[0].Text);
     }
 
     // Runs a program to its end (at most 30 s) and gives its exit code, or -1 if it cannot run.
