@@ -21,8 +21,20 @@ namespace PelraLor
         /// <summary>
         /// SOLO TEACHIN
         /// </summary>
-        ONLYTEACHIN
+        ONLYTEACHIN,
 
+        // The main window's names for the same four protocols (sensor strings BASIC, ADVANCED,
+        // ADVANCEDTEACH, TEACH).
+        BASIC = OLD,
+        BASIC_ISP = OLD,
+        ADVANCED = NEW,
+        ADV = NEW,
+        ADVANCED_ISP = NEW,
+        ADVANCED_TEACH = NEWANDTEACHIN,
+        ADVTEACH = NEWANDTEACHIN,
+        ADVANCED_ISP_TEACH_ENABLED = NEWANDTEACHIN,
+        TEACH = ONLYTEACHIN,
+        TEACH_BY_SIGNAL = ONLYTEACHIN
     }
     /// <summary>
     /// A value type, so copies passed around do not share changes; a default instance has every

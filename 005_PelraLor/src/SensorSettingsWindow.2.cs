@@ -6,7 +6,6 @@ namespace PelraLor
 	using System.Management;
 	using System.Reflection;
 	using System.Resources;
-	using DSTabContainer;
 	using DotNetSkin.SkinControls;
 	using VisionToolLibrary5;
 
@@ -1110,12 +1109,12 @@ namespace PelraLor
                 (this.sIp0.Value == 255 && this.sIp1.Value == 255 && this.sIp2.Value == 255 && this.sIp3.Value == 255) ||
                 (this.sIp0.Value == 127 && this.sIp1.Value == 0 && this.sIp2.Value == 0 && this.sIp3.Value == 1))
             {
-                ActivateUserEvent(new UserEventArgs(25, 14, this.IP));
+                ActivateUserEvent(new UserEventArgs(25, 14, this.S_IP));
             }
             else if (this.sMask0.Value == 255 && this.sMask1.Value == 255 &&
                    this.sMask2.Value == 255 && this.sMask3.Value == 255)
             {
-                ActivateUserEvent(new UserEventArgs(25, 14, this.Mask));
+                ActivateUserEvent(new UserEventArgs(25, 14, this.S_MASK));
             }
             else
             {

@@ -233,7 +233,7 @@ namespace PelraLor
         private void updateBootButton_Click(object sender, EventArgs e)
         {
             updateBootButton.Enabled = false;
-            _work = WorkRequested.UPDATE_BOOT_FIRMWARE;
+            _work = WorkRequested.UPDATE_BOOTLOADER_FIRMWARE;
             ActivateUserEvent(new UserEventArgs(25, 18, null));
             firmwareProgressBar.Value = 0;
         }

@@ -39,7 +39,65 @@ namespace PelraLor
             FIRMWARE,
             GENERAL,
             SERIAL,
-            COMMUNICATION
+            COMMUNICATION,
+
+            // The main window's names for the same bars.
+            TCPIP = NETWORK,
+            INSPECTION = MEMORY,
+            BAR = MEMORY,
+            InspStatus = MEMORY,
+            FW = FIRMWARE,
+            BARS = FIRMWARE,
+            PROTOCOL = GENERAL,
+            DIG_IO = GENERAL,
+            // Bars this window does not have; their progress is ignored.
+            FTP = COMMUNICATION + 1,
+            IPerf2,
+            Flasher
+        }
+
+        /// <summary>
+        /// The value UpdateNetworkSettings refreshes; each property setter passes its own.
+        /// </summary>
+        private enum NetworkValues
+        {
+            IP,
+            MASK,
+            NAME,
+            MAC,
+            DHCP,
+            SIP,
+            SMASK
+        }
+
+        /// <summary>
+        /// Columns of a row handed to SetRows (slot number, name, image flag, running flag).
+        /// </summary>
+        private enum DataGridColumn
+        {
+            NAME_COLUMN = 1,
+            IMAGE_COLUNM,
+            CHECK_COLUMN
+        }
+
+        /// <summary>
+        /// Which of the three image radio buttons SetButtonImagesChecked selects.
+        /// </summary>
+        private enum InspectionType
+        {
+            LOAD_AND_OPEN = 1,
+            LOAD,
+            NONE
+        }
+
+        /// <summary>
+        /// The serial kinds are also the items of comProtocolComboBox; 2 is sent for Ethernet.
+        /// </summary>
+        private enum CommunicationType
+        {
+            SERIAL232,
+            SERIAL422,
+            ETHERNET
         }
         #endregion
     }

@@ -2,14 +2,10 @@ using System;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;
 using System.Security.Permissions;
-using ZedGraph;
 using VisionToolLibrary5;
-using SVSCommunications;
 using System.ComponentModel;
 using System.Drawing;
 using PelraLor.Properties;
-using StatusBarStatus;
-using SVSGUIPrivileges;
 using System.Collections.Generic;
 
 namespace PelraLor
@@ -389,30 +385,28 @@ namespace PelraLor
         #region Properties
 
         /// <summary>
-        /// IP and S_IP both read the same sIp controls; the setter stores the string and hands
-        /// display to UpdateNetworkSettings with index 0.
+        /// The current address; the setter stores the string and hands display to
+        /// UpdateNetworkSettings with index 0 (S_IP is the desired address).
         /// </summary>
         public string IP
         {
             get
             {
-                // The getter rebuilds the address from the four octet boxes each time, so it
-                // replaces any value stored by the setter.
-                ip = Convert.ToString(sIp0.Value) + "." + Convert.ToString(sIp1.Value) + "."
-                + Convert.ToString(sIp2.Value) + "." + Convert.ToString(sIp3.Value);
+                // The getter rebuilds the address from the four current-config boxes the setter
+                // fills.
+                ip = textBox18.Text + "." + textBox17.Text + "." + textBox16.Text + "." + textBox15.Text;
                 return ip;
             }
             set { ip = value; UpdateNetworkSettings(0); }
         }
         /// <summary>
-        /// Mask and S_MASK both read the sMask controls.
+        /// The current mask, from the boxes the setter fills (S_MASK is the desired mask).
         /// </summary>
         public string Mask
         {
             get
             {
-                mask = Convert.ToString(sMask0.Value) + "." + Convert.ToString(sMask1.Value) + "."
-                + Convert.ToString(sMask2.Value) + "." + Convert.ToString(sMask3.Value);
+                mask = textBox14.Text + "." + textBox13.Text + "." + textBox2.Text + "." + textBox1.Text;
                 return mask;
             }
             set { mask = value; UpdateNetworkSettings(1); }

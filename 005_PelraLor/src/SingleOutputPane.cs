@@ -110,8 +110,6 @@ namespace PelraLor
                     // Column 0 holds the mode label or the tool name.
                     string cellValue = (string) item.Cells[0].Value;
                     bool flag = false;
-                    // PART_DETECT, PART_PASS and PART_FAIL have no case here, so in those modes
-                    // every row is cleared.
                     OUTPUT_MODES oMode = ((LogicalOutput) this.Model).Mode;
                     switch (oMode)
                     {
@@ -129,6 +127,18 @@ namespace PelraLor
                             {
                                 flag = true;
                             }
+                            break;
+
+                        case OUTPUT_MODES.PART_DETECT:
+                            flag = outputMode_partDetect.Equals(cellValue.ToUpper());
+                            break;
+
+                        case OUTPUT_MODES.PART_PASS:
+                            flag = outputMode_partPass.Equals(cellValue.ToUpper());
+                            break;
+
+                        case OUTPUT_MODES.PART_FAIL:
+                            flag = outputMode_partFail.Equals(cellValue.ToUpper());
                             break;
 
                         case OUTPUT_MODES.BUSY_READY:
