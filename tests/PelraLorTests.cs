@@ -132,4 +132,90 @@ public class PelraLorTests
         Assert.Equal(new[] { 7, 7 }, events.ConvertAll(e => e._action).ToArray());
         Assert.True(window.IsDisposed);
     }
+
+    [Fact]
+    public void LivePaneRaisesTheCameraSettingsSet()
+    {
+        LivePane pane = new LivePane();
+        Form form = new Form();
+        form.Controls.Add(pane);
+        form.Show();
+        List<UserEventArgs> events = new List<UserEventArgs>();
+        pane.UserEvent += (sender, e) => events.Add(e);
+
+        Field<NumericUpDown>(pane, "numericUpDown1").Value = 12.34m;
+        Field<NumericUpDown>(pane, "numericUpDown2").Value = 2.0m;
+        Field<ComboBox>(pane, "imageComboBox1").SelectedIndex = 2;
+        Field<NumericUpDown>(pane, "numericUpDown3").Value = 25;
+        Assert.Equal(new[] { (int)SVSGUILib.Camera.EXPOSURETIME, (int)SVSGUILib.Camera.GAIN, (int)SVSGUILib.Camera.TRIGGERINDEX, (int)SVSGUILib.Camera.TRIGGERDELAY },
+            events.ConvertAll(e => e._action).ToArray());
+        Assert.Equal(new object[] { 12340, 40, 2, 25 }, events.ConvertAll(e => e._value).ToArray());
+        Assert.Equal(new[] { 12340, 40, 2, 25 }, new[] { pane.ExposureTime, pane.Gain, pane.TriggerIndex, pane.TriggerDelay });
+
+        // Values set by the main window raise nothing; a gain past the range is kept on the
+        // sensor's scale (16 to 64), as the spinner shows it (1.0 to 3.0).
+        events.Clear();
+        pane.Gain = 100;
+        pane.ExposureTime = 5000;
+        Assert.Empty(events);
+        Assert.Equal(64, pane.Gain);
+        Assert.Equal(3.0m, Field<NumericUpDown>(pane, "numericUpDown2").Value);
+        pane.Gain = 0;
+        Assert.Equal(16, pane.Gain);
+        form.Close();
+    }
+
+    [Fact]
+    public void SingleOutputPaneTicksTheRowOfTheOutputsMode()
+    {
+        LogicalOutput output = new LogicalOutput();
+        SingleOutputPane pane = new SingleOutputPane();
+        pane.Culture = CultureInfo.InvariantCulture;
+        IntPtr handle = pane.Handle;
+        output.SetView(pane, 0);
+        DataGridView grid = Field<DataGridView>(pane, "dataGridView1");
+        var modes = new[] {
+            Tuple.Create(OUTPUT_MODES.TOGGLE, "TOGGLE"), Tuple.Create(OUTPUT_MODES.PART_DETECT, "PART DETECT"),
+            Tuple.Create(OUTPUT_MODES.PART_PASS, "PART PASS"), Tuple.Create(OUTPUT_MODES.PART_FAIL, "PART FAIL"),
+            Tuple.Create(OUTPUT_MODES.ERROR, "ERROR") };
+        foreach (var mode in modes)
+        {
+            output.Mode = mode.Item1;
+            pane.UpdateParams();
+            List<string> ticked = new List<string>();
+            foreach (DataGridViewRow row in grid.Rows)
+            {
+                if (Convert.ToBoolean(row.Cells[1].Value))
+                    ticked.Add((string)row.Cells[0].Value);
+            }
+            Assert.Equal(new[] { mode.Item2 }, ticked.ToArray());
+        }
+    }
+
+    [Fact]
+    public void PanelsRaiseTheActionsTheMainWindowHandles()
+    {
+        List<UserEventArgs> events = new List<UserEventArgs>();
+        DiscoveryPane discovery = new DiscoveryPane();
+        IntPtr handle = discovery.Handle;
+        discovery.UserEvent += (sender, e) => events.Add(e);
+        discovery.SetRow("SVSDISCOVERREPLY&00:11&10.0.0.7&CAM7&255.255.255.0&TRUE");
+        Field<DataGridView>(discovery, "dataGridView1").CurrentCell = Field<DataGridView>(discovery, "dataGridView1").Rows[0].Cells[0];
+        Click(discovery, "connectButton");
+        Click(discovery, "configureButton");
+        Assert.Equal("10.0.0.7 255.255.255.0 CAM7", discovery.currentIp + " " + discovery.currentMask + " " + discovery.currentName);
+        Assert.Equal("CAM7", ((string)events[1]._value).Split('&')[3]);
+
+        RefImageSetupPane refImage = new RefImageSetupPane();
+        refImage.UserEvent += (sender, e) => events.Add(e);
+        refImage.TriggerIndex = 1;
+        refImage.TriggerDelay = 30;
+        Field<ComboBox>(refImage, "comboBox1").SelectedIndex = 3;
+        Field<NumericUpDown>(refImage, "numericUpDown1").Value = 12;
+        Click(refImage, "loadButton");
+        Click(refImage, "refImageButton");
+        Assert.Equal(new[] { (int)DiscoveryPane.EventAction.CONNECT, (int)DiscoveryPane.EventAction.CONFIGURE_IP, 3, 4, 1, 2 },
+            events.ConvertAll(e => e._action).ToArray());
+        Assert.Equal(new object[] { 3, 12 }, new[] { events[2]._value, events[3]._value });
+    }
 }

@@ -1149,12 +1149,12 @@ namespace PelraLor
 					if(gainDB>numericUpDown2.Maximum)
 					{
 						gainDB=numericUpDown2.Maximum;
-						gain=Convert.ToInt32(numericUpDown2.Maximum);
+						gain=Convert.ToInt32(numericUpDown2.Maximum*24-8);
 					}
 					if(gainDB<numericUpDown2.Minimum)
 					{
 						gainDB=numericUpDown2.Minimum;
-						gain=Convert.ToInt32(numericUpDown2.Minimum);
+						gain=Convert.ToInt32(numericUpDown2.Minimum*24-8);
 					}
 					numericUpDown2.Value = gainDB;
 				}
