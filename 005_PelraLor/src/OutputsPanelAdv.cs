@@ -307,9 +307,9 @@ namespace PelraLor
                         // from inspection-level parameters.
                         tn.Tag = (object)"TOOL";
                         // The cast goes through object because LogicalTool and
-                        // SYMENIAInspectionElement are unrelated at compile time. It throws if a
+                        // SVSInspectionElement are unrelated at compile time. It throws if a
                         // pool entry is not an element.
-                        foreach (KeyValuePair<string, bool> paramValue in ((SYMENIAInspectionElement)(object)tool).ParamsList)
+                        foreach (KeyValuePair<string, bool> paramValue in ((SVSInspectionElement)(object)tool).ParamsList)
                         {
                             TreeNode tnChild = new TreeNode(paramsRm.GetString(paramValue.Key, culture));    // Child node
                             tnChild.Tag = (object)paramValue.Key;               // Store parameter key
