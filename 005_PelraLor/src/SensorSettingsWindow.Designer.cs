@@ -293,8 +293,8 @@ namespace PelraLor
             this.panel4 = new Panel();
             this.panel4.Dock = DockStyle.Fill;
             this.tableLayoutPanel14 = Grid("tableLayoutPanel14", 2, 0, 34);
-            this.tableLayoutPanel14.ColumnStyles[0].Width = 65F;
-            this.tableLayoutPanel14.ColumnStyles[1].Width = 35F;
+            this.tableLayoutPanel14.ColumnStyles[0].Width = 60F;
+            this.tableLayoutPanel14.ColumnStyles[1].Width = 40F;
             this.tableLayoutPanel15 = Grid("tableLayoutPanel15", 2, 106, 106, 0);
             this.groupBox2 = new GroupBox();
             this.groupBox2.Text = "Serial";
@@ -356,6 +356,8 @@ namespace PelraLor
             this.tableLayoutPanel16.Dock = DockStyle.Fill;
             this.tableLayoutPanel16.AutoScroll = true;
             this.tableLayoutPanel16.ColumnCount = 4;
+            for (int i = 0; i < 4; i++)
+                this.tableLayoutPanel16.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 25F));
             this.tableLayoutPanel16.RowCount = 17;
             this.DEC_label1 = new Label();
             this.DEC_label1.Text = "DEC";
