@@ -9,6 +9,8 @@ using VisionToolLibrary5;
 using VisionToolLibrary5.Utils;
 using System.Text;
 using System.Collections.Specialized;
+using SYMENIAToolFactory = InspManagerDLL.SVSToolFactory;
+using SYMENIAInspectionElement = InspManagerDLL.SVSInspectionElement;
 
 namespace InspManagerDLL
 {
@@ -3080,8 +3082,8 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException("", this.ToolType);
             }
 
-            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.RifSize = new Size(width, height);
+            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.Alpha = alpha;
             tempToolRoi.Type = type;
 
@@ -3243,8 +3245,8 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException("", this.ToolType);
             }
 
-            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.RifSize = new Size(width, height);
+            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.Alpha = alpha;
             tempToolRoi.Type = type;
 
@@ -3392,8 +3394,8 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException("", this.ToolType);
             }
 
-            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.RifSize = new Size(width, height);
+            tempToolRoi.RifCenterLocation = new Point(xPosition, yPosition);
             tempToolRoi.Alpha = alpha;
             tempToolRoi.Type = type;
 
