@@ -46,25 +46,29 @@ public class PelraLorTests
         };
         window.S_IP = "192.168.1.20";
         window.S_MASK = "255.255.255.0";
+        Field<TextBox>(window, "inspNameTextBox").Text = "Job1";
         foreach (var c in cases)
         {
             events.Clear();
             Click(window, c.Item1);
             Assert.Equal(new[] { 25, c.Item2 }, new[] { events[0]._type, events[0]._action });
+            Assert.Equal(c.Item1 == "saveButton" ? "Job1" : null, events[0]._value);
             foreach (WorkRequested name in c.Item3)
                 Assert.Equal(name, window.WORK);
         }
         Assert.Equal("192.168.1.20", window.S_IP);
 
-        // The address typed is refused as the code checks it: event 14 with it, no network job.
+        // Suggest IP asks for an address (4); an address typed is refused as the code checks it:
+        // event 14 with it, no network job.
         events.Clear();
+        Click(window, "suggIPButton");
         window.S_IP = "0.1.2.3";
         Click(window, "networkChangesButton");
         window.S_IP = "10.0.0.4";
         window.S_MASK = "255.255.255.255";
         Click(window, "networkChangesButton");
-        Assert.Equal(new[] { 14, 14 }, events.ConvertAll(e => e._action).ToArray());
-        Assert.Equal(new object[] { "0.1.2.3", "255.255.255.255" }, events.ConvertAll(e => e._value).ToArray());
+        Assert.Equal(new[] { 4, 14, 14 }, events.ConvertAll(e => e._action).ToArray());
+        Assert.Equal(new object[] { null, "0.1.2.3", "255.255.255.255" }, events.ConvertAll(e => e._value).ToArray());
 
         // The current address reads back as set; the desired one stays apart.
         window.IP = "10.0.0.9";
