@@ -222,4 +222,49 @@ public class PelraLorTests
             events.ConvertAll(e => e._action).ToArray());
         Assert.Equal(new object[] { 3, 12 }, new[] { events[2]._value, events[3]._value });
     }
+
+    [Fact]
+    public void InspectionPanelsRaiseTheActionsTheMainWindowHandles()
+    {
+        List<UserEventArgs> events = new List<UserEventArgs>();
+        InspManagerDLL.SVSInspection inspection = new InspManagerDLL.SVSInspection();
+        inspection.CurPartCounter = 5;
+        OutputsPane2 outputs = new OutputsPane2();
+        outputs.UserEvent += (sender, e) => events.Add(e);
+        outputs.Model = inspection;
+        Field<ComboBox>(outputs, "imageComboBox4").SelectedIndex = 3;
+        inspection.InspectionOutputParams[3].GetView(0).ActivateParamEvent(new ParamEventArgs((int)ParamEventHandling.PARAM_ADDED, "TOGGLE"));
+        Assert.Equal(IMG_SAVING_MODES.PASS, inspection.ImageSavingMode.Mode);
+
+        // The expert view lists the inspection's result-string items under their labels.
+        OutputsPanelAdv adv = new OutputsPanelAdv();
+        adv.Model = inspection;
+        Assert.Equal("Nome del tool", Field<TreeView>(adv, "treeView1").Nodes[0].Text);
+
+        RunPanel2 run = new RunPanel2();
+        run.UserEvent += (sender, e) => events.Add(e);
+        run.Model = inspection;
+        run.State = 1;
+        run.RunButtonText = "Start";
+        Click(run, "runButton");
+        run.RunButtonText = "Stop";
+        Click(run, "runButton");
+        Click(run, "clearButton");
+        Assert.Equal(0, inspection.CurPartCounter);
+
+        DiagnosticPanel diagnostic = new DiagnosticPanel();
+        diagnostic.UserEvent += (sender, e) => events.Add(e);
+        diagnostic.RunButtonText = "Start";
+        Field<CheckBox>(diagnostic, "graphicCheckBox").Checked = true;
+        Click(diagnostic, "runButton");
+        Field<CheckBox>(diagnostic, "graphicCheckBox").Checked = false;
+        Click(diagnostic, "runButton");
+        Click(diagnostic, "triggerButton");
+        Assert.Equal(new[] {
+            (int)OutputsPane2.EventAction.SAVING_OPTIONS, (int)OutputsPane2.EventAction.OUTPUT4_MODE,
+            (int)RunPanel2.EventAction.START_RUN, (int)RunPanel2.EventAction.STOP_RUN, (int)RunPanel2.EventAction.CLEARCOUNT,
+            (int)DiagnosticPanel.EventAction.RESIZE_VIEW, (int)DiagnosticPanel.EventAction.START_RUN_G,
+            (int)DiagnosticPanel.EventAction.UPDATE_VIEW, (int)DiagnosticPanel.EventAction.START_RUN, (int)DiagnosticPanel.EventAction.INTERRUPT_RUN },
+            events.ConvertAll(e => e._action).ToArray());
+    }
 }
