@@ -119,6 +119,20 @@ public class Form1Tests
         }
     }
 
+    // Connects the window to the sensor stand-in as connectionWorker does, up to the handshake.
+    private static RunWorkerCompletedEventArgs Connect(Form1 form, TcpListener sensor)
+    {
+        Set(form, "_currentSVSIP", "127.0.0.1");
+        Set(form, "_SVSPort", ((IPEndPoint)sensor.LocalEndpoint).Port);
+        // The simulator, started with the window, reports the version the sensor should have.
+        Set(form, "_simVersion", "ST2.4.0.1");
+        DoWorkEventArgs connect = new DoWorkEventArgs(0);
+        Call(form, "connectionWorker_DoWork", new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true }, connect);
+        RunWorkerCompletedEventArgs done = new RunWorkerCompletedEventArgs(connect.Result, null, false);
+        Call(form, "connectionWorker_RunWorkerCompleted", form, done);
+        return done;
+    }
+
     [Fact]
     public void ConnectingToTheSensorEndsInTheHandshakeWithItsFirmwareAndName()
     {
@@ -127,16 +141,7 @@ public class Form1Tests
         {
             try
             {
-                Set(form, "_currentSVSIP", "127.0.0.1");
-                Set(form, "_SVSPort", ((IPEndPoint)sensor.LocalEndpoint).Port);
-                // The simulator, started with the window, reports the version the sensor should have.
-                Set(form, "_simVersion", "ST2.4.0.1");
-
-                DoWorkEventArgs connect = new DoWorkEventArgs(0);
-                Call(form, "connectionWorker_DoWork", new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true }, connect);
-                Assert.Equal(0, connect.Result);
-                Call(form, "connectionWorker_RunWorkerCompleted", form, new RunWorkerCompletedEventArgs(connect.Result, null, false));
-
+                Assert.Equal(0, Connect(form, sensor).Result);
                 Assert.Equal(1, Get(form, "_state"));
                 Assert.Equal("ST2.4.0.1", Get(form, "_fwVersion"));
                 Assert.True((bool)Get(form, "FW_140"));
@@ -147,6 +152,41 @@ public class Form1Tests
             finally
             {
                 ((SVSConnectionHandler)Get(form, "svsConnManager")).DisconnectFromSVS();
+                sensor.Stop();
+            }
+        }
+    }
+
+    [Fact]
+    public void ProtocolChosenInTheSettingsWindowIsSetAndReported()
+    {
+        TcpListener sensor = Stubs.SensorStandIn.Start("127.0.0.1", 0);
+        using (Form1 form = new Form1())
+        {
+            SVSConnectionHandler link = (SVSConnectionHandler)Get(form, "svsConnManager");
+            try
+            {
+                // The window's labels, as its start loads them.
+                foreach (string name in new[] { "status_sensor_message", "status_gui_message", "status_frameRate_message", "connectMenuItem_connect" })
+                    Set(form, name, "");
+                Set(form, "culture", System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
+                Call(form, "UpdateCulture");
+                Connect(form, sensor);
+                Assert.True((bool)Call(form, "initSettingsWindow"));
+                Set(form, "_inspSelProt", "ADVANCED");
+                Set(form, "_digIODuration", 20);
+
+                DoWorkEventArgs job = new DoWorkEventArgs(PelraLor.WorkRequested.IRTOUCHSYSTEM_SETUP);
+                Call(form, "settingsWorker_DoWork", new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true }, job);
+                Assert.Equal(1, job.Result);
+                Assert.Equal("ADVANCED", link.GetInspSelMode());
+                Call(form, "settingsWorker_RunWorkerCompleted", form, new RunWorkerCompletedEventArgs(job.Result, null, false));
+                Assert.Equal(Get(form, "workerWindow_message70"), ((WorkerWindowVariableDim)Get(form, "workerWindow")).Message);
+                Assert.Equal(PelraLor.WorkRequested.NONE, Get(form, "settingsWorkerWork"));
+            }
+            finally
+            {
+                link.DisconnectFromSVS();
                 sensor.Stop();
             }
         }
