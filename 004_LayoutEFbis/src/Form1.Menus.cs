@@ -39,7 +39,7 @@ namespace LayoutEFbis
 
         private void FSUnload_Click(object sender, EventArgs e)
         {
-            filmStripContainer1.FilmStrip.Clear();
+            filmStripContainer1.FilmStrip.UnloadImage();
         }
 
         /// <summary>
