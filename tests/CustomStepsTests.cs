@@ -155,4 +155,20 @@ public class CustomStepsTests
         panel.AdvancedMode = false;
         Assert.False(panel.Controls.Find("settingsButton", true)[0].Visible);
     }
+
+    [Fact]
+    public void ContourCounterViewSendsTheThresholdAndCountsToItsTool()
+    {
+        ShapeMatchTool tool = new ShapeMatchTool();
+        SMCounterParams view = new SMCounterParams();
+        tool.SetView(view, 0);
+        MyColorSlider threshold = Find<MyColorSlider>(view, "colorSlider1"), min = Find<MyColorSlider>(view, "colorSlider5");
+
+        threshold.Value = 70;
+        MouseUp(threshold);
+        min.Value = 2;
+        MouseUp(min);
+        Assert.Equal(70, tool.MATCH_THRESHOLD);
+        Assert.Equal(2, tool.MIN_COUNT);
+    }
 }

@@ -387,12 +387,8 @@ namespace VisionToolLibrary5
                 case 57:
                     contoursThreshold = Convert.ToInt32(pe.value);
                     break;
-                // 1 puts every contour part back into the model, 0 takes them all out.
                 case 58:
-                    if (Convert.ToInt32(pe.value) == 1)
-                        REMOVED_COMPONENTS.Clear();
-                    else
-                        REMOVED_COMPONENTS = ContoursUtil.PointArrayToConnectedComponentList(contourPoints, subsampling);
+                    SelectAllComponents(Convert.ToInt32(pe.value) == 1);
                     break;
                 case 59:
                     metric = (SHAPE_QUALITY_METRIC)Convert.ToInt32(pe.value);
@@ -411,6 +407,16 @@ namespace VisionToolLibrary5
                     return;
             }
             ActivateToolEvent(new ToolEventArgs(pe.type, pe.value));
+        }
+
+        // Puts every contour part back into the model, or takes them all out. Kept apart from ParamChanged
+        // because the parts are WPF point collections: the other parameters change without WPF.
+        private void SelectAllComponents(bool all)
+        {
+            if (all)
+                REMOVED_COMPONENTS.Clear();
+            else
+                REMOVED_COMPONENTS = ContoursUtil.PointArrayToConnectedComponentList(contourPoints, subsampling);
         }
 
         private void UpdateParamsViews()
