@@ -305,7 +305,7 @@ public class ConnectionTests
                 "var manager = new LayoutEFbis.SVSDiscoveryManager();\n" +
                 "System.Console.WriteLine(\"FOUND \" + manager.SendSyncBroadcastRequest(LayoutEFbis.SVSDiscoveryManager.DISCOVERY_COMMANDS.FINDSVS, \"\", bw) + \" \" + manager.Results[0]);\n" +
                 "System.Console.WriteLine(\"CHANGED \" + manager.SendSyncBroadcastRequest(LayoutEFbis.SVSDiscoveryManager.DISCOVERY_COMMANDS.CHANGEIPCONFIG, \"SVSDISCOVERREPLY&192.168.77.9&255.255.255.0&SENSORNAME&Cell2\", bw) + \" \" + manager.Results[0]);\n");
-            Run("ip", "netns exec " + program + " env MONO_PATH=" + bin + " csharp -r:" + Path.Combine(bin, "LayoutEFbis.dll") + " " + Path.Combine(folder, "program.cs"), out output);
+            Run("ip", "netns exec " + program + " env MONO_PATH=" + bin + " csharp -r:" + Path.Combine(bin, "LayoutEFbis.exe") + " " + Path.Combine(folder, "program.cs"), out output);
 
             Assert.Contains("FOUND True SVSDISCOVERREPLY&0&192.168.77.2&Cell1\n", output);
             Assert.Contains("CHANGED True SETIPADDROK&SVSDISCOVERREPLY&192.168.77.9&255.255.255.0&SENSORNAME&Cell2\n", output);

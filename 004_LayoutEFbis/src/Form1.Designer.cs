@@ -7,11 +7,6 @@ namespace LayoutEFbis
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
-        public Form1()
-        {
-            InitializeComponent();
-        }
-
         #region Windows Form Designer generated code
 
         /// <summary>

@@ -274,6 +274,35 @@ namespace LayoutEFbis
 		#endregion
 
 		#region Constructors
+
+		/// <summary>
+		/// Makes the window and its links, reads SYSTEM/config.ini, labels everything in its
+		/// culture, empties the inspection and shows the start-up window.
+		/// </summary>
+		public Form1()
+		{
+			InitializeComponent();
+			svsConnManager.SVSEvent += new SVSConnectionHandler.SVSEventHandler(SVSStatusChanged);
+			simCommManager.SVSEvent += new SVSSimConnectionHandler2.SVSEventHandler(SVSSimStatusChanged);
+			discoveryManager.SVSEvent += new SVSDiscoveryManager.SVSEventHandler(discoveryManager_SVSEvent);
+
+			curGuiVersion = Application.ProductVersion;
+			// getOSInfo names the system "Windows 7", "Windows 10"...; the DPI menu is offered on both.
+			m_MyOSInfo = "Microsoft " + ClassScreenDPI.getOSInfo(string.Empty);
+			m_ListOSEnabled4ChangeDPI = new List<string> { WIN7_OS_NAME, WIN10_OS_NAME };
+			// Started again when its link closes; the build copies it beside the program.
+			_simulatorName = Path.Combine(_initialDir, "SimulatorStandIn.exe");
+			_defaultInspName = "Inspection";
+			// Status lines start empty; the connect item starts with its connect text.
+			status_sensor_message = status_gui_message = status_frameRate_message = "";
+			connectMenuItem_connect = connectToolStripMenuItem.Text;
+
+			ReadConfig();
+			startingUp = true;
+			UpdateCulture();
+			SetToolContainerProperties();
+			ResetState();
+		}
 		
 		public Form1(string projectPath) : this()
 		{
@@ -319,6 +348,13 @@ namespace LayoutEFbis
         private void Form1_Load(object sender, System.EventArgs e)
         {
             AddItemsToMenu();
+            // Shown once the window is, so that it lies above it.
+            if (startingUp)
+            {
+                startup.Culture = culture;
+                startup.Show();
+            }
+            m_ScaleResolution4MultiDisplay = getScaleResolution4MultiDisplay();
         }
 
         private bool IsEnabled4ChangeDPI(string myOSInfo) {
