@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
 using InspManagerDLL;
@@ -11,6 +14,8 @@ using LayoutEFbis;
 using VisionToolLibrary5;
 using Xunit;
 
+// The main window waits on its workers and the sensor stand-in's answers: no other test runs meanwhile.
+[Collection("LayoutWindows")]
 public class Form1Tests
 {
     private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
@@ -48,7 +53,9 @@ public class Form1Tests
     public void ConfigReadIsWrittenBackAsItWasAndAShortFileKeepsTheValuesItLacks()
     {
         string dir = NewFolder(), config = Path.Combine(dir, "config.ini");
+        object shipped = Get(null, "_configPath");
         using (Form1 form = new Form1())
+        try
         {
             Set(null, "_configPath", config);
             Set(form, "curGuiVersion", "ST.1.2.3");
@@ -64,6 +71,10 @@ public class Form1Tests
             Call(form, "WriteConfig");
             Assert.Equal(new[] { "127.0.0.2", "255.0.0.0", "ST.1.2.3", "en-US", "RELEASE", "0", "1", "0", "19", "1", dir, "50", "300" }, File.ReadAllLines(config));
             Assert.Equal(1, Get(form, "_currentModelType"));
+        }
+        finally
+        {
+            Set(null, "_configPath", shipped);
         }
     }
 
@@ -187,6 +198,124 @@ public class Form1Tests
             finally
             {
                 link.DisconnectFromSVS();
+                sensor.Stop();
+            }
+        }
+    }
+
+    // Mono posts a WinForms context's work to the process's first window thread, so the window's
+    // worker completions are kept here for Pump to run on the test's thread.
+    private sealed class Loop : SynchronizationContext
+    {
+        public readonly ConcurrentQueue<Action> Posted = new ConcurrentQueue<Action>();
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            Posted.Enqueue(() => d(state));
+        }
+    }
+
+    private static readonly Loop Completions = new Loop();
+
+    // The window as the program's start makes it.
+    private static Form1 Start()
+    {
+        MethodInfo main = typeof(Form1).Assembly.GetType("LayoutEFbis.Program").GetMethod("MainWindow", Any);
+        Form1 form = (Form1)main.Invoke(null, new object[] { new string[0] });
+        WindowsFormsSynchronizationContext.AutoInstall = false;
+        SynchronizationContext.SetSynchronizationContext(Completions);
+        return form;
+    }
+
+    private static void Pump(Func<bool> done)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; Thread.Sleep(10))
+        {
+            Action completion;
+            while (Completions.Posted.TryDequeue(out completion))
+                completion();
+            Application.DoEvents();
+        }
+    }
+
+    private static ToolStripItem Item(Form1 form, string name)
+    {
+        return (ToolStripItem)Get(form, name);
+    }
+
+    [Fact]
+    public void StartReadsTheShippedConfigAndConnectsFromTheStartupWindow()
+    {
+        TcpListener sensor = Stubs.SensorStandIn.Start("127.0.0.1", 0);
+        using (Form1 form = Start())
+        {
+            try
+            {
+                Assert.Equal(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'), Environment.CurrentDirectory.TrimEnd('/'));
+                Assert.Equal("127.0.0.1", Get(form, "_currentSVSIP"));
+                Assert.Matches(@"^GUI \[ST\.\d+\.\d+\.\d+\]$", Item(form, "guiVersionLabel").Text);
+                Assert.True((bool)Get(form, "startingUp"));
+
+                // No simulator runs here; one of another version than the sensor's firmware
+                // starts no new inspection (its logic panel needs WPF).
+                Set(form, "_SVSPort", ((IPEndPoint)sensor.LocalEndpoint).Port);
+                Set(form, "_simVersion", "ST2.3.0.0");
+                ((StartupWindow)Get(form, "startup")).ActivateUserEvent(new UserEventArgs(0, StartupWindow.CONNECT, "127.0.0.1"));
+                Pump(() => Item(form, "fwVersionLabel").Text.Length > 0);
+
+                Assert.EndsWith(" Sensor [StandIn - 127.0.0.1]", Item(form, "fwVersionLabel").Text);
+                Assert.Equal(1, Get(form, "_state"));
+                Assert.Equal(Get(form, "connectMenuItem_disconnect"), Item(form, "connectToolStripMenuItem").Text);
+                Assert.True(Item(form, "settingsToolStripMenuItem").Enabled);
+            }
+            finally
+            {
+                ((SVSConnectionHandler)Get(form, "svsConnManager")).DisconnectFromSVS();
+                sensor.Stop();
+            }
+        }
+    }
+
+    [Fact]
+    public void SpeedChosenInTheSettingsWindowOpenedFromTheMenuReachesTheSensor()
+    {
+        TcpListener sensor = Stubs.SensorStandIn.Start("127.0.0.1", 0);
+        SVSConnectionHandler check = new SVSConnectionHandler();
+        using (Form1 form = Start())
+        {
+            try
+            {
+                Connect(form, sensor);
+                ((ToolStripMenuItem)Item(form, "editToolStripMenuItem")).PerformClick();
+                PelraLor.SensorSettingsWindow window = (PelraLor.SensorSettingsWindow)Get(form, "sensorSettingsWindow");
+                Assert.True(window.Visible);
+
+                // Turbo on the general tab, shown first (a hidden button does not click), and Apply.
+                FieldInfo turbo = typeof(PelraLor.SensorSettingsWindow).GetField("turboSpeedRadioButton", Any);
+                FieldInfo apply = typeof(PelraLor.SensorSettingsWindow).GetField("generalSettingsButton", Any);
+                Button button = (Button)apply.GetValue(window);
+                Control page = button;
+                while (!(page is TabPage))
+                    page = page.Parent;
+                ((TabControl)page.Parent).SelectedTab = (TabPage)page;
+                ((RadioButton)turbo.GetValue(window)).Checked = true;
+                button.PerformClick();
+
+                // Done, the sensor restarts on its new clock and the link is dropped.
+                string restarting = (string)Get(form, "workerWindow_message60b");
+                Func<string> message = () => ((WorkerWindowVariableDim)Get(form, "workerWindow")).Message;
+                Pump(() => message().StartsWith(restarting));
+                Assert.StartsWith(restarting, message());
+                string clock;
+                Assert.True(check.ConnectToSVS("127.0.0.1", ((IPEndPoint)sensor.LocalEndpoint).Port, new BackgroundWorker { WorkerReportsProgress = true }));
+                Assert.True(check.GetClockMode(out clock));
+                Assert.Equal("TURBO", clock);
+            }
+            finally
+            {
+                check.SetClockMode("NORMAL");
+                check.DisconnectFromSVS();
+                ((SVSConnectionHandler)Get(form, "svsConnManager")).DisconnectFromSVS();
                 sensor.Stop();
             }
         }

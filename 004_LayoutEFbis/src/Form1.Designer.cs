@@ -197,10 +197,7 @@ namespace LayoutEFbis
                 this.connectToolStripMenuItem,
                 this.findToolStripMenuItem,
                 this.settingsToolStripMenuItem,
-                this.editToolStripMenuItem,
                 this.downloadAllInspectionsToPCToolStripMenuItem,
-                this.downloadFromSensorToolStripMenuItem,
-                this.uploadToSensorToolStripMenuItem,
                 this.factoryResetToolStripMenuItem});
             this.sensorToolStripMenuItem.Name = "sensorToolStripMenuItem";
             this.sensorToolStripMenuItem.Text = "Sensor";
@@ -210,6 +207,11 @@ namespace LayoutEFbis
             this.findToolStripMenuItem.Name = "findToolStripMenuItem";
             this.findToolStripMenuItem.Text = "Find sensors";
             this.findToolStripMenuItem.Click += this.findSVSToolStripMenuItem_Click;
+            // Edit, download and upload of the settings: enabled with this item while connected.
+            this.settingsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+                this.editToolStripMenuItem,
+                this.downloadFromSensorToolStripMenuItem,
+                this.uploadToSensorToolStripMenuItem});
             this.settingsToolStripMenuItem.Enabled = false;
             this.settingsToolStripMenuItem.Name = "settingsToolStripMenuItem";
             this.settingsToolStripMenuItem.Text = "Settings";

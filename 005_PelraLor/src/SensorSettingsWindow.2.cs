@@ -342,10 +342,10 @@ namespace PelraLor
         /// <param name="e">Event arguments</param>
         private void dataGridView1_SelectionChanged(object sender, System.EventArgs e)
         {
-            if (_userInput)
+            // CurrentRow is null when the grid has no rows, and under Mono while the window is
+            // first shown (its grid clears the current cell): nothing is selected then.
+            if (_userInput && dataGridView1.CurrentRow != null)
             {
-                // CurrentRow is null when the grid has no rows. If this event fires then, the
-                // handler would fail.
                 _selectedRow = dataGridView1.CurrentRow.Index;
                 // A slot can be opened only when its name is not "ERROR", it holds an image (the
                 // red slot), and the window is not limited to saving.
