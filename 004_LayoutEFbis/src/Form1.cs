@@ -277,7 +277,7 @@ namespace LayoutEFbis
 
 		/// <summary>
 		/// Makes the window and its links, reads SYSTEM/config.ini, labels everything in its
-		/// culture, empties the inspection and shows the start-up window.
+		/// culture and empties the inspection; the start-up window shows with it (Form1_Load).
 		/// </summary>
 		public Form1()
 		{

@@ -164,12 +164,12 @@ namespace LayoutEFbis
 			this.AutoScaleDimensions = new SizeF(96F, 96F);
 			this.AutoScaleMode = AutoScaleMode.Dpi;
 			this.BackColor = Color.FromArgb(224, 235, 243);
+			this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
 			this.ClientSize = new Size(322, 152);
 			this.ControlBox = false;
 			this.Controls.AddRange(new Control[] {
 				this.messageLabel, this.findRadioButton, this.connectRadioButton, this.offlineRadioButton,
 				this.ipTextBox, this.okButton });
-			this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
 			this.Name = "StartupWindow";
