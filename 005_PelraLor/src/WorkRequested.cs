@@ -66,12 +66,6 @@ namespace PelraLor
         BootFirmwareUpdate = UPDATE_BOOTLOADER_FIRMWARE,
         SetSerialParam = SERIAL_CONFIGURATION,
         SetTriggerOnly = COMMUNICATION_CONFIGURATION,
-        idle = NONE,
-        // Jobs that only the main window's result handler names.
-        deleteTempFolderFiles = 15,
-        compactFlashFormat,
-        rebootReboot,
-        loadInternalCRLFile,
-        loadTraceCRLFile
+        idle = NONE
     }
 }
