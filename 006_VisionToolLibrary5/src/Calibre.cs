@@ -172,14 +172,5 @@ namespace VisionToolLibrary5
                     break;
             }
         }
-
-        private void UpdateParamsViews()
-        {
-            foreach (ParamView view in _toolParams)
-            {
-                if (view != null)
-                    view.UpdateValue(3);
-            }
-        }
     }
 }

@@ -164,14 +164,5 @@ namespace VisionToolLibrary5
             }
             ActivateToolEvent(new ToolEventArgs(pe.type, pe.value));
         }
-
-        private void UpdateParamsViews()
-        {
-            foreach (ParamView view in _toolParams)
-            {
-                if (view != null)
-                    view.UpdateValue(3);
-            }
-        }
     }
 }

@@ -171,14 +171,5 @@ namespace VisionToolLibrary5
                     break;
             }
         }
-
-        private void UpdateParamsViews()
-        {
-            foreach (ParamView view in _toolParams)
-            {
-                if (view != null)
-                    view.UpdateValue(3);
-            }
-        }
     }
 }

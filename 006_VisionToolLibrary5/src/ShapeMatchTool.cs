@@ -418,14 +418,5 @@ namespace VisionToolLibrary5
             else
                 REMOVED_COMPONENTS = ContoursUtil.PointArrayToConnectedComponentList(contourPoints, subsampling);
         }
-
-        private void UpdateParamsViews()
-        {
-            foreach (ParamView view in _toolParams)
-            {
-                if (view != null)
-                    view.UpdateValue(3);
-            }
-        }
     }
 }

@@ -427,6 +427,18 @@ namespace VisionToolLibrary5
 
         }
 
+        /// <summary>
+        /// Tells every view of the tool that its parameters changed.
+        /// </summary>
+        protected void UpdateParamsViews()
+        {
+            foreach (ParamView view in _toolParams)
+            {
+                if (view != null)
+                    view.UpdateValue(3);
+            }
+        }
+
         #endregion OTHER METHODS
 
         #region RESULT PROPERTIES
