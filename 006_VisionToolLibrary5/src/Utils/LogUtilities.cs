@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Management;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 
 using System.IO;
 
@@ -144,7 +146,16 @@ namespace VisionToolLibrary5.Utils
             //Declare ob as a new ManagementObjectSearcher Object
             ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapterConfiguration");
 
-            ManagementObjectCollection objCol = query.Get();
+            ManagementObjectCollection objCol;
+            try
+            {
+                objCol = query.Get();
+            }
+            catch (NotImplementedException)
+            {
+                // No WMI here (Mono): the machine's own interfaces instead.
+                return GetMyAddressesFromInterfaces();
+            }
 
             string macAddress = "";
             string ipAddress = "0.0.0.0";
@@ -193,6 +204,31 @@ namespace VisionToolLibrary5.Utils
             if (!sameClassAddressesFound)
             {
                 result = macAddress + "&" + ipAddress + "&" + ipSubnet;
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// GetMyAddresses by the same rule where WMI is missing: the first up interface with an IPv4
+        /// address whose first IPv4 gateway is of the address's class, else the last one seen.
+        /// </summary>
+        private static string GetMyAddressesFromInterfaces()
+        {
+            string result = "&0.0.0.0&0.0.0.0";
+            foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces().Where(a => a.OperationalStatus == OperationalStatus.Up))
+            {
+                IPInterfaceProperties properties = adapter.GetIPProperties();
+                UnicastIPAddressInformation address = properties.UnicastAddresses.FirstOrDefault(a => a.Address.AddressFamily == AddressFamily.InterNetwork);
+                if (address != null)
+                {
+                    result = string.Join(":", adapter.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("X2"))) + "&" + address.Address + "&" + address.IPv4Mask;
+                    GatewayIPAddressInformation gateway = properties.GatewayAddresses.FirstOrDefault(g => g.Address.AddressFamily == AddressFamily.InterNetwork);
+                    if (gateway != null && GetIPClass(gateway.Address.ToString()) == GetIPClass(address.Address.ToString()))
+                    {
+                        break;
+                    }
+                }
             }
 
             return result;
