@@ -2,8 +2,10 @@
 // TCP: commands are text ending in a zero byte ("CMD" or "CMD&arg"), answers are text ending in a
 // zero byte, and images, results, inspections and firmware travel as raw bytes next to them.
 // It keeps what the client sets (settings, inspections per slot, current script) in memory and
-// makes up 8-bit images of the resolution the client set. Usage: SensorStandIn [ip] [port];
-// port 0 picks a free one. The first line on stdout is the port it listens on.
+// makes up 8-bit images of the resolution the client set. On an address other than loopback it
+// also answers LayoutEFbis.SVSDiscoveryManager's UDP broadcasts (port 5091) from its settings:
+// only inside a network namespace made for it. Usage: SensorStandIn [ip] [port]; port 0 picks a
+// free one. The first line on stdout is the port it listens on.
 namespace Stubs
 {
     using System;
@@ -17,6 +19,8 @@ namespace Stubs
     public static class SensorStandIn
     {
         public const int DefaultPort = 5092;
+        private const int DiscoveryPort = 5091;
+        private const int DiscoveryReplyPort = 5090;
         private const int SlotCount = 8;
         private const int KeptImagesMax = 10;
 
@@ -63,6 +67,12 @@ namespace Stubs
             listener.Start();
             Settings["IPADDR"] = ip;
             Settings["STATICIPADDR"] = ip;
+            if (!IPAddress.IsLoopback(IPAddress.Parse(ip)))
+            {
+                UdpClient discovery = new UdpClient(new IPEndPoint(IPAddress.Any, DiscoveryPort));
+                new Thread(() => AnswerDiscovery(discovery)) { IsBackground = true }.Start();
+            }
+
             Thread accept = new Thread(() =>
             {
                 try
@@ -81,6 +91,41 @@ namespace Stubs
             accept.IsBackground = true;
             accept.Start();
             return listener;
+        }
+
+        /// <summary>
+        /// Answers a search (SVSDISCOVER) with the reply the client lists: its MAC (a field the
+        /// client does not read), IP, name and mask; and a change
+        /// (SETIPADDR&amp;SVSDISCOVERREPLY&amp;ip&amp;mask&amp;SENSORNAME&amp;name) by keeping the new values
+        /// and SETIPADDROK. Replies go to the asker's port 5090.
+        /// </summary>
+        private static void AnswerDiscovery(UdpClient discovery)
+        {
+            while (true)
+            {
+                IPEndPoint asker = null;
+                string[] request = Wire.GetString(discovery.Receive(ref asker)).TrimEnd('\0').Split('&');
+                string reply = null;
+                lock (Device)
+                {
+                    if (request[0] == "SVSDISCOVER")
+                    {
+                        reply = "SVSDISCOVERREPLY&" + Settings["MAC"] + "&" + Settings["IPADDR"] + "&" + Settings["SVSNAME"] + "&" + Settings["NETMASK"];
+                    }
+                    else if (request[0] == "SETIPADDR" && request.Length == 6 && request[4] == "SENSORNAME")
+                    {
+                        Settings["IPADDR"] = Settings["STATICIPADDR"] = request[2];
+                        Settings["NETMASK"] = request[3];
+                        Settings["SVSNAME"] = request[5];
+                        reply = "SETIPADDROK";
+                    }
+                }
+
+                if (reply != null)
+                {
+                    discovery.Send(Wire.GetBytes(reply), reply.Length, new IPEndPoint(asker.Address, DiscoveryReplyPort));
+                }
+            }
         }
 
         private static void Serve(TcpClient client)
