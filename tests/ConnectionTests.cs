@@ -261,19 +261,19 @@ public class ConnectionTests
     }
 
     // Discovery broadcasts on every interface, so it runs only inside two network namespaces made
-    // here and joined by a veth pair: the program's side in one, a sensor (a small UDP responder)
-    // in the other. Every command that sends is started with "ip netns exec", which runs nothing
-    // when its namespace is missing. Where namespaces cannot be made (no root, no ip, no C# shell)
-    // the test is skipped.
+    // here and joined by a veth pair: the sensor stand-in in one, the program's window in the
+    // other, driven by a C# shell script through its own handlers. Every command that sends is
+    // started with "ip netns exec", which runs nothing when its namespace is missing. Where
+    // namespaces cannot be made (no root, no ip, no C# shell) the test is skipped.
     [SkippableFact]
     public void DiscoveryFindsTheSensorAndChangesItsAddress()
     {
         string output, id = Process.GetCurrentProcess().Id.ToString();
         string program = "lefc" + id, sensor = "lefs" + id;
-        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        string script = Path.GetTempFileName();
         Skip.If(Run("csharp", "--version", out output) != 0, "no C# shell");
         Skip.If(Run("ip", "netns add " + program, out output) != 0, "no network namespaces here");
-        Process responder = null;
+        Process standIn = null;
         try
         {
             Assert.Equal(0, Run("ip", "netns add " + sensor, out output));
@@ -281,48 +281,59 @@ public class ConnectionTests
             Assert.Equal(0, Run("ip", "netns exec " + program + " ip addr add 192.168.77.1/24 dev vp", out output));
             Assert.Equal(0, Run("ip", "netns exec " + sensor + " ip addr add 192.168.77.2/24 dev vs", out output));
             Assert.Equal(0, Run("ip", "netns exec " + program + " ip link set vp up", out output));
+            Assert.Equal(0, Run("ip", "netns exec " + program + " ip link set lo up", out output));
             Assert.Equal(0, Run("ip", "netns exec " + sensor + " ip link set vs up", out output));
+            string bin = Path.GetDirectoryName(new Uri(typeof(Stubs.SensorStandIn).Assembly.CodeBase).LocalPath);
+            standIn = Process.Start(new ProcessStartInfo("ip", "netns exec " + sensor + " mono " + Path.Combine(bin, "SensorStandIn.exe") + " 192.168.77.2 5092") { UseShellExecute = false, RedirectStandardOutput = true });
+            Assert.Equal("5092", standIn.StandardOutput.ReadLine());
 
-            // The sensor answers on the program's discovery port (5090), from its own (5091).
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "sensor.py"),
-                "import socket\n" +
-                "s = socket.socket(socket.AF_INET, socket.SOCK_DGRAM)\n" +
-                "s.bind(('', 5091))\n" +
-                "s.settimeout(30)\n" +
-                "while True:\n" +
-                "    d, (ip, port) = s.recvfrom(1024)\n" +
-                "    r = b'SVSDISCOVERREPLY&0&192.168.77.2&Cell1' if d == b'SVSDISCOVER\\0' else b'SETIPADDROK&' + d[10:].rstrip(b'\\0')\n" +
-                "    s.sendto(r, (ip, 5090))\n");
-            responder = Process.Start(new ProcessStartInfo("ip", "netns exec " + sensor + " python3 " + Path.Combine(folder, "sensor.py")) { UseShellExecute = false });
-            Thread.Sleep(500);
+            // Start-up window's "Find sensors", the listed sensor's Configure IP, an invalid then a
+            // valid address applied in the IP window, and the discovery pane's Search again.
+            File.WriteAllText(script,
+                "using System.Reflection; using System.Windows.Forms; using LayoutEFbis;\n" +
+                "Environment.CurrentDirectory = \"" + bin + "\";\n" +
+                "var form = new Form1();\n" +
+                "form.Show();\n" +
+                "Func<object, string, object> get = (o, n) => o.GetType().GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);\n" +
+                "var pane = get(form, \"discoveryPanel\");\n" +
+                "var grid = (DataGridView)get(pane, \"dataGridView1\");\n" +
+                "var worker = (System.ComponentModel.BackgroundWorker)get(form, \"discoveryWorker\");\n" +
+                "Func<string> message = () => ((WorkerWindowVariableDim)get(form, \"workerWindow\")).Message;\n" +
+                "Action<Func<bool>> pump = done => { for (var end = DateTime.Now.AddSeconds(30); !done() && DateTime.Now < end; System.Threading.Thread.Sleep(10)) Application.DoEvents(); };\n" +
+                "Action<string> rows = s => { pump(() => !worker.IsBusy && grid.Rows.Count > 0); foreach (DataGridViewRow r in grid.Rows) Console.WriteLine(s + \" \" + r.Tag); };\n" +
+                "((Button)get(get(form, \"startup\"), \"okButton\")).PerformClick();\n" +
+                "rows(\"FOUND\");\n" +
+                "((Button)get(pane, \"configureButton\")).PerformClick();\n" +
+                "var window = (IPWorkerWindow)get(form, \"ipWorkerWindow\");\n" +
+                "Console.WriteLine(\"WINDOW \" + window.Visible + \" \" + window.SensorName + \" \" + window.CURRENT_IP + \" \" + window.CURRENT_MASK);\n" +
+                "window.IP = \"192.168.77.255\";\n" +
+                "((Button)get(window, \"applyButton\")).PerformClick();\n" +
+                "Console.WriteLine(\"REFUSED \" + worker.IsBusy + \" \" + message());\n" +
+                "window.IP = \"192.168.77.9\"; window.Mask = \"255.255.0.0\"; window.SensorName = \"Cell2\";\n" +
+                "((Button)get(window, \"applyButton\")).PerformClick();\n" +
+                "pump(() => window.IsDisposed);\n" +
+                "Console.WriteLine(\"APPLIED \" + message());\n" +
+                "((Button)get(pane, \"searchButton\")).PerformClick();\n" +
+                "rows(\"AGAIN\");\n" +
+                "Environment.Exit(0);\n");
+            Run("ip", "netns exec " + program + " env MONO_PATH=" + bin + " csharp -r:" + Path.Combine(bin, "ICSharpCode.SharpZipLib.dll") + " -r:" + Path.Combine(bin, "LayoutEFbis.exe") + " -r:" + Path.Combine(bin, "PelraLor.dll") + " -r:System.Windows.Forms.dll " + script, out output);
 
-            // The program's side: a search, then the change of the found sensor's address and
-            // name, as the main window's discovery worker runs them.
-            string bin = Path.GetDirectoryName(new Uri(typeof(SVSDiscoveryManager).Assembly.CodeBase).LocalPath);
-            File.WriteAllText(Path.Combine(folder, "program.cs"),
-                "var bw = new System.ComponentModel.BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };\n" +
-                "var manager = new LayoutEFbis.SVSDiscoveryManager();\n" +
-                "System.Console.WriteLine(\"FOUND \" + manager.SendSyncBroadcastRequest(LayoutEFbis.SVSDiscoveryManager.DISCOVERY_COMMANDS.FINDSVS, \"\", bw) + \" \" + manager.Results[0]);\n" +
-                "System.Console.WriteLine(\"CHANGED \" + manager.SendSyncBroadcastRequest(LayoutEFbis.SVSDiscoveryManager.DISCOVERY_COMMANDS.CHANGEIPCONFIG, \"SVSDISCOVERREPLY&192.168.77.9&255.255.255.0&SENSORNAME&Cell2\", bw) + \" \" + manager.Results[0]);\n");
-            Run("ip", "netns exec " + program + " env MONO_PATH=" + bin + " csharp -r:" + Path.Combine(bin, "LayoutEFbis.exe") + " " + Path.Combine(folder, "program.cs"), out output);
-
-            Assert.Contains("FOUND True SVSDISCOVERREPLY&0&192.168.77.2&Cell1\n", output);
-            Assert.Contains("CHANGED True SETIPADDROK&SVSDISCOVERREPLY&192.168.77.9&255.255.255.0&SENSORNAME&Cell2\n", output);
+            Assert.Contains("FOUND SVSDISCOVERREPLY&02:00:00:00:00:01&192.168.77.2&StandIn&255.0.0.0&TRUE\n", output);
+            Assert.Contains("WINDOW True StandIn 192.168.77.1 255.255.255.0\n", output);
+            Assert.Contains("REFUSED False 192.168.77.255 is not valid.\n", output);
+            Assert.Contains("APPLIED Network settings changed.\n", output);
+            Assert.Contains("AGAIN SVSDISCOVERREPLY&02:00:00:00:00:01&192.168.77.9&Cell2&255.255.0.0&", output);
         }
         finally
         {
-            if (responder != null && !responder.HasExited)
+            if (standIn != null && !standIn.HasExited)
             {
-                responder.Kill();
+                standIn.Kill();
             }
 
             Run("ip", "netns del " + program, out output);
             Run("ip", "netns del " + sensor, out output);
-            if (Directory.Exists(folder))
-            {
-                Directory.Delete(folder, true);
-            }
+            File.Delete(script);
         }
     }
 }
