@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -272,6 +273,30 @@ public class Form1Tests
             {
                 ((SVSConnectionHandler)Get(form, "svsConnManager")).DisconnectFromSVS();
                 sensor.Stop();
+            }
+        }
+    }
+
+    [Fact]
+    public void SimulatorStartedAgainWhenItsLinkDropsIsConnectedTo()
+    {
+        using (Form1 form = Start())
+        {
+            SVSSimConnectionHandler2 link = (SVSSimConnectionHandler2)Get(form, "simCommManager");
+            try
+            {
+                // The link drops as its keep-alive closes it: the window starts the simulator
+                // stand-in beside the program (on 127.0.0.1:2045) and connects to it.
+                typeof(SVSSimConnectionHandler2).GetMethod("CloseConnection", Any).Invoke(link, null);
+                Pump(() => "ST2.4.0.1".Equals(Get(form, "_simVersion")));
+                Assert.True(link.IsConnected);
+                Assert.Equal("ST2.4.0.1", Get(form, "_simVersion"));
+            }
+            finally
+            {
+                Set(form, "ClosingConnectionWithSimulator", true);
+                link.Disconnect();
+                ((Process)Get(form, "SVSsimulator"))?.Kill();
             }
         }
     }

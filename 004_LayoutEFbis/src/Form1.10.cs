@@ -703,10 +703,10 @@ namespace LayoutEFbis
                 {
                     LogUtilities.PrintLogMessage(exception);
                 }
-                // The connect attempt runs even if the process failed to start, and then waits one
-                // second on the calling thread for the simulator to come up.
-                this.ConnectToSVSSimulator();
+                // Waits one second on the calling thread for the simulator to come up, then
+                // connects even if the process failed to start.
                 Thread.Sleep(0x3e8);
+                this.ConnectToSVSSimulator();
                 if (this._step != 1)
                 {
                     this.ChangeStep(2);
