@@ -116,6 +116,28 @@ public class InspectionTests
     }
 
     [Fact]
+    public void ConversionTo22KeepsBrightnessAndContrastToolsAndTheGateOverThem()
+    {
+        SVSInspection job = NewJob("3.0");
+        LogicalTool or1 = (LogicalTool)job.GetToolAt(0);
+        foreach (ToolType type in new[] { ToolType.Brightness, ToolType.Contrast })
+        {
+            Tool tool = (Tool)SVSToolFactory.CreateSVSTool(type);
+            tool.ToolName = type.ToString();
+            tool.ToolRoi = SVSToolFactory.CreateToolRoi(tool, true);
+            job.AddTool((SVSInspectionElement)tool);
+            Assert.True(or1.AddInput(tool.ToolName));
+        }
+
+        job.ConvertVersion("2.2");
+        Assert.Equal(4, job.InspectionToolsPool.Count);
+        Assert.Equal(2, or1.Inputs.Count);
+        SVSInspection loaded = new SVSInspection();
+        loaded.LoadSVSInspectionFromStream(job.GetSVSInspectionAsStream("2.2"));
+        Assert.Equal(4, loaded.InspectionToolsPool.Count);
+    }
+
+    [Fact]
     public void RunResultsReachTheirToolsAndCounters()
     {
         SVSInspection job = NewJob("3.0");

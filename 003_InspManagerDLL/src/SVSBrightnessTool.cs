@@ -3193,13 +3193,13 @@ namespace InspManagerDLL
 
                 return true;
             }
-            else if (InspVersion.CompareVersions(newVersion, "2.1") == 0)
+            else if (InspVersion.CompareVersions(newVersion, "2.1") == 0 || InspVersion.CompareVersions(newVersion, "2.2") == 0)
             {
                 ROI newToolRoi = SVSToolFactory.CreateToolRoi(
                     ToolType, true);
                 if (newToolRoi == null) return false;
 
-                // The 2.1 target keeps alpha, size and centre but not the shape type.
+                // The 2.1 and 2.2 targets keep alpha, size and centre but not the shape type.
                 newToolRoi.Alpha = ToolRoi.Alpha;
                 newToolRoi.RifSize = ToolRoi.RifSize;
                 newToolRoi.RifCenterLocation = ToolRoi.RifCenterLocation;

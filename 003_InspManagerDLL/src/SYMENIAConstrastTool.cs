@@ -3268,15 +3268,15 @@ namespace InspManagerDLL
               MaxContrastThreshold = 1f;
               return true;
           }
-          // 2.1 - rotated ROI, alpha kept
-          else if (InspVersion.CompareVersions(newVersion, "2.1") == 0)
+          // 2.1 and 2.2 - rotated ROI, alpha kept
+          else if (InspVersion.CompareVersions(newVersion, "2.1") == 0 || InspVersion.CompareVersions(newVersion, "2.2") == 0)
           {
               ROI convertedRoi = SYMENIAToolFactory.CreateToolRoi(toolType, true);
               if (convertedRoi == null)
                   return false;
 
-              // 2.1 keeps the angle but not the ROI type. The new ROI keeps the factory's default
-              // type.
+              // 2.1 and 2.2 keep the angle but not the ROI type. The new ROI keeps the factory's
+              // default type.
               convertedRoi.Alpha = ToolRoi.Alpha;
               convertedRoi.RifSize = ToolRoi.RifSize;
               convertedRoi.RifCenterLocation = ToolRoi.RifCenterLocation;
@@ -3286,8 +3286,8 @@ namespace InspManagerDLL
           // 3.0 - rotated ROI, alpha and ROI type kept
           else if (InspVersion.CompareVersions(newVersion, "3.0") >= 0)
           {
-              // Every version from 3.0 up is treated the same. Only 2.1 and this branch carry the
-              // angle across.
+              // Every version from 3.0 up is treated the same. Only 2.1, 2.2 and this branch carry
+              // the angle across.
               ROI convertedRoi = SYMENIAToolFactory.CreateToolRoi(toolType, true);
               if (convertedRoi == null)
                   return false;
@@ -3299,7 +3299,7 @@ namespace InspManagerDLL
               return true;
           }
           
-          // Reached for versions above 2.0 and below 3.0 other than 2.1, for example 2.2.
+          // Reached for versions above 2.0 and below 3.0 other than 2.1 and 2.2.
           return false;
       }
       #endregion
