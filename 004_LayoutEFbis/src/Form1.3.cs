@@ -611,8 +611,8 @@ namespace LayoutEFbis
         _state = (int)SystemState.NOT_CONNECTED;
         runPanel2.State = _state;
 
-        FSDownToolStripButton.Enabled = filmStripContainer1.FilmStrip.ShiftBEnabled;
-        FSUpToolStripButton.Enabled = filmStripContainer1.FilmStrip.ShiftFEnabled;
+        FSUpToolStripButton.Enabled = filmStripContainer1.FilmStrip.ShiftBEnabled;
+        FSDownToolStripButton.Enabled = filmStripContainer1.FilmStrip.ShiftFEnabled;
 
         if (workerWindow != null)
             workerWindow.CloseButtonEnabled = true;
