@@ -175,6 +175,8 @@ namespace LayoutEFbis
                 this.saveOnSVSToolStripMenuItem});
             this.saveToolStripMenuItem.Name = "saveToolStripMenuItem";
             this.saveToolStripMenuItem.Text = "Save";
+            // The tool-strip Save button saves as this item does, so it follows its state.
+            this.saveOnPCToolStripMenuItem.EnabledChanged += (sender, e) => this.saveToolStripButton.Enabled = this.saveOnPCToolStripMenuItem.Enabled;
             this.saveOnPCToolStripMenuItem.Enabled = false;
             this.saveOnPCToolStripMenuItem.Name = "saveOnPCToolStripMenuItem";
             this.saveOnPCToolStripMenuItem.Text = "Save on PC";
