@@ -42,7 +42,8 @@ namespace LayoutEFbis
 		}
 
 		/// <summary>
-		/// The panel shown in the control panel area, filling it; null empties the area.
+		/// The panel shown in the control panel area, filling it but never smaller than its own
+		/// size: the area scrolls to the rest. Null empties the area.
 		/// </summary>
 		public Control ControlPanel
 		{
@@ -53,6 +54,7 @@ namespace LayoutEFbis
 					return;
 				controlPanelArea.Controls.Clear();
 				controlPanel = value;
+				controlPanelArea.AutoScrollMinSize = (controlPanel != null) ? controlPanel.Size : Size.Empty;
 				if(controlPanel != null)
 				{
 					controlPanel.Dock = DockStyle.Fill;
