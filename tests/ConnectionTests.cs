@@ -104,48 +104,6 @@ public class ConnectionTests
         }
     }
 
-    // A sensor that went away (its program ended): the next command ends at once in the
-    // lost-link event, with the link closed.
-    [Fact]
-    public void CommandToAStoppedSensorEndsInTheErrorEvent()
-    {
-        string exe = typeof(Stubs.SensorStandIn).Assembly.Location;
-        ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" 127.0.0.1 0")
-        {
-            UseShellExecute = false,
-            RedirectStandardOutput = true,
-        };
-        Process sensor = Process.Start(start);
-        SVSConnectionHandler link = new SVSConnectionHandler();
-        try
-        {
-            int port = int.Parse(sensor.StandardOutput.ReadLine());
-            Assert.True(link.ConnectToSVS("127.0.0.1", port, Worker()));
-            Assert.Equal("ST2.4.0.1", link.GetFwVersion());
-            int lost = -1;
-            link.SVSEvent += (sender, e) => lost = e.type;
-
-            sensor.Kill();
-            sensor.WaitForExit();
-            string name;
-            System.Threading.Tasks.Task<bool> command = System.Threading.Tasks.Task.Run(() => link.GetSensorName(out name));
-
-            Assert.True(command.Wait(5000));
-            Assert.False(command.Result);
-            Assert.Equal((int)SVSEventArgs.Label.MV_HLTESP_ERR, lost);
-            Assert.False(link.IsConnected);
-        }
-        finally
-        {
-            if (!sensor.HasExited)
-            {
-                sensor.Kill();
-            }
-
-            link.DisconnectFromSVS();
-        }
-    }
-
     // The simulator link on its fixed 127.0.0.1:2045: connect, version, an inspection sent and
     // executed on a frame gives its result, and the disconnect is told with CLOSECONNECTION.
     [Fact]

@@ -184,9 +184,12 @@ namespace LayoutEFbis
                         // No header is read: the sensor sends the pixels straight after the
                         // command.
                         int count = (int)_imageFrame.SizeImg, bytesToRead = count;
-                        // Read may return fewer bytes than asked for, so ReadPayload keeps going
-                        // until the whole frame is in (or throws at end of stream).
-                        this.ReadPayload(count).CopyTo(_imageFrame.FramePixel, pos);
+                        // Read may return fewer bytes than asked for, so the loop keeps going
+                        // until the whole frame is in.
+                        while (pos != count)
+                        {
+                            pos += this._socketStream.Read(_imageFrame.FramePixel, pos, bytesToRead - pos);
+                        }
 
                         // Smaltisco eventuali dati residui (qualcosa non quadra, per cui li butto via)
                         while (this._socketStream.DataAvailable)
@@ -283,7 +286,10 @@ namespace LayoutEFbis
                             // The image follows the result block in the same answer. It is sized
                             // by the frame passed in, not by anything sent in the answer.
                             int count2 = (int)_imageFrame.SizeImg, bytesToRead2 = count2;
-                            this.ReadPayload(count2).CopyTo(_imageFrame.FramePixel, pos2);
+                            while (pos2 != count2)
+                            {
+                                pos2 += this._socketStream.Read(_imageFrame.FramePixel, pos2, bytesToRead2 - pos2);
+                            }
 
                             // Smaltisco eventuali dati residui (qualcosa non quadra, per cui li butto via)
                             while (this._socketStream.DataAvailable)
@@ -5295,9 +5301,9 @@ namespace LayoutEFbis
 
             try
             {
-                // Keeps reading while the answer is empty, until an answer, an exception (the
-                // watchdog closes the stream) or the end of the stream.
-                while (result.Equals("") && currByte >= 0)
+                // Keeps reading while the answer is empty. Nothing ends this loop except an answer
+                // or an exception, so the watchdog is what bounds the wait.
+                while (result.Equals(""))
                 {
                     if (this._connectedToSVS)
                     {
@@ -5315,12 +5321,6 @@ namespace LayoutEFbis
             {
                 LogUtilities.PrintLogMessage(ex);
                 LogUtilities.PrintLogMessage("ReadServerAnswer - Last byte read: " + currByte);
-            }
-
-            // End of stream: the sensor closed the link, and the caller drops it too.
-            if (currByte < 0)
-            {
-                throw new IOException("Connection closed by the sensor");
             }
 
             return result;
@@ -5807,7 +5807,10 @@ namespace LayoutEFbis
                             // Recupero dell'immagine
                             int pos = 0;
                             int count = (int)this._frame.SizeImg, bytesToRead = count;
-                            this.ReadPayload(count).CopyTo(this._frame.FramePixel, pos);
+                            while (pos != count)
+                            {
+                                pos += this._socketStream.Read(this._frame.FramePixel, pos, bytesToRead - pos);
+                            }
 
                             // Scrivo l'immagine su file
                             this._liveImageCounter++;
@@ -5930,7 +5933,10 @@ namespace LayoutEFbis
                                 // Recupero dell'immagine
                                 int pos = 0;
                                 int count = (int)this._frame.SizeImg, bytesToRead = count;
-                                this.ReadPayload(count).CopyTo(this._frame.FramePixel, pos);
+                                while (pos != count)
+                                {
+                                    pos += this._socketStream.Read(this._frame.FramePixel, pos, bytesToRead - pos);
+                                }
 
                                 // Scrivo l'immagine su file
                                 this._liveImageCounter++;
