@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using VisionToolLibrary5;
@@ -109,8 +108,7 @@ namespace LayoutEFbis
             _bufferSize = optionsWindow.BufferSize;
             SVSConnectionHandler.Buffer = _bufferSize;
             filmStripContainer1.FilmStrip.BufferSize = _bufferSize;
-            if (Directory.Exists(optionsWindow.RunImagesDir))
-                _savingRunImagesDir = optionsWindow.RunImagesDir;
+            _savingRunImagesDir = optionsWindow.RunImagesDir;
             _nRunImagesSaving = optionsWindow.RunImagesCount;
             _menuMode = optionsWindow.MenuMode;
             AdjustMenu();
