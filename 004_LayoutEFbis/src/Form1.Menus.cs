@@ -33,7 +33,7 @@ namespace LayoutEFbis
 
         private void FSLoadImage_Click(object sender, EventArgs e)
         {
-            LoadImagesIntoFilmStrip();
+            FSLoad();
         }
 
         private void FSUnload_Click(object sender, EventArgs e)

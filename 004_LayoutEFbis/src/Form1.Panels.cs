@@ -174,7 +174,7 @@ namespace LayoutEFbis
         }
 
         /// <summary>
-        /// The run panel's load button: images from the PC into the film strip.
+        /// The run panel's and the tool bar's load buttons: images from the PC into the film strip.
         /// </summary>
         private void FSLoad()
         {
