@@ -9,43 +9,20 @@ namespace VisionToolLibrary5
     /// count lies between COUNT_MIN and COUNT_MAX. The search runs on the sensor; the tool holds the
     /// settings and the edges of the last run.
     /// </summary>
-    public class EdgeCount : Tool
+    public class EdgeCount : EdgeSearchTool
     {
         private int countMin = 1;
         private int countMax = 10;
-        private int edgeVariation;
-        private int thresholdAss;
-        private int thresholdSearch = 50;
-        private int thresholdBar;
-        private double distMin;
-        private double distMax;
-        /// <summary>
-        /// Direction of the search across the ROI, EdgeLocator.DIR_LEFT_RIGHT to DIR_UP_DOWN.
-        /// </summary>
-        protected int _direction;
         private PointF[] edgePositions;
 
         protected bool CountMin_Adjustable;
         protected bool CountMax_Adjustable;
-        protected bool EdgeVariation_Adjustable;
-        protected bool ThresholdAss_Adjustable;
-        protected bool ThresholdSearch_Adjustable;
-        protected bool ThresholdBar_Adjustable;
-        protected bool DistMin_Adjustable;
-        protected bool DistMax_Adjustable;
 
         public EdgeCount()
             : base()
         {
             toolType = ToolType.EDGECOUNT;
             _toolName = "EdgeCountTool";
-            multipleViewFlag = false;
-            resultStringParameterList.Clear();
-            resultStringParameterList.Add("toolName", true);
-            resultStringParameterList.Add("logicResult", true);
-            resultStringParameterList.Add("ROI_X", true);
-            resultStringParameterList.Add("ROI_Y", true);
-            resultStringParameterList.Add("ROI_alpha", true);
             resultStringParameterList.Add("pointsNum", true);
         }
 
@@ -67,51 +44,6 @@ namespace VisionToolLibrary5
             set { countMax = value; UpdateParamsViews(); }
         }
 
-        public int EDGE_VARIATION
-        {
-            get { return edgeVariation; }
-            set { edgeVariation = value; UpdateParamsViews(); }
-        }
-
-        public int THRESHOLD_ASS
-        {
-            get { return thresholdAss; }
-            set { thresholdAss = value; UpdateParamsViews(); }
-        }
-
-        /// <summary>
-        /// Edge strength, in percent, an edge needs to be counted.
-        /// </summary>
-        public int THRESHOLD_SEARCH
-        {
-            get { return thresholdSearch; }
-            set { thresholdSearch = value; UpdateParamsViews(); }
-        }
-
-        public int THRESHOLD_BAR
-        {
-            get { return thresholdBar; }
-            set { thresholdBar = value; UpdateParamsViews(); }
-        }
-
-        public double DIST_MIN
-        {
-            get { return distMin; }
-            set { distMin = value; UpdateParamsViews(); }
-        }
-
-        public double DIST_MAX
-        {
-            get { return distMax; }
-            set { distMax = value; UpdateParamsViews(); }
-        }
-
-        public int DIRECTION
-        {
-            get { return _direction; }
-            set { _direction = value; UpdateParamsViews(); }
-        }
-
         /// <summary>
         /// The edges found in the last run; null when none were sent.
         /// </summary>
@@ -130,11 +62,6 @@ namespace VisionToolLibrary5
         }
         #endregion
 
-        public override string ToString()
-        {
-            return "";
-        }
-
         /// <summary>
         /// Takes the changes of the edge-count view (ParamTypes) and raises a tool event with the
         /// same code and the new value; a rename raises event 3 with the old name.
@@ -144,9 +71,7 @@ namespace VisionToolLibrary5
             switch ((ParamTypes)pe.type)
             {
                 case ParamTypes.TOOL_NAME_CHANGE:
-                    string oldName = ToolName;
-                    ToolName = (string)pe.value;
-                    ActivateToolEvent(new ToolEventArgs(ToolEventType.TOOLNAME_CHANGED, oldName));
+                    NameOrInputChanged(pe);
                     return;
                 case ParamTypes.MIN_COUNT_CHANGE:
                     countMin = Convert.ToInt32(pe.value);

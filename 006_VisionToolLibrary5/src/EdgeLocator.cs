@@ -9,7 +9,7 @@ namespace VisionToolLibrary5
     /// distance from the start lies between DIST_MIN and DIST_MAX. The search runs on the sensor;
     /// the tool holds the settings and the edge of the last run.
     /// </summary>
-    public class EdgeLocator : Tool
+    public class EdgeLocator : EdgeSearchTool
     {
         /// <summary>
         /// Directions, as ROI sides (DIR_LEFT: the edge is searched from the left) and as the way
@@ -34,36 +34,15 @@ namespace VisionToolLibrary5
         public const double S3_PI = Math.PI;
         public const double S3_PI_2 = Math.PI / 2;
 
-        private int edgeVariation;
-        private int thresholdAss;
-        private int thresholdSearch = 50;
-        private int thresholdBar;
-        private double distMin;
-        private double distMax;
         private double maxDistMax;
-        protected int _direction;
         private int distValue;
         private PointF edgePosition = new PointF(-1f, -1f);
-
-        protected bool EdgeVariation_Adjustable;
-        protected bool ThresholdAss_Adjustable;
-        protected bool ThresholdSearch_Adjustable;
-        protected bool ThresholdBar_Adjustable;
-        protected bool DistMin_Adjustable;
-        protected bool DistMax_Adjustable;
 
         public EdgeLocator()
             : base()
         {
             toolType = ToolType.POSITION;
             _toolName = "EdgeTool";
-            multipleViewFlag = false;
-            resultStringParameterList.Clear();
-            resultStringParameterList.Add("toolName", true);
-            resultStringParameterList.Add("logicResult", true);
-            resultStringParameterList.Add("ROI_X", true);
-            resultStringParameterList.Add("ROI_Y", true);
-            resultStringParameterList.Add("ROI_alpha", true);
             resultStringParameterList.Add("resX", true);
             resultStringParameterList.Add("resY", true);
         }
@@ -74,42 +53,6 @@ namespace VisionToolLibrary5
         }
 
         #region Variables Set/Get
-        public int EDGE_VARIATION
-        {
-            get { return edgeVariation; }
-            set { edgeVariation = value; UpdateParamsViews(); }
-        }
-
-        public int THRESHOLD_ASS
-        {
-            get { return thresholdAss; }
-            set { thresholdAss = value; UpdateParamsViews(); }
-        }
-
-        public int THRESHOLD_SEARCH
-        {
-            get { return thresholdSearch; }
-            set { thresholdSearch = value; UpdateParamsViews(); }
-        }
-
-        public int THRESHOLD_BAR
-        {
-            get { return thresholdBar; }
-            set { thresholdBar = value; UpdateParamsViews(); }
-        }
-
-        public double DIST_MIN
-        {
-            get { return distMin; }
-            set { distMin = value; UpdateParamsViews(); }
-        }
-
-        public double DIST_MAX
-        {
-            get { return distMax; }
-            set { distMax = value; UpdateParamsViews(); }
-        }
-
         /// <summary>
         /// The longest distance the ROI allows: its length along the search direction.
         /// </summary>
@@ -117,12 +60,6 @@ namespace VisionToolLibrary5
         {
             get { return maxDistMax; }
             set { maxDistMax = value; UpdateParamsViews(); }
-        }
-
-        public int DIRECTION
-        {
-            get { return _direction; }
-            set { _direction = value; UpdateParamsViews(); }
         }
 
         /// <summary>
@@ -143,33 +80,5 @@ namespace VisionToolLibrary5
             set { edgePosition = value; }
         }
         #endregion
-
-        public override string ToString()
-        {
-            return "";
-        }
-
-        /// <summary>
-        /// Takes a rename and the inputs (ParamEventType codes) and tells the listeners.
-        /// </summary>
-        public override void ParamChanged(object sender, ParamEventArgs pe)
-        {
-            switch ((ParamEventType)pe.type)
-            {
-                case ParamEventType.ToolName:
-                    string oldName = ToolName;
-                    ToolName = (string)pe.value;
-                    ActivateToolEvent(new ToolEventArgs(ToolEventTypes.NameChanged, oldName));
-                    break;
-                case ParamEventType.InputChanged:
-                    AddInput(Convert.ToString(pe.value));
-                    ActivateToolEvent(new ToolEventArgs(ToolEventTypes.InputChanged, null));
-                    break;
-                case ParamEventType.RemoveInput:
-                    RemoveInput(Convert.ToString(pe.value));
-                    ActivateToolEvent(new ToolEventArgs(ToolEventTypes.InputChanged, null));
-                    break;
-            }
-        }
     }
 }

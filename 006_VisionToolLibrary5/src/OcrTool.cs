@@ -218,26 +218,13 @@ namespace VisionToolLibrary5
         /// </summary>
         public override void ParamChanged(object sender, ParamEventArgs pe)
         {
-            switch ((ParamEventType)pe.type)
+            if (pe.type == (int)ParamEventType.NotGate)
             {
-                case ParamEventType.ToolName:
-                    string oldName = ToolName;
-                    ToolName = (string)pe.value;
-                    ActivateToolEvent(new ToolEventArgs(ToolEventTypes.NameChanged, oldName));
-                    break;
-                case ParamEventType.NotGate:
-                    NotGate = Convert.ToBoolean(pe.value);
-                    ActivateToolEvent(new ToolEventArgs(ToolEventTypes.InvalidateResult, null));
-                    break;
-                case ParamEventType.InputChanged:
-                    AddInput(Convert.ToString(pe.value));
-                    ActivateToolEvent(new ToolEventArgs(ToolEventTypes.InputChanged, null));
-                    break;
-                case ParamEventType.RemoveInput:
-                    RemoveInput(Convert.ToString(pe.value));
-                    ActivateToolEvent(new ToolEventArgs(ToolEventTypes.InputChanged, null));
-                    break;
+                NotGate = Convert.ToBoolean(pe.value);
+                ActivateToolEvent(new ToolEventArgs(ToolEventTypes.InvalidateResult, null));
             }
+            else
+                NameOrInputChanged(pe);
         }
     }
 }

@@ -365,13 +365,10 @@ namespace VisionToolLibrary5
         /// </summary>
         public override void ParamChanged(object sender, ParamEventArgs pe)
         {
+            if (NameOrInputChanged(pe))
+                return;
             switch (pe.type)
             {
-                case 4:
-                    string oldName = ToolName;
-                    ToolName = (string)pe.value;
-                    ActivateToolEvent(new ToolEventArgs(ToolEventType.TOOLNAME_CHANGED, oldName));
-                    return;
                 case 9:
                     matchThreshold = Convert.ToInt32(pe.value);
                     break;
@@ -395,14 +392,6 @@ namespace VisionToolLibrary5
                     break;
                 case 10:
                     break;
-                case 50:
-                    AddInput(Convert.ToString(pe.value));
-                    ActivateToolEvent(new ToolEventArgs(ToolEventType.ASSEMBLY_MANAGER, null));
-                    return;
-                case 51:
-                    RemoveInput(Convert.ToString(pe.value));
-                    ActivateToolEvent(new ToolEventArgs(ToolEventType.ASSEMBLY_MANAGER, null));
-                    return;
                 default:
                     return;
             }

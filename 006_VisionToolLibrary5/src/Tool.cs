@@ -439,6 +439,32 @@ namespace VisionToolLibrary5
             }
         }
 
+        /// <summary>
+        /// Takes a rename (code 4; tool event 3 with the old name) or an input added or removed
+        /// (50, 51; tool event 50). False for any other code.
+        /// </summary>
+        protected bool NameOrInputChanged(ParamEventArgs pe)
+        {
+            switch ((ParamEventType)pe.type)
+            {
+                case ParamEventType.ToolName:
+                    string oldName = ToolName;
+                    ToolName = (string)pe.value;
+                    ActivateToolEvent(new ToolEventArgs(ToolEventTypes.NameChanged, oldName));
+                    return true;
+                case ParamEventType.InputChanged:
+                    AddInput(Convert.ToString(pe.value));
+                    break;
+                case ParamEventType.RemoveInput:
+                    RemoveInput(Convert.ToString(pe.value));
+                    break;
+                default:
+                    return false;
+            }
+            ActivateToolEvent(new ToolEventArgs(ToolEventTypes.InputChanged, null));
+            return true;
+        }
+
         #endregion OTHER METHODS
 
         #region RESULT PROPERTIES
