@@ -320,4 +320,33 @@ public class Form1Tests
             }
         }
     }
+
+    [Fact]
+    public void LiveStartedFromTheWindowShowsTheSensorsFramesAndCountsThem()
+    {
+        TcpListener sensor = Stubs.SensorStandIn.Start("127.0.0.1", 0);
+        using (Form1 form = Start())
+        {
+            PelraLor.LivePane live = (PelraLor.LivePane)Get(form, "livePanel2");
+            try
+            {
+                // An inspection open in the window when it connects: the handshake sets its resolution.
+                Set(form, "_curInspection", new SVSInspection("4.0"));
+                Connect(form, sensor);
+                // The live pane's Live button; each frame is written into Images/ beside the program.
+                live.ActivateUserEvent(new UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.STARTLIVE, null));
+                Pump(() => (int)Get(form, "absoluteFrameCounter") > 2 && Item(form, "frameNbrLabel").Text.Length > 0);
+
+                Assert.True((int)Get(form, "absoluteFrameCounter") > 2);
+                Assert.StartsWith("FRAME N: ", Item(form, "frameNbrLabel").Text);
+                Assert.False(((FilmStripContainer)Get(form, "filmStripContainer1")).FilmStrip.IsEmpty);
+            }
+            finally
+            {
+                live.ActivateUserEvent(new UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.STOPLIVE, null));
+                ((SVSConnectionHandler)Get(form, "svsConnManager")).DisconnectFromSVS();
+                sensor.Stop();
+            }
+        }
+    }
 }
