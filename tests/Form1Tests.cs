@@ -349,4 +349,54 @@ public class Form1Tests
             }
         }
     }
+
+    [Fact]
+    public void FactoryResetFromTheMenuPutsTheTestInspectionInTheSensorAndRestartsIt()
+    {
+        TcpListener sensor = Stubs.SensorStandIn.Start("127.0.0.1", 0);
+        SVSConnectionHandler check = new SVSConnectionHandler();
+        using (Form1 form = Start())
+        {
+            // Yes to the question the menu item asks first.
+            EventHandler yes = (sender, e) =>
+            {
+                Form question = (Form)Get(form, "questionWindow");
+                if (question != null && question.Visible)
+                    question.DialogResult = DialogResult.OK;
+            };
+            try
+            {
+                Connect(form, sensor);
+                Application.Idle += yes;
+                ((ToolStripMenuItem)Item(form, "factoryResetToolStripMenuItem")).PerformClick();
+
+                // Done: the sensor restarts (firmware 1.40 on) and the link is dropped.
+                string restarting = (string)Get(form, "workerWindow_message60b");
+                Func<string> message = () => ((WorkerWindowVariableDim)Get(form, "workerWindow")).Message;
+                Pump(() => message().StartsWith(restarting) && (int)Get(form, "_state") == 0);
+                Assert.StartsWith(restarting, message());
+                Assert.Equal(0, Get(form, "_state"));
+
+                // The PRO model's test inspection in slot 0, the factory name.
+                string name;
+                Assert.True(check.ConnectToSVS("127.0.0.1", ((IPEndPoint)sensor.LocalEndpoint).Port, new BackgroundWorker { WorkerReportsProgress = true }));
+                Assert.Equal(new object[] { 49, 48 }, new[] { check.GetInspStatus()[0], check.GetInspStatus()[1] });
+                Assert.Equal("Inspection", check.GetInspName(0));
+                Assert.True(check.GetSensorName(out name));
+                Assert.Equal("DataVS2", name);
+            }
+            finally
+            {
+                Application.Idle -= yes;
+                // The stand-in's settings as the other tests find them.
+                check.SetSensorName("StandIn");
+                check.SetClockMode("NORMAL");
+                check.SetIPAddress("127.0.0.1", "255.0.0.0", null);
+                check.DeleteSlot(1, 0, null);
+                check.DisconnectFromSVS();
+                ((SVSConnectionHandler)Get(form, "svsConnManager")).DisconnectFromSVS();
+                sensor.Stop();
+            }
+        }
+    }
 }
