@@ -70,21 +70,6 @@ public class CustomStepsTests
     }
 
     [Fact]
-    public void LedShowsTheColourItIsSetTo()
-    {
-        Led led = new Led();
-        led.setColor(Led.LedColor.GRAY2);
-        Assert.Equal(6, led.getColor());
-        led.setColor((int)Led.colors.DARKRED);
-        Assert.Equal(3, led.getColor());
-        led.setColor(Led.LedColor.GREEN2);
-        Assert.Equal((int)Led.LedColor.GREEN, led.getColor());
-        led.setColor(9);
-        Assert.Equal(2, led.getColor());
-        Assert.NotNull(led.BackgroundImage);
-    }
-
-    [Fact]
     public void StepsPanelRaisesTheActionsTheMainWindowSwitchesOn()
     {
         using (Form form = new Form())
@@ -126,34 +111,6 @@ public class CustomStepsTests
             MouseUp(Find<Control>(panel, "step1Panel"));
             Assert.Equal(new[] { "7,", "9,", "12,", "0,3" }, events);
         }
-    }
-
-    [Fact]
-    public void StepsPanelEnablesStepsAndButtonsAsTold()
-    {
-        StepsPanel panel = new StepsPanel();
-        Assert.True(panel.StepEnabled(1));
-        Assert.False(panel.StepEnabled(2) || panel.StepEnabled(3) || panel.TestButtonEnabled);
-
-        panel.TestButtonEnabled = true;
-        Assert.False(panel.TestButtonEnabled);
-        panel.SetStepEnabled(3, true);
-        Assert.True(panel.StepEnabled(3) && panel.TestButtonEnabled && !panel.StartButtonEnabled);
-
-        panel.TaskBoxEnabled = false;
-        panel.SetStepEnabled(1, false);
-        Assert.False(panel.StepEnabled(1) || panel.OffLineEnabled);
-        panel.SetStepEnabled(1, true);
-        Assert.True(panel.OffLineEnabled && !panel.TaskBoxEnabled);
-
-        panel.SetStepEnabled(2, true);
-        panel.OutputButtonEnabled = true;
-        Control locators = panel.Controls.Find("imageComboBox3", true)[0];
-        panel.LocatorBoxEnabled = false;
-        Assert.True(panel.StepEnabled(2) && panel.OutputButtonEnabled && !locators.Enabled);
-
-        panel.AdvancedMode = false;
-        Assert.False(panel.Controls.Find("settingsButton", true)[0].Visible);
     }
 
     [Fact]

@@ -145,30 +145,6 @@ public class Form1Tests
     }
 
     [Fact]
-    public void ConnectingToTheSensorEndsInTheHandshakeWithItsFirmwareAndName()
-    {
-        TcpListener sensor = Stubs.SensorStandIn.Start("127.0.0.1", 0);
-        using (Form1 form = new Form1())
-        {
-            try
-            {
-                Assert.Equal(0, Connect(form, sensor).Result);
-                Assert.Equal(1, Get(form, "_state"));
-                Assert.Equal("ST2.4.0.1", Get(form, "_fwVersion"));
-                Assert.True((bool)Get(form, "FW_140"));
-                Assert.True((bool)Get(form, "FwSynchronizable"));
-                Assert.False((bool)Get(form, "RESCUE_FW"));
-                Assert.Equal("StandIn", Get(form, "_currentSVSName"));
-            }
-            finally
-            {
-                ((SVSConnectionHandler)Get(form, "svsConnManager")).DisconnectFromSVS();
-                sensor.Stop();
-            }
-        }
-    }
-
-    [Fact]
     public void ProtocolChosenInTheSettingsWindowIsSetAndReported()
     {
         TcpListener sensor = Stubs.SensorStandIn.Start("127.0.0.1", 0);

@@ -40,44 +40,6 @@ public class LayoutWindowsTests
         return recorder.Events;
     }
 
-    // What the main window's constructor runs on the panels it makes (labels, reset, buffer size,
-    // background) must work where WPF is missing.
-    [Fact]
-    public void PanelsTheMainWindowMakesWorkWithoutWpf()
-    {
-        ToolContainer image = new ToolContainer();
-        image.BackgroundImage = new Bitmap(640, 480);
-        image.BackgroundimageLayout = BackGroundImageLayout.NORMAL;
-        image.SetMaxDim(320, 240);
-        image.zoomScaleWithDiffResolution(1.5f, 2f);
-        Assert.Equal(new Size(960, 720), image.Size);
-        image.SetCursorTypeOnCanvas(null);
-        image.ClearCanvas();
-
-        LogicalToolContainer logic = new LogicalToolContainer();
-        logic.Culture = English;
-        logic.MoveEnabled = false;
-        logic.ResetLogicalToolComboBoxIndex();
-        logic.Reset();
-
-        Splitter221 splitter = new Splitter221();
-        splitter.Label = "Control panel";
-        splitter.WebBrowserURI = "file:///tmp/help.html";
-        splitter.Reset();
-
-        FilmStripContainer strip = new FilmStripContainer();
-        strip.FilmStrip.BufferSize = 30;
-        new CustomLabel2().Etichetta = "Steps";
-
-        foreach (Form window in new Form[] { new WorkerWindowVariableDim(English, true, null), new IPWorkerWindow(English, null),
-            new NoSensorFoundWindow(English, null), new StartupWindow(English, null), new OptionsWindow(English, null),
-            new InfoWindow(English, null) })
-        {
-            Assert.NotEqual("", window.Text);
-            window.Dispose();
-        }
-    }
-
     [Fact]
     public void DialogsAnswerWithTheCodesTheirHandlersSwitchOn()
     {

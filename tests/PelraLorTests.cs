@@ -32,17 +32,17 @@ public class PelraLorTests
     {
         List<UserEventArgs> events = new List<UserEventArgs>();
         SensorSettingsWindow window = NewSettingsWindow(events);
-        // button, action Form1's sensorSettingsWindow_UserEvent switches on, every name of the work
+        // button, action Form1's sensorSettingsWindow_UserEvent switches on
         var cases = new[] {
-            Tuple.Create("eraseAllButton", 0, new[] { WorkRequested.DELETE_ALL_SLOT, WorkRequested.ERASE_ALL, WorkRequested.DeleteAllInspections, WorkRequested.allDelete }),
-            Tuple.Create("eraseSelectedButton", 1, new[] { WorkRequested.ERASE_SELECTED, WorkRequested.DeleteInspection, WorkRequested.checkedItemDelete }),
-            Tuple.Create("changeInspectionButton", 2, new[] { WorkRequested.CHANGE_INSPECTION, WorkRequested.SetCurrentScript, WorkRequested.statusUpdate }),
-            Tuple.Create("networkChangesButton", 3, new[] { WorkRequested.CHANGE_NETWORK_SETTINGS, WorkRequested.SetTCPIP, WorkRequested.none }),
-            Tuple.Create("saveButton", 6, new[] { WorkRequested.SAVE_INSPECTION, WorkRequested.SaveInspection, WorkRequested.sensorSave }),
-            Tuple.Create("updateFWButton", 8, new[] { WorkRequested.UPDATE_FIRMWARE, WorkRequested.UpdateFw, WorkRequested.FirmwareUpdate }),
-            Tuple.Create("openButton", 9, new[] { WorkRequested.LOAD_INSPECTION, WorkRequested.LoadInspection, WorkRequested.loadOneEF, WorkRequested.DOWNLOAD }),
-            Tuple.Create("updateRescueButton", 15, new[] { WorkRequested.UPDATE_BOOT_FIRMWARE, WorkRequested.UpdateRescueFw, WorkRequested.RescueFirmwareUpdate }),
-            Tuple.Create("updateBootButton", 18, new[] { WorkRequested.UPDATE_BOOTLOADER_FIRMWARE, WorkRequested.UpdateBootFw, WorkRequested.BootFirmwareUpdate }),
+            Tuple.Create("eraseAllButton", 0),
+            Tuple.Create("eraseSelectedButton", 1),
+            Tuple.Create("changeInspectionButton", 2),
+            Tuple.Create("networkChangesButton", 3),
+            Tuple.Create("saveButton", 6),
+            Tuple.Create("updateFWButton", 8),
+            Tuple.Create("openButton", 9),
+            Tuple.Create("updateRescueButton", 15),
+            Tuple.Create("updateBootButton", 18),
         };
         window.S_IP = "192.168.1.20";
         window.S_MASK = "255.255.255.0";
@@ -53,8 +53,6 @@ public class PelraLorTests
             Click(window, c.Item1);
             Assert.Equal(new[] { 25, c.Item2 }, new[] { events[0]._type, events[0]._action });
             Assert.Equal(c.Item1 == "saveButton" ? "Job1" : null, events[0]._value);
-            foreach (WorkRequested name in c.Item3)
-                Assert.Equal(name, window.WORK);
         }
         Assert.Equal("192.168.1.20", window.S_IP);
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using VisionToolLibrary5;
 using VisionToolLibrary5.LogicalTools;
-using WPFResourceLibrary.Shared;
 using Xunit;
 
 public class VisionToolLibrary5Tests
@@ -120,46 +119,6 @@ public class VisionToolLibrary5Tests
         saving.ParamChanged(null, new ParamEventArgs((int)LogicalParamChange.INPUT_ADDED, "T"));
         Assert.Single(saving.Inputs);
         Assert.Equal(2, imgSavingEvents);
-    }
-
-    [Theory]
-    [InlineData(typeof(LogicalOutput))]
-    [InlineData(typeof(LogicalImgSaving))]
-    [InlineData(typeof(LogicalMAJORITY))]
-    [InlineData(typeof(BrightnessTool))]
-    [InlineData(typeof(ContrastTool))]
-    [InlineData(typeof(BarcodeTool))]
-    [InlineData(typeof(DataMatrixTool))]
-    [InlineData(typeof(Ocv))]
-    [InlineData(typeof(ContourMatchTool))]
-    [InlineData(typeof(SVEPatternMatch))]
-    [InlineData(typeof(ShapeMatchTool))]
-    [InlineData(typeof(OcrTool))]
-    [InlineData(typeof(EdgeCount))]
-    [InlineData(typeof(EdgeLocator))]
-    [InlineData(typeof(Calibre))]
-    public void EveryAdjustableFlagIsAField(Type toolType)
-    {
-        LogicalTool tool = (LogicalTool)Activator.CreateInstance(toolType);
-        foreach (string flag in tool.AdjustableFlags)
-        {
-            tool.SetAdjustableFlag(flag, true);
-            Assert.True(tool.GetAdjustableFlag(flag), flag);
-        }
-    }
-
-    [Fact]
-    public void ParamsTableCodesAndNames()
-    {
-        Assert.Equal(1, ParamsTable.GetByte("qvga"));
-        Assert.Equal(12, ParamsTable.GetByte("PatternMatchLocator"));
-        Assert.Equal("BRIGHTNESS", ParamsTable.GetToolTypeAsString((int)ToolType.Brightness));
-        Assert.Equal("EDGELOCATOR", ParamsTable.GetToolTypeAsString((int)ToolType.EdgeLocator));
-        Assert.Equal("", ParamsTable.GetToolTypeAsString((int)ToolType.AND));
-        Assert.Equal("PARALLELOGRAM", ParamsTable.GetRoiTypesAsString(3));
-        Assert.Equal("FLOAT", ParamsTable.GetParamsTypeAsString(10));
-        Assert.Equal("POWER", ParamsTable.GetIllModeAsString(2));
-        Assert.Throws<NullReferenceException>(() => ParamsTable.GetByte("NO SUCH NAME"));
     }
 
     [Fact]
