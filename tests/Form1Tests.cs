@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -198,6 +199,9 @@ public class Form1Tests
     {
         MethodInfo main = typeof(Form1).Assembly.GetType("LayoutEFbis.Program").GetMethod("MainWindow", Any);
         Form1 form = (Form1)main.Invoke(null, new object[] { new string[0] });
+        // The folder the build makes beside the program for images while jobs open and dump
+        // (the tests run the program from their own folder).
+        Directory.CreateDirectory(Path.GetDirectoryName((string)Get(null, "_tempImgPath")));
         WindowsFormsSynchronizationContext.AutoInstall = false;
         SynchronizationContext.SetSynchronizationContext(Completions);
         return form;
@@ -219,41 +223,65 @@ public class Form1Tests
         return (ToolStripItem)Get(form, name);
     }
 
-    [Fact]
-    public void StartReadsTheShippedConfigAndConnectsFromTheStartupWindow()
+    private static void Click(Form1 form, string item)
     {
-        TcpListener sensor = Stubs.SensorStandIn.Start("127.0.0.1", 0);
-        using (Form1 form = Start())
-        {
-            try
-            {
-                Assert.Equal(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'), Environment.CurrentDirectory.TrimEnd('/'));
-                Assert.Equal("127.0.0.1", Get(form, "_currentSVSIP"));
-                Assert.Matches(@"^GUI \[ST\.\d+\.\d+\.\d+\]$", Item(form, "guiVersionLabel").Text);
-                Assert.True((bool)Get(form, "startingUp"));
-
-                // No simulator runs here; one of another version than the sensor's firmware
-                // starts no new inspection (its logic panel needs WPF).
-                Set(form, "_SVSPort", ((IPEndPoint)sensor.LocalEndpoint).Port);
-                Set(form, "_simVersion", "ST2.3.0.0");
-                ((StartupWindow)Get(form, "startup")).ActivateUserEvent(new UserEventArgs(0, StartupWindow.CONNECT, "127.0.0.1"));
-                Pump(() => Item(form, "fwVersionLabel").Text.Length > 0);
-
-                Assert.EndsWith(" Sensor [StandIn - 127.0.0.1]", Item(form, "fwVersionLabel").Text);
-                Assert.Equal(1, Get(form, "_state"));
-                Assert.Equal(Get(form, "connectMenuItem_disconnect"), Item(form, "connectToolStripMenuItem").Text);
-                Assert.True(Item(form, "settingsToolStripMenuItem").Enabled);
-            }
-            finally
-            {
-                ((SVSConnectionHandler)Get(form, "svsConnManager")).DisconnectFromSVS();
-                sensor.Stop();
-            }
-        }
+        Item(form, item).PerformClick();
     }
 
-    [Fact]
-    public void SpeedChosenInTheSettingsWindowOpenedFromTheMenuReachesTheSensor()
+    // Answers the next modal dialogs in turn as a user would: for each, types into its focused box
+    // (a file dialog's file name) unless null, and presses the named button, else the default one.
+    private static void Answer(params string[] typedAndButton)
+    {
+        int next = 0;
+        Form answered = null;
+        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+        timer.Tick += (sender, e) =>
+        {
+            Form dialog = Application.OpenForms.Cast<Form>().ToList().Find(f => f.Modal && f != answered);
+            if (dialog == null)
+                return;
+            answered = dialog;
+            string typed = typedAndButton[next], button = typedAndButton[next + 1];
+            next += 2;
+            if (next == typedAndButton.Length)
+                timer.Dispose();
+            if (typed != null)
+                dialog.ActiveControl.Text = typed;
+            (button == null ? dialog.AcceptButton : (IButtonControl)dialog.Controls.Find(button, true)[0]).PerformClick();
+        };
+        timer.Start();
+    }
+
+    // A window's control with its tab shown, as a user brings it up (a hidden button does not click).
+    private static T Shown<T>(Form window, string field) where T : Control
+    {
+        T control = (T)window.GetType().GetField(field, Any).GetValue(window);
+        for (Control page = control; page != null; page = page.Parent)
+        {
+            if (page is TabPage)
+                ((TabControl)page.Parent).SelectedTab = (TabPage)page;
+        }
+        return control;
+    }
+
+    // The settings window opened from the window, the row of a slot clicked.
+    private static PelraLor.SensorSettingsWindow SettingsWindow(Form1 form, int slot)
+    {
+        PelraLor.SensorSettingsWindow window = (PelraLor.SensorSettingsWindow)Get(form, "sensorSettingsWindow");
+        DataGridView slots = Shown<DataGridView>(window, "dataGridView1");
+        slots.CurrentCell = slots.Rows[slot].Cells[0];
+        return window;
+    }
+
+    private static BackgroundWorker Worker()
+    {
+        return new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+    }
+
+    // Runs a job on the window as the program's start makes it, beside a sensor stand-in; check is
+    // a second link to the stand-in, to read back what it holds. After, the links close, the
+    // stand-in's slots are emptied and it stops.
+    private static void OnSensor(Action<Form1, TcpListener, SVSConnectionHandler> job)
     {
         TcpListener sensor = Stubs.SensorStandIn.Start("127.0.0.1", 0);
         SVSConnectionHandler check = new SVSConnectionHandler();
@@ -261,39 +289,292 @@ public class Form1Tests
         {
             try
             {
-                Connect(form, sensor);
-                ((ToolStripMenuItem)Item(form, "editToolStripMenuItem")).PerformClick();
-                PelraLor.SensorSettingsWindow window = (PelraLor.SensorSettingsWindow)Get(form, "sensorSettingsWindow");
-                Assert.True(window.Visible);
-
-                // Turbo on the general tab, shown first (a hidden button does not click), and Apply.
-                FieldInfo turbo = typeof(PelraLor.SensorSettingsWindow).GetField("turboSpeedRadioButton", Any);
-                FieldInfo apply = typeof(PelraLor.SensorSettingsWindow).GetField("generalSettingsButton", Any);
-                Button button = (Button)apply.GetValue(window);
-                Control page = button;
-                while (!(page is TabPage))
-                    page = page.Parent;
-                ((TabControl)page.Parent).SelectedTab = (TabPage)page;
-                ((RadioButton)turbo.GetValue(window)).Checked = true;
-                button.PerformClick();
-
-                // Done, the sensor restarts on its new clock and the link is dropped.
-                string restarting = (string)Get(form, "workerWindow_message60b");
-                Func<string> message = () => ((WorkerWindowVariableDim)Get(form, "workerWindow")).Message;
-                Pump(() => message().StartsWith(restarting));
-                Assert.StartsWith(restarting, message());
-                string clock;
-                Assert.True(check.ConnectToSVS("127.0.0.1", ((IPEndPoint)sensor.LocalEndpoint).Port, new BackgroundWorker { WorkerReportsProgress = true }));
-                Assert.True(check.GetClockMode(out clock));
-                Assert.Equal("TURBO", clock);
+                Assert.True(check.ConnectToSVS("127.0.0.1", ((IPEndPoint)sensor.LocalEndpoint).Port, Worker()));
+                job(form, sensor, check);
             }
             finally
             {
-                check.SetClockMode("NORMAL");
+                check.DeleteSlot(1, 0, Worker());
                 check.DisconnectFromSVS();
                 ((SVSConnectionHandler)Get(form, "svsConnManager")).DisconnectFromSVS();
                 sensor.Stop();
             }
         }
+    }
+
+    // The window after a job was taught on a 640x480 reference image in the tool task (teaching
+    // draws on WPF panels, which Mono lacks).
+    private static void Teach(Form1 form, SVSInspection job, byte[] image)
+    {
+        BitmapUtilities.SVSFrame frame = new BitmapUtilities.SVSFrame();
+        frame.FrameWidth = 640;
+        frame.FrameHeight = 480;
+        frame.FrameBPP = 1;
+        frame.SizeImg = (uint)image.Length;
+        frame.FramePixel = image;
+        Set(form, "_curInspection", job);
+        Set(form, "_refImageFrame", frame);
+        Set(form, "_refImage", new System.Drawing.Bitmap(640, 480));
+        Set(form, "ACM_teach_ok", true);
+        Set(form, "_currentTask", 0);
+    }
+
+    private static byte[] Image(int seed)
+    {
+        byte[] image = new byte[640 * 480];
+        for (int i = 0; i < image.Length; i++)
+            image[i] = (byte)(i * seed);
+        return image;
+    }
+
+    // A job named name with a logical tool, as the sensor's firmware takes it (4.0).
+    private static SVSInspection Job(string name)
+    {
+        SVSInspection job = new SVSInspection("4.0");
+        job.InspectionName = name;
+        LogicalTool or = (LogicalTool)SVSToolFactory.CreateSVSTool("OR");
+        or.ToolName = name + "Or";
+        job.AddTool((SVSInspectionElement)or);
+        return job;
+    }
+
+    [Fact]
+    public void StartReadsTheShippedConfigAndConnectsFromTheStartupWindow()
+    {
+        OnSensor((form, sensor, check) =>
+        {
+            Assert.Equal(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'), Environment.CurrentDirectory.TrimEnd('/'));
+            Assert.Equal("127.0.0.1", Get(form, "_currentSVSIP"));
+            Assert.Matches(@"^GUI \[ST\.\d+\.\d+\.\d+\]$", Item(form, "guiVersionLabel").Text);
+            Assert.True((bool)Get(form, "startingUp"));
+
+            // No simulator runs here; one of another version than the sensor's firmware
+            // starts no new inspection (its logic panel needs WPF).
+            Set(form, "_SVSPort", ((IPEndPoint)sensor.LocalEndpoint).Port);
+            Set(form, "_simVersion", "ST2.3.0.0");
+            ((StartupWindow)Get(form, "startup")).ActivateUserEvent(new UserEventArgs(0, StartupWindow.CONNECT, "127.0.0.1"));
+            Pump(() => Item(form, "fwVersionLabel").Text.Length > 0);
+
+            Assert.EndsWith(" Sensor [StandIn - 127.0.0.1]", Item(form, "fwVersionLabel").Text);
+            Assert.Equal(1, Get(form, "_state"));
+            Assert.Equal(Get(form, "connectMenuItem_disconnect"), Item(form, "connectToolStripMenuItem").Text);
+            Assert.True(Item(form, "settingsToolStripMenuItem").Enabled);
+        });
+    }
+
+    [Fact]
+    public void SpeedChosenInTheSettingsWindowOpenedFromTheMenuReachesTheSensor()
+    {
+        OnSensor((form, sensor, check) =>
+        {
+            Connect(form, sensor);
+            Click(form, "editToolStripMenuItem");
+            PelraLor.SensorSettingsWindow window = (PelraLor.SensorSettingsWindow)Get(form, "sensorSettingsWindow");
+            Assert.True(window.Visible);
+
+            // Turbo on the general tab, and Apply.
+            Shown<RadioButton>(window, "turboSpeedRadioButton").Checked = true;
+            Shown<Button>(window, "generalSettingsButton").PerformClick();
+
+            // Done, the sensor restarts on its new clock and the link is dropped.
+            string restarting = (string)Get(form, "workerWindow_message60b");
+            Func<string> message = () => ((WorkerWindowVariableDim)Get(form, "workerWindow")).Message;
+            Pump(() => message().StartsWith(restarting));
+            Assert.StartsWith(restarting, message());
+            string clock;
+            Assert.True(check.GetClockMode(out clock));
+            Assert.Equal("TURBO", clock);
+            check.SetClockMode("NORMAL");
+        });
+    }
+
+    [Fact]
+    public void DisconnectFromTheSensorMenuTellsTheSensorAndGoesOffLine()
+    {
+        OnSensor((form, sensor, check) =>
+        {
+            Connect(form, sensor);
+            int told = Stubs.SensorStandIn.Disconnects;
+            Click(form, "connectToolStripMenuItem");
+            Pump(() => !((SVSConnectionHandler)Get(form, "svsConnManager")).IsConnected && Item(form, "connectToolStripMenuItem").Text == (string)Get(form, "connectMenuItem_connect"));
+
+            Assert.Equal(told + 1, Stubs.SensorStandIn.Disconnects);
+            Assert.Equal(0, Get(form, "_state"));
+            Assert.False(Item(form, "settingsToolStripMenuItem").Enabled);
+        });
+    }
+
+    [Fact]
+    public void JobSavedOnTheSensorFromTheFileMenuFillsTheSlotAndNameChosenAndIsErasedFromTheSettingsWindow()
+    {
+        OnSensor((form, sensor, check) =>
+        {
+            SVSInspection job = Job("Job");
+            byte[] image = Image(3);
+            Teach(form, job, image);
+            Connect(form, sensor);
+            Click(form, "saveOnSVSToolStripMenuItem");
+            PelraLor.SensorSettingsWindow window = SettingsWindow(form, 3);
+            Shown<TextBox>(window, "inspNameTextBox").Text = "Saved";
+            Shown<Button>(window, "saveButton").PerformClick();
+            Pump(() => !window.Visible);
+
+            Assert.Equal("Saved", check.GetInspName(3));
+            byte[] saved;
+            Assert.True(check.LoadInspection(out saved, 3, Worker()));
+            job.PreRunMode = 1;
+            byte[] stream = job.GetSVSInspectionAsStream("4.0");
+            Assert.Equal(stream, saved.Take(stream.Length));
+            Assert.Equal(image, saved.Skip(stream.Length));
+
+            // Sensor > Settings > Edit settings, the slot, Erase selected, yes.
+            Click(form, "editToolStripMenuItem");
+            window = SettingsWindow(form, 3);
+            Answer(null, "yesButton");
+            Shown<Button>(window, "eraseSelectedButton").PerformClick();
+            Pump(() => !window.Visible);
+            Assert.Equal(48, check.GetInspStatus()[3]);
+        });
+    }
+
+    [Fact]
+    public void DownloadAllInspectionsWritesAJobFilePerUsedSlot()
+    {
+        string dir = NewFolder();
+        object projects = Get(null, "_projectDir");
+        OnSensor((form, sensor, check) =>
+        {
+            SVSInspection[] jobs = { Job("First"), Job("Second") };
+            byte[][] images = { Image(1), Image(5) };
+            int[] slots = { 1, 4 };
+            for (int i = 0; i < 2; i++)
+                Assert.True(check.SaveInspection(slots[i], jobs[i].GetSVSInspectionAsStream("4.0"), Worker(), images[i]));
+            Connect(form, sensor);
+            try
+            {
+                // The folder is the one offered: the projects folder.
+                Set(null, "_projectDir", dir);
+                Answer(null, null);
+                Click(form, "downloadAllInspectionsToPCToolStripMenuItem");
+                Pump(() => !((BackgroundWorker)Get(form, "downloadAllInspectionsWorker")).IsBusy);
+            }
+            finally
+            {
+                Set(null, "_projectDir", projects);
+            }
+
+            string[] files = Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(f => f).ToArray();
+            Assert.Equal(new[] { "SLOT_2_First.svs2", "SLOT_5_Second.svs2" }, files);
+            for (int i = 0; i < 2; i++)
+            {
+                DoWorkEventArgs open = new DoWorkEventArgs(Path.Combine(dir, files[i]));
+                Call(form, "openFromPCWorker_DoWork", Worker(), open);
+                object[] read = (object[])open.Result;
+                SVSInspection loaded = new SVSInspection();
+                loaded.LoadSVSInspectionFromXmlDocument((XmlDocument)read[0]);
+                Assert.Equal(jobs[i].GetSVSInspectionAsXmlDocument().OuterXml, loaded.GetSVSInspectionAsXmlDocument().OuterXml);
+                Assert.Equal(images[i], ((BitmapUtilities.SVSFrame)read[1]).FramePixel);
+            }
+        });
+    }
+
+    [Fact]
+    public void SettingsDownloadedHoldTheSensorsValuesAndAnEditedFileUploadedReachesIt()
+    {
+        string dir = NewFolder(), file = Path.Combine(dir, "StandIn_PRO.dno");
+        object settings = Get(null, "_settingsDir");
+        OnSensor((form, sensor, check) =>
+        {
+            Connect(form, sensor);
+            try
+            {
+                // Sensor > Settings > Download, saved under the name offered in the settings folder.
+                Set(null, "_settingsDir", dir);
+                Answer(null, null);
+                Click(form, "downloadFromSensorToolStripMenuItem");
+            }
+            finally
+            {
+                Set(null, "_settingsDir", settings);
+            }
+            XmlDocument saved = new XmlDocument();
+            saved.Load(file);
+            string name, mask, trigger;
+            PelraLor.SerialParam serial;
+            Assert.True(check.GetSensorName(out name) & check.GetNETMASK(out mask) & check.GetTriggerString(out trigger) & check.GetSerialConfiguration(out serial));
+            Func<string, string> value = node => saved.SelectSingleNode("//" + node).InnerText;
+            Assert.Equal(new[] { name, check.GetFwVersion(), mask, trigger, serial.BaudRate.ToString(), serial.StopBits.ToString() },
+                new[] { value("Name"), value("FwVersion"), value("SubnetMask"), value("TriggerString"), value("BaudRate"), value("StopBits") });
+
+            // Edited, and uploaded from Sensor > Settings > Upload: the sensor restarts on it and
+            // the link drops.
+            saved.SelectSingleNode("//Name").InnerText = "Edited";
+            saved.SelectSingleNode("//BaudRate").InnerText = "19200";
+            saved.Save(file);
+            Answer(file, null, null, "yesButton");
+            Click(form, "uploadToSensorToolStripMenuItem");
+            Pump(() => !((SVSConnectionHandler)Get(form, "svsConnManager")).IsConnected);
+            Assert.True(check.GetSensorName(out name) & check.GetSerialConfiguration(out serial));
+            Assert.Equal("Edited", name);
+            Assert.Equal(19200, serial.BaudRate);
+            check.SetSensorName("StandIn");
+            check.SetBaudRate(9600);
+        });
+    }
+
+    // A firmware image as the sensor stand-in takes it: its version, a zero byte, the code.
+    private static byte[] Firmware(string version)
+    {
+        return System.Text.Encoding.ASCII.GetBytes(version + "\0" + new string('x', 1000));
+    }
+
+    [Fact]
+    public void FirmwareUpdateFromTheSettingsWindowBacksTheMemoryUpAndTheSensorRunsTheNewVersion()
+    {
+        string dir = NewFolder(), package = Path.Combine(dir, "pkg-ST2.4.0.2.sfw2");
+        using (ZipOutputStream zip = new ZipOutputStream(File.Create(package)))
+        {
+            byte[] description = System.Text.Encoding.UTF8.GetBytes(
+                "<ROOT><DESCRIPTION>ST2.4.0.2</DESCRIPTION><MODEL>PRO</MODEL><HW_REVISIONS><HW_REVISION>3</HW_REVISION></HW_REVISIONS></ROOT>");
+            zip.PutNextEntry(new ZipEntry("package.xml"));
+            zip.Write(description, 0, description.Length);
+            zip.PutNextEntry(new ZipEntry("ST2.4.0.2.sfw"));
+            zip.Write(Firmware("ST2.4.0.2"), 0, Firmware("ST2.4.0.2").Length);
+        }
+        object backups = Get(null, "_backupDir"), firmwares = Get(null, "_firmwareDir");
+        OnSensor((form, sensor, check) =>
+        {
+            SVSInspection kept = Job("Kept");
+            Assert.True(check.SaveInspection(2, kept.GetSVSInspectionAsStream("4.0"), Worker(), Image(7)));
+            Connect(form, sensor);
+            try
+            {
+                // Sensor > Settings > Edit settings, the package chosen, Update.
+                Set(null, "_backupDir", Path.Combine(dir, "Backup"));
+                Click(form, "editToolStripMenuItem");
+                PelraLor.SensorSettingsWindow window = (PelraLor.SensorSettingsWindow)Get(form, "sensorSettingsWindow");
+                Answer(package, null);
+                Shown<Button>(window, "chooseFileButton").PerformClick();
+                Shown<Button>(window, "updateFWButton").PerformClick();
+                Pump(() => !((SVSConnectionHandler)Get(form, "svsConnManager")).IsConnected);
+
+                Assert.Equal("ST2.4.0.2", check.GetFwVersion());
+                string[] backup = Directory.GetDirectories(dir, "Backup_*").SelectMany(Directory.GetFiles).ToArray();
+                Assert.Equal("SLOT_2.svs2", Path.GetFileName(backup.Single()));
+                DoWorkEventArgs open = new DoWorkEventArgs(backup[0]);
+                Call(form, "openFromPCWorker_DoWork", Worker(), open);
+                SVSInspection loaded = new SVSInspection();
+                loaded.LoadSVSInspectionFromXmlDocument((XmlDocument)((object[])open.Result)[0]);
+                Assert.Equal(kept.GetSVSInspectionAsXmlDocument().OuterXml, loaded.GetSVSInspectionAsXmlDocument().OuterXml);
+            }
+            finally
+            {
+                Set(null, "_backupDir", backups);
+                Set(null, "_firmwareDir", firmwares);
+                ICSharpCode.SharpZipLib.Checksum.Crc32 crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();
+                crc.Update(Firmware("ST2.4.0.1"));
+                check.UpdateFirmware2(Firmware("ST2.4.0.1").Length, crc.Value, Firmware("ST2.4.0.1"), Worker());
+            }
+        });
     }
 }

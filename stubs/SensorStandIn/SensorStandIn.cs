@@ -26,8 +26,12 @@ namespace Stubs
         private static readonly object Device = new object();
         private static readonly byte[][] Slots = new byte[SlotCount][];
         private static readonly List<byte[]> KeptImages = new List<byte[]>();
+        private static byte[] newFirmware = new byte[0];
         private static int frameCounter;
         private static int partCounter;
+
+        /// <summary>Sessions that their client ended with DISCONNECT (not by dropping the link).</summary>
+        public static int Disconnects;
 
         // What GETx reads back and SETx writes, by x. The first entries are the device's own.
         private static readonly Dictionary<string, string> Settings = new Dictionary<string, string>
@@ -109,6 +113,11 @@ namespace Stubs
                                 }
                             }
                         }
+                    }
+
+                    if (command == "DISCONNECT")
+                    {
+                        Interlocked.Increment(ref Disconnects);
                     }
                 }
             }
@@ -234,8 +243,8 @@ namespace Stubs
                     Reply(stream, "OK");
                     break;
                 case "SAVENEWFW":
-                    byte[] firmware = ReadBytes(stream, int.Parse(Settings["FWSIZE"]));
-                    Reply(stream, "OK&" + firmware.Length + "&" + Crc32(firmware).ToString("X8"));
+                    newFirmware = ReadBytes(stream, int.Parse(Settings["FWSIZE"]));
+                    Reply(stream, "OK&" + newFirmware.Length + "&" + Crc32(newFirmware).ToString("X8"));
                     break;
                 case "SAVERESCUEFW":
                 case "SAVEBOOTFW":
@@ -243,6 +252,14 @@ namespace Stubs
                     Reply(stream, "OK");
                     break;
                 case "CONFIRMFWCHECK":
+                    // A firmware image begins with the version it runs as, ended by a zero byte;
+                    // the sensor runs the saved one from the restart that follows.
+                    int versionEnd = Array.IndexOf(newFirmware, (byte)0);
+                    if (versionEnd > 0)
+                    {
+                        Settings["SVSFWVER"] = Wire.GetString(newFirmware, 0, versionEnd);
+                    }
+
                     Reply(stream, "OK&NEWFWSAVED&" + Settings["FWSIZE"]);
                     break;
                 case "FWUPDATE_REBOOT_ENABLED":
