@@ -302,9 +302,7 @@ public class Form1Tests
         }
     }
 
-    // The window after a job was taught on a 640x480 reference image in the tool task (teaching
-    // draws on WPF panels, which Mono lacks).
-    private static void Teach(Form1 form, SVSInspection job, byte[] image)
+    private static BitmapUtilities.SVSFrame Frame(byte[] image)
     {
         BitmapUtilities.SVSFrame frame = new BitmapUtilities.SVSFrame();
         frame.FrameWidth = 640;
@@ -312,8 +310,15 @@ public class Form1Tests
         frame.FrameBPP = 1;
         frame.SizeImg = (uint)image.Length;
         frame.FramePixel = image;
+        return frame;
+    }
+
+    // The window after a job was taught on a 640x480 reference image in the tool task (teaching
+    // draws on WPF panels, which Mono lacks).
+    private static void Teach(Form1 form, SVSInspection job, byte[] image)
+    {
         Set(form, "_curInspection", job);
-        Set(form, "_refImageFrame", frame);
+        Set(form, "_refImageFrame", Frame(image));
         Set(form, "_refImage", new System.Drawing.Bitmap(640, 480));
         Set(form, "ACM_teach_ok", true);
         Set(form, "_currentTask", 0);
@@ -383,8 +388,8 @@ public class Form1Tests
             Assert.StartsWith(restarting, message());
             string clock;
             Assert.True(check.GetClockMode(out clock));
-            Assert.Equal("TURBO", clock);
             check.SetClockMode("NORMAL");
+            Assert.Equal("TURBO", clock);
         });
     }
 
@@ -486,39 +491,39 @@ public class Form1Tests
         OnSensor((form, sensor, check) =>
         {
             Connect(form, sensor);
+            Set(null, "_settingsDir", dir);
             try
             {
                 // Sensor > Settings > Download, saved under the name offered in the settings folder.
-                Set(null, "_settingsDir", dir);
                 Answer(null, null);
                 Click(form, "downloadFromSensorToolStripMenuItem");
+                XmlDocument saved = new XmlDocument();
+                saved.Load(file);
+                string name, mask, trigger;
+                PelraLor.SerialParam serial;
+                Assert.True(check.GetSensorName(out name) & check.GetNETMASK(out mask) & check.GetTriggerString(out trigger) & check.GetSerialConfiguration(out serial));
+                Func<string, string> value = node => saved.SelectSingleNode("//" + node).InnerText;
+                Assert.Equal(new[] { name, check.GetFwVersion(), mask, trigger, serial.BaudRate.ToString(), serial.StopBits.ToString() },
+                    new[] { value("Name"), value("FwVersion"), value("SubnetMask"), value("TriggerString"), value("BaudRate"), value("StopBits") });
+
+                // Edited, and uploaded from Sensor > Settings > Upload: the sensor restarts on it
+                // and the link drops.
+                saved.SelectSingleNode("//Name").InnerText = "Edited";
+                saved.SelectSingleNode("//BaudRate").InnerText = "19200";
+                saved.Save(file);
+                Answer(file, null, null, "yesButton");
+                Click(form, "uploadToSensorToolStripMenuItem");
+                Pump(() => !((SVSConnectionHandler)Get(form, "svsConnManager")).IsConnected);
+                Assert.True(check.GetSensorName(out name) & check.GetSerialConfiguration(out serial));
+                Assert.Equal("Edited", name);
+                Assert.Equal(19200, serial.BaudRate);
             }
             finally
             {
                 Set(null, "_settingsDir", settings);
+                check.SetSensorName("StandIn");
+                check.SetBaudRate(9600);
             }
-            XmlDocument saved = new XmlDocument();
-            saved.Load(file);
-            string name, mask, trigger;
-            PelraLor.SerialParam serial;
-            Assert.True(check.GetSensorName(out name) & check.GetNETMASK(out mask) & check.GetTriggerString(out trigger) & check.GetSerialConfiguration(out serial));
-            Func<string, string> value = node => saved.SelectSingleNode("//" + node).InnerText;
-            Assert.Equal(new[] { name, check.GetFwVersion(), mask, trigger, serial.BaudRate.ToString(), serial.StopBits.ToString() },
-                new[] { value("Name"), value("FwVersion"), value("SubnetMask"), value("TriggerString"), value("BaudRate"), value("StopBits") });
-
-            // Edited, and uploaded from Sensor > Settings > Upload: the sensor restarts on it and
-            // the link drops.
-            saved.SelectSingleNode("//Name").InnerText = "Edited";
-            saved.SelectSingleNode("//BaudRate").InnerText = "19200";
-            saved.Save(file);
-            Answer(file, null, null, "yesButton");
-            Click(form, "uploadToSensorToolStripMenuItem");
-            Pump(() => !((SVSConnectionHandler)Get(form, "svsConnManager")).IsConnected);
-            Assert.True(check.GetSensorName(out name) & check.GetSerialConfiguration(out serial));
-            Assert.Equal("Edited", name);
-            Assert.Equal(19200, serial.BaudRate);
-            check.SetSensorName("StandIn");
-            check.SetBaudRate(9600);
         });
     }
 
@@ -575,6 +580,111 @@ public class Form1Tests
                 crc.Update(Firmware("ST2.4.0.1"));
                 check.UpdateFirmware2(Firmware("ST2.4.0.1").Length, crc.Value, Firmware("ST2.4.0.1"), Worker());
             }
+        });
+    }
+
+    [Fact]
+    public void FocusButtonTurnsTheLinksFocusingAidOnAndOff()
+    {
+        using (Form1 form = Start())
+        {
+            SVSConnectionHandler link = (SVSConnectionHandler)Get(form, "svsConnManager");
+            Click(form, "focusingToolBtn");
+            Assert.True(link.FocusingToolVisible);
+            Click(form, "focusingToolBtn");
+            Assert.False(link.FocusingToolVisible);
+        }
+    }
+
+    [Fact]
+    public void FilmStripButtonsLoadImagesBrowseThemAndUnloadTheOneShown()
+    {
+        string dir = NewFolder();
+        foreach (byte grey in new byte[] { 10, 200 })
+            BitmapUtilities.FrameToBmpFile(Frame(Enumerable.Repeat(grey, 640 * 480).ToArray()), Path.Combine(dir, "grey" + grey + ".bmp"));
+        object images = Get(null, "_loadImagesDir");
+        OnSensor((form, sensor, check) =>
+        {
+            // Live started and stopped from the live panel, as a user does before browsing images.
+            Teach(form, Job("Job"), Image(1));
+            Connect(form, sensor);
+            PelraLor.LivePane live = (PelraLor.LivePane)Get(form, "livePanel2");
+            live.ActivateUserEvent(new UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.STARTLIVE, null));
+            live.ActivateUserEvent(new UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.STOPLIVE, null));
+
+            Func<byte> shown = () => ((BitmapUtilities.SVSFrame)Get(form, "_imageFrame")).FramePixel[0];
+            try
+            {
+                // Typed from another folder: Mono's dialog can hang making thumbnails of the images
+                // it lists.
+                Set(null, "_loadImagesDir", NewFolder());
+                Answer("\"" + Path.Combine(dir, "grey10.bmp") + "\" \"" + Path.Combine(dir, "grey200.bmp") + "\"", null);
+                Click(form, "FSLoadImage");
+            }
+            finally
+            {
+                Set(null, "_loadImagesDir", images);
+            }
+            Assert.Equal(200, shown());
+            Click(form, "FSUpToolStripButton");
+            Assert.Equal(10, shown());
+            Click(form, "FSDownToolStripButton");
+            Assert.Equal(200, shown());
+            Click(form, "FSUnload");
+            Assert.Equal(10, shown());
+        });
+    }
+
+    [Fact]
+    public void ExitWritesTheConfigBackAndClosesTheLink()
+    {
+        string config = Path.Combine(NewFolder(), "config.ini");
+        object shipped = Get(null, "_configPath");
+        OnSensor((form, sensor, check) =>
+        {
+            Connect(form, sensor);
+            int told = Stubs.SensorStandIn.Disconnects;
+            try
+            {
+                Set(null, "_configPath", config);
+                Click(form, "exitToolStripMenuItem");
+            }
+            finally
+            {
+                Set(null, "_configPath", shipped);
+            }
+            Pump(() => Stubs.SensorStandIn.Disconnects > told);
+
+            Assert.Equal(told + 1, Stubs.SensorStandIn.Disconnects);
+            Assert.False(((SVSConnectionHandler)Get(form, "svsConnManager")).IsConnected);
+            string[] lines = File.ReadAllLines(config);
+            Assert.Equal(13, lines.Length);
+            Assert.Equal(new[] { "127.0.0.1", "en-US" }, new[] { lines[0], lines[3] });
+        });
+    }
+
+    [Fact]
+    public void RunOnTheSensorFromTheDiagnosticPanelCountsTheSensorsResultsIntoTheJob()
+    {
+        OnSensor((form, sensor, check) =>
+        {
+            SVSInspection job = Job("Run");
+            Teach(form, job, Image(1));
+            Assert.True(check.SaveInspection(6, job.GetSVSInspectionAsStream("4.0"), Worker(), Image(1)));
+            Connect(form, sensor);
+            // As the window holds it once it saved the job there.
+            Set(form, "_savedOnSensor", true);
+            Set(form, "_savingSlot", 6);
+
+            PelraLor.DiagnosticPanel panel = (PelraLor.DiagnosticPanel)Get(form, "diagnosticPanel");
+            panel.ActivateUserEvent(new UserEventArgs(0, (int)PelraLor.DiagnosticPanel.EventAction.START_RUN, null));
+            Pump(() => job.CurPartCounter >= 2);
+            panel.ActivateUserEvent(new UserEventArgs(0, (int)PelraLor.DiagnosticPanel.EventAction.STOP_RUN, null));
+            Pump(() => !((BackgroundWorker)Get(form, "fastDiagnosticWorker")).IsBusy);
+
+            Assert.Equal(1, Get(form, "_state"));
+            Assert.True(job.CurPartCounter >= 2);
+            Assert.Equal(job.CurPartCounter, job.CurPartPassCounter + job.CurPartFailCounter);
         });
     }
 }
