@@ -242,8 +242,9 @@ public class ConnectionTests
             standIn = Process.Start(new ProcessStartInfo("ip", "netns exec " + sensor + " mono " + Path.Combine(bin, "SensorStandIn.exe") + " 192.168.77.2 5092") { UseShellExecute = false, RedirectStandardOutput = true });
             Assert.Equal("5092", standIn.StandardOutput.ReadLine());
 
-            // Start-up window's "Find sensors", the listed sensor's Configure IP, an invalid then a
-            // valid address applied in the IP window, and the discovery pane's Search again.
+            // Start-up window's "Find sensors", its progress window closed, the listed sensor's
+            // Configure IP, an invalid address (its message in a new window, laid out with its close
+            // button) then a valid one applied in the IP window, and the discovery pane's Search again.
             File.WriteAllText(script,
                 "using System.Reflection; using System.Windows.Forms; using LayoutEFbis;\n" +
                 "Environment.CurrentDirectory = \"" + bin + "\";\n" +
@@ -258,12 +259,14 @@ public class ConnectionTests
                 "Action<string> rows = s => { pump(() => !worker.IsBusy && grid.Rows.Count > 0); foreach (DataGridViewRow r in grid.Rows) Console.WriteLine(s + \" \" + r.Tag); };\n" +
                 "((Button)get(get(form, \"startup\"), \"okButton\")).PerformClick();\n" +
                 "rows(\"FOUND\");\n" +
+                "((Button)get(get(form, \"workerWindow\"), \"closeButton\")).PerformClick();\n" +
                 "((Button)get(pane, \"configureButton\")).PerformClick();\n" +
                 "var window = (IPWorkerWindow)get(form, \"ipWorkerWindow\");\n" +
                 "Console.WriteLine(\"WINDOW \" + window.Visible + \" \" + window.SensorName + \" \" + window.CURRENT_IP + \" \" + window.CURRENT_MASK);\n" +
                 "window.IP = \"192.168.77.255\";\n" +
                 "((Button)get(window, \"applyButton\")).PerformClick();\n" +
-                "Console.WriteLine(\"REFUSED \" + worker.IsBusy + \" \" + message());\n" +
+                "var shown = (WorkerWindowVariableDim)get(form, \"workerWindow\");\n" +
+                "Console.WriteLine(\"REFUSED \" + worker.IsBusy + \" \" + message() + \" \" + shown.ClientRectangle.Contains(((Control)get(shown, \"closeButton\")).Bounds));\n" +
                 "window.IP = \"192.168.77.9\"; window.Mask = \"255.255.0.0\"; window.SensorName = \"Cell2\";\n" +
                 "((Button)get(window, \"applyButton\")).PerformClick();\n" +
                 "pump(() => window.IsDisposed);\n" +
@@ -275,7 +278,7 @@ public class ConnectionTests
 
             Assert.Contains("FOUND SVSDISCOVERREPLY&02:00:00:00:00:01&192.168.77.2&StandIn&255.0.0.0&TRUE\n", output);
             Assert.Contains("WINDOW True StandIn 192.168.77.1 255.255.255.0\n", output);
-            Assert.Contains("REFUSED False 192.168.77.255 is not valid.\n", output);
+            Assert.Contains("REFUSED False 192.168.77.255 is not valid. True\n", output);
             Assert.Contains("APPLIED Network settings changed.\n", output);
             Assert.Contains("AGAIN SVSDISCOVERREPLY&02:00:00:00:00:01&192.168.77.9&Cell2&255.255.0.0&", output);
         }

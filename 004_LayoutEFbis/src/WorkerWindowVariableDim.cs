@@ -177,11 +177,14 @@ namespace LayoutEFbis
 		}
 
 		/// <summary>
-		/// Each showing of an auto-hiding window starts the delay again.
+		/// Each showing lays the window out again, now that its controls tell whether they show,
+		/// and starts the delay of an auto-hiding window again.
 		/// </summary>
 		protected override void OnVisibleChanged(EventArgs e)
 		{
 			base.OnVisibleChanged(e);
+			if(this.Visible)
+				AdjustLayout();
 			hideTimer.Stop();
 			if(this.Visible && autoHide)
 				hideTimer.Start();
