@@ -364,24 +364,7 @@ namespace LayoutEFbis
 
                                 _curInspection.LoadSVSInspectionFromStream(bisp);
 
-                                // The old reference bitmap is disposed and detached from both
-                                // panels before being replaced, so neither panel keeps a disposed
-                                // image.
-                                if (_refImage != null)
-                                {
-                                    _refImage.Dispose();
-                                    runPanel2.ReferenceImage = null;
-                                    diagnosticPanel.ReferenceImage = null;
-                                }
-                                // The reference frame gets its own copy of the pixels, so later
-                                // changes to _imageFrame do not alter it.
-                                _refImageFrame.FramePixel = (byte[])_imageFrame.FramePixel.Clone();
-                                BitmapUtilities.FrameToBmpFile(_refImageFrame, _curRefImageName);
-                                Bitmap refImage = null;
-                                LoadBitmap(out refImage, _curRefImageName);
-                                _refImage = refImage;
-
-                                _firstImg = true;
+                                SetReferenceImageFromCurrent();
 
                                 SynchronizeForm1WithInspection();
 

@@ -461,61 +461,13 @@ namespace LayoutEFbis
 
                 _curInspection.LoadSVSInspectionFromStream(inspectionStream);
 
-                // The previous reference image is disposed and detached from both panels before it
-                // is replaced, so they never keep a disposed image.
-                if (_refImage != null)
-                {
-                    _refImage.Dispose();
-                    runPanel2.ReferenceImage = null;
-                    diagnosticPanel.ReferenceImage = null;
-                }
-
-                // The reference frame gets its own copy of the pixels, separate from the current
-                // image frame.
-                _refImageFrame.FramePixel = (byte[])_imageFrame.FramePixel.Clone();
-
-                BitmapUtilities.FrameToBmpFile(_refImageFrame, _curRefImageName);
-                Bitmap tempImg2 = null;
-                LoadBitmap(out tempImg2, _curRefImageName);
-                _refImage = (Image)tempImg2;
-
-                _firstImg = true;
+                SetReferenceImageFromCurrent();
 
                 menuStrip1.Enabled = true;
                 toolStrip1.Enabled = true;
                 stepsPanel1.SetStepEnabled(1, true);
 
-                SynchronizeForm1WithInspection();				
-
-                // When connected, the sensor must accept the loaded inspection. If it does not,
-                // the form is reset to state 0 and resolution 0, and no step change happens.
-                if (_state != 0)
-                {
-                    if (!SynchronizeSensorWithInspection())
-                    {
-                        DisplayMessage(2, workerWindow_message58);
-                        ResetState(0);
-                        this._currentResolution = 0;
-                        return;
-                    }
-                }
-
-                // If the step change fails, the remaining step and button setup is skipped.
-                if (!ChangeStep(2))
-                    return;
-                if (_curInspection.HasLocator == true)
-                {
-                    stepsPanel1.LocatorBoxEnabled = false;
-                }
-                if (!(stepsPanel1.StepEnabled(2 + 1)))
-                {
-                    stepsPanel1.SetStepEnabled(2 + 1, true);
-                }
-                if (!(stepsPanel1.OutputButtonEnabled))
-                {
-                    stepsPanel1.OutputButtonEnabled = true;
-                }
-                AdjustSteps2Controls();
+                ShowLoadedInspection();
             }
             catch (Exception e)
             {
@@ -527,6 +479,70 @@ namespace LayoutEFbis
             }
 
             return;
+        }
+
+        /// <summary>
+        /// Makes the current image the reference image too. The previous reference image is
+        /// disposed and detached from both panels before it is replaced, so they never keep a
+        /// disposed image; the reference frame gets its own copy of the pixels, separate from the
+        /// current image frame.
+        /// </summary>
+        private void SetReferenceImageFromCurrent()
+        {
+            if (_refImage != null)
+            {
+                _refImage.Dispose();
+                runPanel2.ReferenceImage = null;
+                diagnosticPanel.ReferenceImage = null;
+            }
+
+            _refImageFrame.FramePixel = (byte[])_imageFrame.FramePixel.Clone();
+
+            BitmapUtilities.FrameToBmpFile(_refImageFrame, _curRefImageName);
+            Bitmap tempImg2 = null;
+            LoadBitmap(out tempImg2, _curRefImageName);
+            _refImage = (Image)tempImg2;
+
+            _firstImg = true;
+        }
+
+        /// <summary>
+        /// Brings the form, and the sensor when connected, in line with an inspection loaded from
+        /// the PC, then goes to step 2.
+        /// </summary>
+        private void ShowLoadedInspection()
+        {
+            SynchronizeForm1WithInspection();
+
+            // When connected, the sensor must accept the loaded inspection. If it does not,
+            // the form is reset to state 0 and resolution 0, and no step change happens.
+            if (_state != 0)
+            {
+                if (!SynchronizeSensorWithInspection())
+                {
+                    DisplayMessage(2, workerWindow_message58);
+                    ResetState(0);
+                    this._currentResolution = 0;
+                    return;
+                }
+            }
+
+            // If the step change fails, the remaining step and button setup is skipped.
+            if (!ChangeStep(2))
+                return;
+            if (_curInspection.HasLocator == true)
+            {
+                stepsPanel1.LocatorBoxEnabled = false;
+            }
+            if (!(stepsPanel1.StepEnabled(2 + 1)))
+            {
+                stepsPanel1.SetStepEnabled(2 + 1, true);
+            }
+            if (!(stepsPanel1.OutputButtonEnabled))
+            {
+                stepsPanel1.OutputButtonEnabled = true;
+            }
+            AdjustSteps2Controls();
         }
 
         private void editToolStripMenuItem_Click(object sender, EventArgs e)

@@ -155,36 +155,8 @@ namespace LayoutEFbis
                 _curImage = currentImage;
                 filmStripContainer1.FilmStrip.LoadImage(_curImage);
 
-                if (_refImage != null)
-                {
-                    _refImage.Dispose();
-                    runPanel2.ReferenceImage = null;
-                    diagnosticPanel.ReferenceImage = null;
-                }
-                _refImageFrame.FramePixel = (byte[])_imageFrame.FramePixel.Clone();
-                BitmapUtilities.FrameToBmpFile(_refImageFrame, _curRefImageName);
-                Bitmap refImage = null;
-                LoadBitmap(out refImage, _curRefImageName);
-                _refImage = refImage;
-                _firstImg = true;
-
-                SynchronizeForm1WithInspection();
-                if (_state != 0 && !SynchronizeSensorWithInspection())
-                {
-                    DisplayMessage(2, workerWindow_message58);
-                    ResetState(0);
-                    _currentResolution = 0;
-                    return;
-                }
-                if (!ChangeStep(2))
-                    return;
-                if (_curInspection.HasLocator)
-                    stepsPanel1.LocatorBoxEnabled = false;
-                if (!stepsPanel1.StepEnabled(3))
-                    stepsPanel1.SetStepEnabled(3, true);
-                if (!stepsPanel1.OutputButtonEnabled)
-                    stepsPanel1.OutputButtonEnabled = true;
-                AdjustSteps2Controls();
+                SetReferenceImageFromCurrent();
+                ShowLoadedInspection();
             }
             catch (Exception ex)
             {
