@@ -588,6 +588,19 @@ namespace VisionToolLibrary5
             return ret;
         }       
 
+        /// <summary>
+        /// The number of inputs found in allowedInputs: the inputs a stream writer writes an index
+        /// for.
+        /// </summary>
+        protected int CountAllowedInputs()
+        {
+            int count = 0;
+            foreach (LogicalTool input in inputs)
+                if (allowedInputs.Contains(input))
+                    count++;
+            return count;
+        }
+
         public delegate void InputChangeHandler(LogicalTool tool, LogicalTool changedInputTool,
                                                 VisionToolLibrary5.LogicalTools.LogicalToolAction action);
 
