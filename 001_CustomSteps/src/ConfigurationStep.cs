@@ -35,6 +35,9 @@ namespace CustomSteps
 
 		private ImageComboBoxItem[] triggerItemCollection;
 
+		// Original item texts, kept as resource keys so a culture change does not alter them.
+		private Dictionary<ImageComboBoxItem, string> itemKeyTexts = new Dictionary<ImageComboBoxItem, string>();
+
         private CultureInfo culture = CultureInfo.CurrentCulture;
         private ResourceManager rm;
 
@@ -241,6 +244,11 @@ namespace CustomSteps
 				this.imageComboBoxItem3,
 				this.imageComboBoxItem20};
 
+			foreach (ImageComboBoxItem item in this.toolItemCollectionPro)
+				this.itemKeyTexts[item] = item.ToString().Trim();
+			foreach (ImageComboBoxItem item in this.triggerItemCollection)
+				this.itemKeyTexts[item] = item.ToString().Trim();
+
 			this.imageComboBox1.Items.AddRange(triggerItemCollection);
 			// This fires comboBox1_SelectedIndexChanged while the constructor is still running,
 			// before anyone can subscribe to StepEvent, so the initial choice is never reported.
@@ -301,11 +309,11 @@ namespace CustomSteps
 		{
 			if (imageComboBox2.SelectedIndex != -1 && !_updatingToolSelection)
 			{
-				// The resource key is the shown text with spaces removed; for example "Contour
-				// Match" gives "ContourMatch". After a culture change the shown text is the
-				// translated one, so the key follows it. GetString returns null when no key
+				// The resource key is the original item text with spaces removed; for example
+				// "Contour Match" gives "ContourMatch". The original text is kept in itemKeyTexts,
+				// so the key does not follow a culture change. GetString returns null when no key
 				// matches.
-				string item1 = imageComboBox2.SelectedItem.ToString().Trim();
+				string item1 = this.itemKeyTexts[(ImageComboBoxItem)imageComboBox2.SelectedItem];
 				string[] splitted =	item1.Split(' ');
 				item1 = "";
 				for (int i = 0; i< splitted.Length; i++)
@@ -363,7 +371,7 @@ namespace CustomSteps
 		{
 			if (imageComboBox1.SelectedIndex != -1 && !_updatingTriggerSelection)
 			{
-				string item1 = imageComboBox1.SelectedItem.ToString().Trim();
+				string item1 = this.itemKeyTexts[(ImageComboBoxItem)imageComboBox1.SelectedItem];
 				string[] splitted =	item1.Split(' ');
 				item1 = "";
 				for (int i = 0; i< splitted.Length; i++)
