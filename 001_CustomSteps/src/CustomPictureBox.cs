@@ -60,10 +60,11 @@ namespace CustomSteps
             if (!string.IsNullOrEmpty(this.stringToDraw))
             {
                 PointF nuevoPunto = new PointF(5, 5);
-                Font drawFont = new Font("Tahoma", 6, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
-                Brush drawBrush = new SolidBrush(Color.Red);
-
-                pe.Graphics.DrawString(this.stringToDraw, drawFont, drawBrush, nuevoPunto);
+                using (Font drawFont = new Font("Tahoma", 6, FontStyle.Bold, GraphicsUnit.Point, (byte)0))
+                using (Brush drawBrush = new SolidBrush(Color.Red))
+                {
+                    pe.Graphics.DrawString(this.stringToDraw, drawFont, drawBrush, nuevoPunto);
+                }
             }
 
             // The overlay follows so that it covers the image as well as the caption.
@@ -72,8 +73,10 @@ namespace CustomSteps
             {
                 // An alpha of 200 out of 255 makes the overlay about 78% opaque, so the picture
                 // stays faintly visible.
-                Brush drawBrush = new SolidBrush(Color.FromArgb(200, Color.WhiteSmoke));
-                pe.Graphics.FillRectangle(drawBrush, this.ClientRectangle);
+                using (Brush drawBrush = new SolidBrush(Color.FromArgb(200, Color.WhiteSmoke)))
+                {
+                    pe.Graphics.FillRectangle(drawBrush, this.ClientRectangle);
+                }
             }
         }
 
