@@ -47,7 +47,7 @@ namespace InspManagerDLL
                 return toolA.Level - toolB.Level;
             }
 
-            if (toolA.TopLeftY != toolB.TopLeftY)
+            if ((int)toolA.TopLeftY != (int)toolB.TopLeftY)
             {
                 // Positions are cut to whole numbers before subtracting, so 10.7 and 10.2 both
                 // count as 10.
