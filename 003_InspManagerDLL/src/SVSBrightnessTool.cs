@@ -1892,7 +1892,7 @@ namespace InspManagerDLL
 
             // A count byte is followed by one position byte per input. Convert.ToByte throws above
             // 255.
-            stream[offset] = Convert.ToByte(inputs.Count);
+            stream[offset] = Convert.ToByte(CountAllowedInputs());
             offset++;
             foreach (LogicalTool input in inputs)
             {
@@ -1977,7 +1977,7 @@ namespace InspManagerDLL
                 throw new SVSToolException("BinGenError_ErrorWritingBrightnessThreshold",
                     this.ToolType);
 
-            if (!ByteStreamUtilities.BSWrite(Threshold_Adjustable, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite(MaxThreshold_Adjustable, ref stream, ref offset))
                 throw new SVSToolException("BinGenError_ErrorWritingAdjustable",
                     this.ToolType);
             if (!ByteStreamUtilities.BSWrite(this.BrightnessMaxThreshold,
@@ -2015,7 +2015,7 @@ namespace InspManagerDLL
                 throw new SVSToolException("BinGenError_ErrorWritingAdjustable",
                     this.ToolType);
             // Convert.ToByte throws if there are more than 255 inputs.
-            if (!ByteStreamUtilities.BSWrite(Convert.ToByte(inputs.Count),
+            if (!ByteStreamUtilities.BSWrite(Convert.ToByte(CountAllowedInputs()),
                 ref stream, ref offset))
                 throw new SVSToolException("BinGenError_ErrorWritingBrightnessNumIn",
                     this.ToolType);
@@ -3006,8 +3006,6 @@ namespace InspManagerDLL
             if (!ByteStreamUtilities.BSRead(out MaxThreshold_Adjustable, ref stream, ref offset))
                 throw new SVSToolException("BinReadError_ErrorReadingAdjustable",
                         this.ToolType);
-            // The value just read is overwritten by Threshold_Adjustable.
-            MaxThreshold_Adjustable = Threshold_Adjustable;
             int maxThresholdValue = 0;
             if (!ByteStreamUtilities.BSRead(out maxThresholdValue, ref stream, ref offset))
                 throw new SVSToolException("BinReadError_ErrorReadingBrightnessThreshold",
