@@ -192,4 +192,26 @@ public class InspManagerToolsTests
         offset = 4;
         Assert.False(ByteStreamUtilities.ReadString(out ascii, ref stream, ref offset, "2.0"));
     }
+
+    [Theory]
+    [InlineData("1.2")]
+    [InlineData("2.1")]
+    [InlineData("2.2")]
+    [InlineData("3.0")]
+    public void EdgeCountWithAFractionalDistanceIsSavedAndOpenedAgain(string version)
+    {
+        SVSEdgeCount tool = (SVSEdgeCount)SVSToolFactory.CreateSVSTool(ToolType.Calibre);
+        tool.ToolName = "T1";
+        tool.ToolRoi = SVSToolFactory.CreateToolRoi(tool, true);
+        tool.DIST_MIN = 12.5;
+        tool.DIST_MAX = 30.25;
+
+        XmlDocument doc = new XmlDocument();
+        XmlElement node = doc.CreateElement("tool");
+        Assert.True(((SVSInspectionElement)tool).GetParamsAsXmlNode(ref doc, ref node, version));
+        SVSEdgeCount fromXml = (SVSEdgeCount)SVSToolFactory.CreateSVSTool(ToolType.Calibre);
+        Assert.True(((SVSInspectionElement)fromXml).SetParamsFromXmlNode(ref node, version));
+        Assert.Equal(12.5, fromXml.DIST_MIN);
+        Assert.Equal(30.25, fromXml.DIST_MAX);
+    }
 }

@@ -3910,13 +3910,11 @@ namespace InspManagerDLL
 				}
 				else if (pName.Equals(DistMinNodeNameInnerText))
 				{
-					// Distances must be integer text here. A value such as "12.5" throws
-					// FormatException even though DIST_MIN is written as a double.
-					this.DIST_MIN = Int32.Parse(pValue);
+					this.DIST_MIN = ByteStreamUtilities.DoubleParser(pValue);
 				}
 				else if (pName.Equals(DistMaxNodeNameInnerText))
 				{
-					this.DIST_MAX = Int32.Parse(pValue);
+					this.DIST_MAX = ByteStreamUtilities.DoubleParser(pValue);
 				}
 				else if (pName.Equals(CountMinNodeNameInnerText))
 				{
@@ -3994,7 +3992,7 @@ namespace InspManagerDLL
 				}
 				else if (pName.Equals(DistMinNodeNameInnerText))
 				{
-					this.DIST_MIN = Int32.Parse(pValue);
+					this.DIST_MIN = ByteStreamUtilities.DoubleParser(pValue);
                     if (pAdjustableNode != null)
                         this.DistMin_Adjustable = Convert.ToBoolean(pAdjustable);
                     else
@@ -4002,7 +4000,7 @@ namespace InspManagerDLL
 				}
 				else if (pName.Equals(DistMaxNodeNameInnerText))
 				{
-					this.DIST_MAX = Int32.Parse(pValue);
+					this.DIST_MAX = ByteStreamUtilities.DoubleParser(pValue);
                     if (pAdjustableNode != null)
                         this.DistMax_Adjustable = Convert.ToBoolean(pAdjustable);
                     else
@@ -4100,7 +4098,7 @@ namespace InspManagerDLL
                 }
                 else if (pName.Equals(DistMinNodeNameInnerText))
                 {
-                    this.DIST_MIN = Int32.Parse(pValue);
+                    this.DIST_MIN = ByteStreamUtilities.DoubleParser(pValue);
                     if (pAdjustableNode != null)
                         this.DistMin_Adjustable = Convert.ToBoolean(pAdjustable);
                     else
@@ -4108,7 +4106,7 @@ namespace InspManagerDLL
                 }
                 else if (pName.Equals(DistMaxNodeNameInnerText))
                 {
-                    this.DIST_MAX = Int32.Parse(pValue);
+                    this.DIST_MAX = ByteStreamUtilities.DoubleParser(pValue);
                     if (pAdjustableNode != null)
                         this.DistMax_Adjustable = Convert.ToBoolean(pAdjustable);
                     else
@@ -4212,7 +4210,7 @@ namespace InspManagerDLL
 				}
 				else if (pName.Equals(DistMinNodeNameInnerText))
 				{
-					this.DIST_MIN = Int32.Parse(pValue);
+					this.DIST_MIN = ByteStreamUtilities.DoubleParser(pValue);
 					if (pAdjustableNode != null)
 						this.DistMin_Adjustable = Convert.ToBoolean(pAdjustable);
 					else
@@ -4220,7 +4218,7 @@ namespace InspManagerDLL
 				}
 				else if (pName.Equals(DistMaxNodeNameInnerText))
 				{
-					this.DIST_MAX = Int32.Parse(pValue);
+					this.DIST_MAX = ByteStreamUtilities.DoubleParser(pValue);
 					if (pAdjustableNode != null)
 						this.DistMax_Adjustable = Convert.ToBoolean(pAdjustable);
 					else
