@@ -996,7 +996,7 @@ namespace InspManagerDLL
                 throw new SVSToolException("", ToolType);
 
             // Distance Max
-            if (!ByteStreamUtilities.BSWrite(DistMin_Adjustable, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite(DistMax_Adjustable, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
 
             if (!ByteStreamUtilities.BSWrite((double)DIST_MAX, ref stream, ref offset))
@@ -2121,9 +2121,6 @@ namespace InspManagerDLL
 
             if (!ByteStreamUtilities.BSRead(out DistMax_Adjustable, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
-
-            // The value just read for DistMax_Adjustable is replaced with DistMin_Adjustable.
-            DistMax_Adjustable = DistMin_Adjustable;
 
             double distMax = 0;
             if (!ByteStreamUtilities.BSRead(out distMax, ref stream, ref offset))
