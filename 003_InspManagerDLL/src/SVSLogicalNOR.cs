@@ -148,10 +148,10 @@ namespace InspManagerDLL
             if (stream == null) { throw new SVSToolException(ErrorHandle.GetHandleToMessage("ERR_TOOLSET"), ToolType); }
             if (!ByteStreamUtilities.BSWrite(Name_Adjustable, ref stream, ref offset)) { throw new SVSToolException(ErrorHandle.GetHandleToMessage("ERR_TOOLSET"), ToolType); }
             if (!ByteStreamUtilities.BSWrite(Input_Adjustable, ref stream, ref offset)) { throw new SVSToolException(ErrorHandle.GetHandleToMessage("ERR_TOOLSET"), ToolType); }
-            // The count includes every input, but only inputs found in allowedInputs get an index
-            // byte. Any other input changes the count without adding data. The byte cast keeps
+            // The count includes only inputs found in allowedInputs, and each of them gets an index
+            // byte. Any other input is left out. The byte cast keeps
             // only the low 8 bits of counts above 255.
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset)) { throw new SVSToolException(ErrorHandle.GetHandleToMessage("ERR_TOOLSET"), ToolType); }
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset)) { throw new SVSToolException(ErrorHandle.GetHandleToMessage("ERR_TOOLSET"), ToolType); }
             foreach (LogicalTool tool in inputs)
             {
                 if (allowedInputs.Contains(tool))
