@@ -154,13 +154,13 @@ namespace InspManagerDLL
             }
 
             // Count is truncated to a byte, so more than 255 inputs would not round-trip.
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
             {
                 throw new SVSToolException("", ToolType);
             }
 
-            // Inputs absent from allowedInputs are skipped here, yet still counted above, so the
-            // count and the written indices can differ; the 2.1 writer throws instead.
+            // Inputs absent from allowedInputs are skipped here and left out of the count above;
+            // the 2.1 writer throws instead.
             foreach (LogicalTool inputBlock in inputs)
             {
                 if (allowedInputs.Contains(inputBlock))
