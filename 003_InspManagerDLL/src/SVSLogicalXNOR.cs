@@ -161,9 +161,9 @@ namespace InspManagerDLL
                 throw new SVSToolException("", ToolType);
 
             // The count is cast to byte, so a count above 255 wraps. Only inputs found in
-            // allowedInputs are written after it, so the count can differ from the number of
+            // allowedInputs are counted and written after it, so the count matches the number of
             // indices that follow.
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
 
             // Each input is stored as its index in allowedInputs, not as a reference. This writer
