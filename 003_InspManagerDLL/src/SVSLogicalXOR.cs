@@ -214,7 +214,7 @@ namespace InspManagerDLL
             }
 
             // Ponemos el número de entradas
-            if (!ByteStreamUtilities.BSWrite((byte)this.inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
             }
