@@ -1690,7 +1690,7 @@ namespace InspManagerDLL
                 throw new SVSToolException("", ToolType);
 
             // Store number of inputs
-            stream[offset++] = Convert.ToByte(inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
             foreach (LogicalTool lt in inputs)
             {
                 if (allowedInputs.Contains(lt))
@@ -1816,9 +1816,9 @@ namespace InspManagerDLL
 
             if (!ByteStreamUtilities.BSWrite(Input_Adjustable, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
-            // The count byte is inputs.Count. Then one index byte is written per input found in
-            // allowedInputs. The (byte) cast wraps counts above 255.
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            // The count byte is the number of inputs found in allowedInputs. Then one index byte is
+            // written per such input. The (byte) cast wraps counts above 255.
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
             foreach (LogicalTool lt in inputs)
             {
@@ -2522,6 +2522,22 @@ namespace InspManagerDLL
             if (!ByteStreamUtilities.BSRead(out trainvalue, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
             TrainValue = trainvalue;
+
+            string trainString = "";
+            if (!ByteStreamUtilities.ReadString(out trainString, ref stream, ref offset))
+                throw new SVSToolException("", ToolType);
+            TrainString = trainString;
+
+            int fontSize = 0;
+            if (!ByteStreamUtilities.BSRead(out fontSize, ref stream, ref offset))
+                throw new SVSToolException("", ToolType);
+            byte[] fontBytes = new byte[fontSize];
+            for (int i = 0; i < fontSize; i++)
+                fontBytes[i] = stream[offset++];
+            OCRFontData readFontData = new OCRFontData();
+            readFontData.FontSize = fontSize;
+            readFontData.FontBytestream = fontBytes;
+            FontData = readFontData;
 
             if (!ByteStreamUtilities.BSRead(out Input_Adjustable, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
