@@ -1358,9 +1358,9 @@ namespace InspManagerDLL
             if (!ByteStreamUtilities.BSWrite(Input_Adjustable, ref stream, ref offset))
                 throw (new SVSToolException("", this.ToolType));
 
-			// The count is taken from all inputs, but only inputs in allowedInputs write a
+			// The count covers only inputs in allowedInputs, which are the ones that write a
 			// position byte. Both are single bytes, so counts and indices above 255 wrap.
-			if (!ByteStreamUtilities.BSWrite((byte)this.inputs.Count, ref stream, ref offset))
+			if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
 				throw (new SVSToolException("", this.ToolType));
 			foreach (LogicalTool lTool in this.inputs)
 			{
