@@ -148,9 +148,9 @@ namespace InspManagerDLL
             // The sizes follow the writers. Each tagged int or double takes a 1-byte type tag plus
             // 4 or 8 bytes, which gives the 5s and 9s, and TOOLENDIM + 1 is the string-length
             // overhead counted for each string. With version 1.2 and the name "BC" (2 bytes), the
-            // result is 0+4+1+2+4+1+1+1+20 = 34.
+            // result is 0+4+1+2+4+1+1+20+9+5 = 47.
             if (InspVersion.CompareVersions(version, "1.2") <= 0)
-                TOOLDIM = TOOLLENOFFSET + TOOLENDIM + 1 + Encoding.ASCII.GetBytes(ToolName).Length + TOOLENDIM + 1 + 1 + 1 + 5 + 5 + 5 + 5;
+                TOOLDIM = TOOLLENOFFSET + TOOLENDIM + 1 + Encoding.ASCII.GetBytes(ToolName).Length + TOOLENDIM + 1 + 1 + 5 + 5 + 5 + 5 + 9 + 5;
             else if (InspVersion.CompareVersions(version, "2.0") == 0)
                 TOOLDIM = TOOLLENOFFSET + TOOLENDIM + 1 + Encoding.ASCII.GetBytes(ToolName).Length + TOOLENDIM + 1 + 1 + 1 + 5 + 5 + 5 + 5 + 9;
             else if (InspVersion.CompareVersions(version, "2.1") == 0)
