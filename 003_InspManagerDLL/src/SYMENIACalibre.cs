@@ -888,7 +888,7 @@ namespace InspManagerDLL
                     throw new SYMENIAToolException("", ToolType);
 
                 // DistMax_Adjustable
-                if (!ByteStreamUtilities.BSWrite(DistMin_Adjustable, ref stream, ref offset))
+                if (!ByteStreamUtilities.BSWrite(DistMax_Adjustable, ref stream, ref offset))
                     throw new SYMENIAToolException("", ToolType);
                 // DIST_MAX
                 if (!ByteStreamUtilities.BSWrite(DIST_MAX, ref stream, ref offset))
@@ -912,7 +912,7 @@ namespace InspManagerDLL
                 if (!ByteStreamUtilities.BSWrite(Input_Adjustable, ref stream, ref offset))
                     throw new SYMENIAToolException("", ToolType);
                 // inputsnum
-                if (!ByteStreamUtilities.BSWrite((Byte)inputs.Count, ref stream, ref offset))
+                if (!ByteStreamUtilities.BSWrite((Byte)CountAllowedInputs(), ref stream, ref offset))
                     throw new SYMENIAToolException("", ToolType);
                 foreach (LogicalTool logicalTool in inputs)
                 {
@@ -1847,7 +1847,6 @@ namespace InspManagerDLL
                     // DistMax_Adjustable
                     if (!ByteStreamUtilities.BSRead(out DistMax_Adjustable, ref stream, ref offset))
                         throw new SYMENIAToolException("", ToolType);
-                    DistMax_Adjustable = DistMin_Adjustable;
                     double distMax = 0.0;
                     if (!ByteStreamUtilities.BSRead(out distMax, ref stream, ref offset))
                         throw new SYMENIAToolException("", ToolType);
