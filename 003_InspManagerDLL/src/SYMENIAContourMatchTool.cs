@@ -817,7 +817,7 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException(LibSYMENIAStrings.LIBSVS_TOOL_ROI_WRITE_ERROR, ToolType);
 
             // numero di inputs
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
                 throw new SYMENIAToolException(LibSYMENIAStrings.LIBSVS_TOOL_ROI_WRITE_ERROR, ToolType);
 
             // posizione degli inputs
@@ -1004,6 +1004,7 @@ namespace InspManagerDLL
             // Size is set before location, as in the other readers.
             roi.RifSize = new Size(iW, iH);
             roi.RifLocation = new Point(iX, iY);
+            roi.Alpha = iAlpha;
             // The ROI is replaced before the remaining parameters are read.
             ToolRoi = roi;
 
@@ -2855,6 +2856,7 @@ namespace InspManagerDLL
         /// </summary>
         private bool LoadXmlInputParams_22(XmlNodeList paramList)
         {
+            inputsPositions.Clear();
             //for each input
             foreach (XmlNode par in paramList)
             {
@@ -2937,8 +2939,8 @@ namespace InspManagerDLL
                 }
                 else if (element1Name.Equals(ConnectedInputNodeNameInnerText))
                 {
-                    // Appends to inputsPositions without clearing it first, unlike the stream
-                    // readers. Any entries already in the list stay ahead of these.
+                    // Appends to inputsPositions, which is cleared before the loop, as in the
+                    // stream readers.
                     inputsPositions.Add(int.Parse(element2Name));
                 }
                 else if (element1Name.Equals(ShapeXNodeNameInnertext))
@@ -2962,6 +2964,7 @@ namespace InspManagerDLL
         /// </summary>
         private bool LoadXmlInputParams_30(XmlNodeList paramList)
         {
+            inputsPositions.Clear();
             //for each input
             foreach (XmlNode par in paramList)
             {
@@ -3044,7 +3047,7 @@ namespace InspManagerDLL
                 }
                 else if (element1Name.Equals(ConnectedInputNodeNameInnerText))
                 {
-                    // Appends to inputsPositions without clearing it first. Input_Adjustable takes
+                    // Appends to inputsPositions, cleared before the loop. Input_Adjustable takes
                     // the flag of the last input_name read.
                     inputsPositions.Add(int.Parse(element2Name));
                     if (element3 != null)
