@@ -1028,10 +1028,9 @@ using System;using System.IO;using System.Xml;using System.Text;using System.Dra
             #endregion DistMax
             #region ConnectedInputs
             //Write number of connected inputs (just one is acceptable)
-            stream[offset++] = System.Convert.ToByte(inputs.Count);
-            // Only inputs that appear in allowedInputs are written. If any input is missing from
-            // that list, fewer bytes follow than the count just written, and a reader will consume
-            // the next field as an input index.
+            stream[offset++] = System.Convert.ToByte(CountAllowedInputs());
+            // Only inputs that appear in allowedInputs are written, and the count just written
+            // covers only those inputs.
             System.Console.WriteLine("POS LOC - SERALIZE: connectedInputs = " + inputs.Count);
             //Write connected input
             foreach (LogicalTool tool in inputs)
@@ -1215,7 +1214,7 @@ using System;using System.IO;using System.Xml;using System.Text;using System.Dra
             {
                 throw new SYMENIAToolException("", ToolType);
             }
-            if(!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if(!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
             {
                 throw new SYMENIAToolException("", ToolType);
             }
