@@ -197,14 +197,13 @@ namespace InspManagerDLL
             }
 
             //number of inputs
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
             {
                 throw new SYMENIAToolException("", toolType);
             }              
             
-            // Inputs missing from allowedInputs are skipped here, while the count byte above still
-            // counts them. The reader then expects more index bytes than were written, so every
-            // input must be in allowedInputs for the stream to stay aligned.
+            // Inputs missing from allowedInputs are skipped here, and the count byte above counts
+            // only the inputs written, so the reader stays aligned with the index bytes.
             foreach (LogicalTool aTool in inputs)
             {
                 if (allowedInputs.Contains(aTool))
