@@ -186,7 +186,7 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException("", ToolType);
             }
             // The count is cast to byte, so a list of more than 255 inputs wraps around.
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
             {
                 throw new SYMENIAToolException("", ToolType);
             }
