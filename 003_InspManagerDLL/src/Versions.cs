@@ -349,7 +349,7 @@ namespace InspManagerDLL
             string[] ver = fw.Split(new char[] { '.', ' ', '_' });
             try
             {
-                if (ver.Length > 3 && ver[0].Equals("ST2") && Convert.ToInt32(ver[1]) <= 2 && Convert.ToInt32(ver[2]) <= 1 && Convert.ToInt32(ver[3]) <= 3 && !Versions.IsRescueMode(fw))
+                if (ver.Length > 3 && ver[0].Equals("ST2") && (Convert.ToInt32(ver[1]) < 2 || (Convert.ToInt32(ver[1]) == 2 && (Convert.ToInt32(ver[2]) < 1 || (Convert.ToInt32(ver[2]) == 1 && Convert.ToInt32(ver[3]) <= 3)))) && !Versions.IsRescueMode(fw))
                     isPreRMT6628 = true;
             }
             catch { }
@@ -363,7 +363,7 @@ namespace InspManagerDLL
             string[] ver = fw.Split(new char[] { '.', ' ', '_' });
             try
             {
-                if (ver.Length > 3 && ver[0].Equals("ST2") && Convert.ToInt32(ver[1]) >= 2 && Convert.ToInt32(ver[2]) >= 1 && Convert.ToInt32(ver[3]) > 3)
+                if (ver.Length > 3 && ver[0].Equals("ST2") && (Convert.ToInt32(ver[1]) > 2 || (Convert.ToInt32(ver[1]) == 2 && (Convert.ToInt32(ver[2]) > 1 || (Convert.ToInt32(ver[2]) == 1 && Convert.ToInt32(ver[3]) > 3)))))
                     isPostRMT6628 = true;
             }
             catch { }
