@@ -132,6 +132,28 @@ public class Form1Tests
         }
     }
 
+    [Fact]
+    public void A24BitFrameWrittenToABmpFileReadsBackAsTheSamePixels()
+    {
+        string file = Path.Combine(NewFolder(), "colour.bmp");
+        BitmapUtilities.SVSFrame colour = new BitmapUtilities.SVSFrame();
+        colour.FrameWidth = 320;
+        colour.FrameHeight = 240;
+        colour.FrameBPP = 3;
+        colour.SizeImg = 320 * 240 * 3;
+        colour.FramePixel = new byte[320 * 240 * 3];
+        for (int i = 0; i < colour.FramePixel.Length; i++)
+            colour.FramePixel[i] = (byte)(i * 7);
+
+        Assert.Equal(0, BitmapUtilities.FrameToBmpFile(colour, file));
+        BitmapUtilities.SVSFrame read = BitmapUtilities.FileBmpToFrame(file);
+        Assert.Equal(3u, read.FrameBPP);
+        Assert.Equal(colour.FramePixel, read.FramePixel);
+        // The top-left pixel, blue, green and red, as any reader of the file sees it.
+        using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(file))
+            Assert.Equal(System.Drawing.Color.FromArgb(colour.FramePixel[2], colour.FramePixel[1], colour.FramePixel[0]).ToArgb(), bitmap.GetPixel(0, 0).ToArgb());
+    }
+
     // Connects the window to the sensor stand-in as connectionWorker does, up to the handshake.
     private static RunWorkerCompletedEventArgs Connect(Form1 form, TcpListener sensor)
     {

@@ -275,19 +275,19 @@ namespace LayoutEFbis
                         // Image
                         wr.Seek((int)bmphdr.BitmapOffset, SeekOrigin.Begin);
                         // Sized from frame.SizeImg, not from the header. The copy loop below
-                        // writes Width*Height bytes, so SizeImg must be at least that.
+                        // writes Width*Height*BPP bytes, so SizeImg must be at least that.
                         byte[] tmp = new byte[frame.SizeImg];
                         int k = 0;
                         // BMP rows are stored bottom-up, so the last frame row is written first.
-                        // This loop copies one byte per pixel, so only the 8-bit layout is
-                        // reordered correctly.
+                        // This loop copies Width*BPP bytes per row.
+                        int rowBytes = (int)(bmpinfohdr.BitmapWidth * frame.FrameBPP);
                         for (int i = ((int)bmpinfohdr.BitmapHeight - 1); i >= 0; i--)
                         {
-                            for (int j = 0; j < bmpinfohdr.BitmapWidth; j++)
+                            for (int j = 0; j < rowBytes; j++)
                             {
-                                tmp[j + k] = frame.FramePixel[i * bmpinfohdr.BitmapWidth + j];
+                                tmp[j + k] = frame.FramePixel[i * rowBytes + j];
                             }
-                            k += (int)bmpinfohdr.BitmapWidth;
+                            k += rowBytes;
                         }
                         wr.Write(tmp);
                     }
@@ -342,14 +342,15 @@ namespace LayoutEFbis
                 r.Read(tmp, 0, (int)ret.SizeImg);
                 int k = 0;
                 // Flips the bottom-up file rows into top-down order. Like the writer, it moves
-                // Width bytes per row.
+                // Width*BPP bytes per row.
+                int rowBytes = (int)(bmpinfohdr.BitmapWidth * ret.FrameBPP);
                 for (int i = ((int)bmpinfohdr.BitmapHeight - 1); i >= 0; i--)
                 {
-                    for (int j = 0; j < bmpinfohdr.BitmapWidth; j++)
+                    for (int j = 0; j < rowBytes; j++)
                     {
-                        ret.FramePixel[j + k] = tmp[i * bmpinfohdr.BitmapWidth + j];
+                        ret.FramePixel[j + k] = tmp[i * rowBytes + j];
                     }
-                    k += (int)bmpinfohdr.BitmapWidth;
+                    k += rowBytes;
                 }
 
                 fs.Close();
