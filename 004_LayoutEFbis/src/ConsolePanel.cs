@@ -221,7 +221,7 @@ namespace LayoutEFbis
                		{
 				// Backspace inside the prompt redraws the saved text. Otherwise the buffer drops
 				// its last character to match the box.
-				if(richTextBox1.SelectionStart < _minPosition)
+				if(richTextBox1.SelectionStart <= _minPosition)
 				{
 					richTextBox1.Rtf = _fUpperText + _end;
 					e.Handled=true;
@@ -259,7 +259,7 @@ namespace LayoutEFbis
 			    }
 			    else
 			    {
-			       _fUpperText = _fUpperText.Substring(0, _fUpperText.Length - 1);
+			       richTextBox1.Rtf = _fUpperText + _end;
 			    }
 			}
 			
