@@ -101,7 +101,7 @@ namespace LayoutEFbis
 
                 if (extensionKey != null)
                 {
-                    association.Description = extensionKey.GetValue("").ToString();
+                    association.Description = extensionKey.GetValue("", "").ToString();
 
                     Microsoft.Win32.RegistryKey defaultIconKey = extensionKey.OpenSubKey("DefaultIcon");
                     if (defaultIconKey != null)
@@ -111,7 +111,7 @@ namespace LayoutEFbis
                         // element long.
                         string[] iconLocation = defaultIconKey.GetValue("").ToString().Split(',');
                         association.Icon.ResourcePath = iconLocation[0];
-                        association.Icon.IconIndex = int.Parse(iconLocation[1]);
+                        association.Icon.IconIndex = iconLocation.Length > 1 ? int.Parse(iconLocation[1]) : 0;
                         defaultIconKey.Close();
                     }
 
@@ -139,8 +139,8 @@ namespace LayoutEFbis
             int indexOfClosingCommandChar;
 
             // A quoted command runs up to the next quote, e.g. "\"C:\\a b\\x.exe\" %1" gives path
-            // C:\a b\x.exe and arguments "%1". An unquoted one ends at the first space; with no
-            // space IndexOf returns -1 and Substring throws.
+            // C:\a b\x.exe and arguments "%1". An unquoted one ends at the first space, or at the
+            // end of the line when it has none.
             if (commandLine.StartsWith("\""))
             {
                 indexOfClosingCommandChar = commandLine.IndexOf("\"", 1);
@@ -148,6 +148,8 @@ namespace LayoutEFbis
             }
             else
             {
+                if (commandLine.IndexOf(" ", 1) < 0)
+                    commandLine += " ";
                 indexOfClosingCommandChar = commandLine.IndexOf(" ", 1);
                 result[0] = commandLine.Substring(0, indexOfClosingCommandChar);
             }
