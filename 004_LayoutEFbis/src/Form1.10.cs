@@ -322,8 +322,8 @@ namespace LayoutEFbis
                     this._okResString = true;
                     this._lenghtResString = true;
                     // Pending diagnostics, settings and connect work is cancelled before the
-                    // disconnect is queued. Note that connectionWorker may still be busy when
-                    // RunWorkerAsync(1) is called below.
+                    // disconnect is queued. A busy connectionWorker is replaced by a new one so
+                    // that RunWorkerAsync(1) below can run.
                     if ((this._state == 2) || this.diagnosticWorker.IsBusy)
                     {
                         LogUtilities.PrintLogMessage("Disconnect From SVS: diagnosticWorker is Busy. ");
@@ -338,6 +338,13 @@ namespace LayoutEFbis
                     {
                         LogUtilities.PrintLogMessage("Disconnect From SVS: connectionWorker is Busy. ");
                         this.connectionWorker.CancelAsync();
+                        this.connectionWorker.Dispose();
+                        this.connectionWorker = new BackgroundWorker();
+                        this.connectionWorker.WorkerReportsProgress = true;
+                        this.connectionWorker.WorkerSupportsCancellation = true;
+                        this.connectionWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.connectionWorker_RunWorkerCompleted);
+                        this.connectionWorker.DoWork += new DoWorkEventHandler(this.connectionWorker_DoWork);
+                        this.connectionWorker.ProgressChanged += new ProgressChangedEventHandler(this.connectionWorker_ProgressChanged);
                     }
                     if (this._live)
                     {
