@@ -811,11 +811,12 @@ namespace LayoutEFbis
 
                     // The script ID may arrive as a character code. Values of 48 or more are
                     // shifted down by 48, so 50 becomes slot 2. After the shift, -1 still means no
-                    // current script, and only then is no row marked in use.
+                    // current script, and no row is marked in use for it or for any ID outside the
+                    // reported slots.
                     int currInspID = svsConnManager.GetCurrentScriptID();
                     if (currInspID >= 48)
                         currInspID -= 48;
-                    if (currInspID != -1)
+                    if (currInspID >= 0 && currInspID < insp_status.Length)
                         _svsInspStatus[currInspID, 3] = true;
 
                     // This test comes after insp_status.Length has already been read above, so it
