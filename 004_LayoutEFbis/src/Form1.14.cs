@@ -331,6 +331,7 @@ namespace LayoutEFbis
                 // "C:\p\insp.out" splits into "insp" and "out", so 4 + 3 + 1 = 8 characters are
                 // removed, leaving "C:\p\".
                 _projectDir = fname.Remove(fname.Length - (s[s.Length - 2].Length + s[s.Length - 1].Length + 1));
+                FileStream fs = null;
                 try
                 {
 					// The inspection is serialized using its own InspectionVersion.
@@ -351,7 +352,7 @@ namespace LayoutEFbis
                     inspStream.CopyTo(dataToSave, 0);
                     refBuffer.CopyTo(dataToSave, inspStream.Length);
 
-                    FileStream fs = new FileStream(fname, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+                    fs = new FileStream(fname, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
                     BinaryWriter bw = new BinaryWriter(fs);
 
                     bw.Write(dataToSave);
@@ -360,9 +361,22 @@ namespace LayoutEFbis
                 }
                 catch (Exception ex)
                 {
-                    // Any failure is only logged. The user gets no message, and a partly written
-                    // file may remain.
+                    // Any failure is logged and shown to the user, and a partly written file is
+                    // removed.
                     VisionToolLibrary5.Utils.LogUtilities.PrintLogMessage(ex);
+                    if (fs != null)
+                    {
+                        try
+                        {
+                            fs.Close();
+                            File.Delete(fname);
+                        }
+                        catch (Exception ex2)
+                        {
+                            VisionToolLibrary5.Utils.LogUtilities.PrintLogMessage(ex2);
+                        }
+                    }
+                    DisplayMessage(2, workerWindow_message50);
                 }
             }
         }
