@@ -483,7 +483,7 @@ namespace LayoutEFbis
 
             // The locator box stays disabled for inspections that have a locator, even though the
             // other step controls were just re-enabled above.
-            if (_curInspection.HasLocator)
+            if (_curInspection != null && _curInspection.HasLocator)
                 stepsPanel1.LocatorBoxEnabled = false;
 
             diagnosticPanel.RunButtonEnabled = true;
@@ -519,6 +519,7 @@ namespace LayoutEFbis
         private void fastDiagnosticWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             LogUtilities.PrintLogMessage("Start RUN - statistiche. ");
+            bool runStatusSet = false;
             try
             {
                 // State 2 marks a statistics session in progress. The completion handler moves it
@@ -555,6 +556,7 @@ namespace LayoutEFbis
                     return;
                 }
                 LogUtilities.PrintLogMessage("BW DIAGNOSTICA (statistiche) - SetRunStatus: correct! ");
+                runStatusSet = true;
 
                 bool keepRun = true;
 
@@ -629,8 +631,23 @@ namespace LayoutEFbis
             }
             catch (Exception ex)
             {
+                // Any exception ends the run with result 0. If run mode was set, live mode is put
+                // back while the sensor is still connected.
+                e.Result = 0;
                 LogUtilities.PrintLogMessage("ECCEZIONE BW DIAGNOSTICA (statistiche)");
                 LogUtilities.PrintLogMessage(ex);
+                if (runStatusSet)
+                {
+                    try
+                    {
+                        if (svsConnManager.IsConnected && !svsConnManager.SetLiveStatus())
+                            LogUtilities.PrintLogMessage("BW DIAGNOSTICA (statistiche): ERRORE in SetLiveStatus. ");
+                    }
+                    catch (Exception liveExc)
+                    {
+                        LogUtilities.PrintLogMessage(liveExc);
+                    }
+                }
             }
             
         }
