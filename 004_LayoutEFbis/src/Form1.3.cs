@@ -990,6 +990,25 @@ namespace LayoutEFbis
 
 
     /// <summary>
+    /// Restarts a running connectionTimer on the UI thread that owns it: a Windows Forms timer
+    /// stopped and started from the worker thread never ticks again. A timer already stopped by
+    /// its timeout stays stopped.
+    /// </summary>
+    private void RestartConnectionTimer()
+    {
+        if (InvokeRequired)
+        {
+            Invoke(new MethodInvoker(RestartConnectionTimer));
+            return;
+        }
+        if (connectionTimer.Enabled)
+        {
+            connectionTimer.Stop();
+            connectionTimer.Start();
+        }
+    }
+
+    /// <summary>
     /// Worker thread. Reads firmware, hardware, model and name. Each sensor query restarts
     /// connectionTimer so the timeout measures one call, not the whole sequence.
     /// </summary>
@@ -1038,7 +1057,7 @@ namespace LayoutEFbis
 						worker.ReportProgress(10);
                         workerWindowMessage = workerWindowMessage + "\n" + workerWindow_message31;
                         DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
-                        connectionTimer.Start();
+                        RestartConnectionTimer();
                         _fwVersion = svsConnManager.GetFwVersion();
 						// Firmware version is dot-separated: code.Y.W.R with an optional fifth T
 						// part. For example "X.4.1.2" sets FW_130 and FW_140. Fewer than four
@@ -1094,13 +1113,13 @@ namespace LayoutEFbis
                             // are skipped and placeholder zeros are used.
                             if (!_fwVersionCode.Equals(string.Empty))
                             {
-                                connectionTimer.Start();
+                                RestartConnectionTimer();
                                 _hwVersion = svsConnManager.GetHardwareRevision();
                                 worker.ReportProgress(40);
-                                connectionTimer.Start();
+                                RestartConnectionTimer();
                                 _modelType = svsConnManager.GetModelType();
                                 worker.ReportProgress(50);
-                                connectionTimer.Start();
+                                RestartConnectionTimer();
                                 svsConnManager.GetSensorName(out svsName);
                                 _currentSVSName = svsName;
                                 worker.ReportProgress(60);
@@ -1121,12 +1140,12 @@ namespace LayoutEFbis
                         }
                         else
                         {
-                            connectionTimer.Start();
+                            RestartConnectionTimer();
                             // The pointer is switched off only on hardware revisions below 3. That
                             // includes the 0 placeholder and a -1 left over from earlier.
                             if (this._hwVersion < 3)
                                 svsConnManager.SetPointer("OFF");
-                            connectionTimer.Start();
+                            RestartConnectionTimer();
 
                             worker.ReportProgress(75);
 
