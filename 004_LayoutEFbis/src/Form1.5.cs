@@ -28,6 +28,7 @@ namespace LayoutEFbis
         private void diagnosticWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             LogUtilities.PrintLogMessage("Start RUN - grafica. ");
+            bool runStatusSet = false;
 
             try
             {
@@ -69,6 +70,7 @@ namespace LayoutEFbis
                         else
                         {
                             LogUtilities.PrintLogMessage("BW DIAGNOSTICA (grafica) - SetRunStatus: correct! ");
+                            runStatusSet = true;
 
                             int frameIndex = 0;
                             byte[] inspMapData;
@@ -268,10 +270,23 @@ namespace LayoutEFbis
             }
             catch (Exception exc)
             {
-                // Any exception ends the run and is only logged. e.Result keeps whatever value it
-                // had at that point.
+                // Any exception ends the run with result 0. If run mode was set, live mode is put
+                // back while the sensor is still connected.
+                e.Result = 0;
                 LogUtilities.PrintLogMessage("ECCEZIONE BW DIAGNOSTICA (grafica)");
                 LogUtilities.PrintLogMessage(exc);
+                if (runStatusSet)
+                {
+                    try
+                    {
+                        if (svsConnManager.IsConnected && !svsConnManager.SetLiveStatus())
+                            LogUtilities.PrintLogMessage("BW DIAGNOSTICA (grafica): ERRORE in SetLiveStatus. ");
+                    }
+                    catch (Exception liveExc)
+                    {
+                        LogUtilities.PrintLogMessage(liveExc);
+                    }
+                }
             }
         }
 
