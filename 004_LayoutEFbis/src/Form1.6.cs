@@ -326,9 +326,12 @@ namespace LayoutEFbis
                 case (int)USEREVENT_ENUM.EXT_OFF:
                     if (svsConnManager.SetExtIll("OFF"))
                     {
-                        InspIllParams illParams = _curInspection.InspectionIlluminatorParams;
-                        illParams.ExtIllMode = ParamsTable.GetByte("OFF");
-                        _curInspection.InspectionIlluminatorParams = illParams;
+                        if (_curInspection != null)
+                        {
+                            InspIllParams illParams = _curInspection.InspectionIlluminatorParams;
+                            illParams.ExtIllMode = ParamsTable.GetByte("OFF");
+                            _curInspection.InspectionIlluminatorParams = illParams;
+                        }
                         _currentExtIllStatus = "OFF";
                     }
                     else
@@ -341,7 +344,7 @@ namespace LayoutEFbis
 
                     // OUT4 is offered only when the inspection version is at least 3.0 and the
                     // hardware version is at least 2.
-                    if (InspVersion.CompareVersions(_curInspection.InspectionVersion.ToString(), "3.0") >= 0 && _hwVersion >= 2)
+                    if (_curInspection != null && InspVersion.CompareVersions(_curInspection.InspectionVersion.ToString(), "3.0") >= 0 && _hwVersion >= 2)
                         outputsPane.OUT4ENABLED = true;
                     else
                         outputsPane.OUT4ENABLED = false;
@@ -499,7 +502,7 @@ namespace LayoutEFbis
                     }
                     // When FW_114 is true the trigger settings are only stored in the inspection
                     // and are not sent to the sensor.
-                    if (FW_114 == false)
+                    if (FW_114 == false && _curInspection != null)
                     {
                         // The mode and polarity are read back from the inspection and sent to the
                         // sensor as strings.
