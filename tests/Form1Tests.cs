@@ -154,6 +154,35 @@ public class Form1Tests
             Assert.Equal(System.Drawing.Color.FromArgb(colour.FramePixel[2], colour.FramePixel[1], colour.FramePixel[0]).ToArgb(), bitmap.GetPixel(0, 0).ToArgb());
     }
 
+    [Fact]
+    public void ReferenceSetFromTheImageShownKeepsItsPixelsWhenTheNextFrameArrives()
+    {
+        string dir = NewFolder();
+        object image = Get(null, "_curImageName"), reference = Get(null, "_curRefImageName");
+        using (Form1 form = new Form1())
+        try
+        {
+            Set(null, "_curImageName", Path.Combine(dir, "CurImage.bmp"));
+            Set(null, "_curRefImageName", Path.Combine(dir, "RefImage.bmp"));
+            BitmapUtilities.FrameToBmpFile(Frame(Image(3)), Path.Combine(dir, "CurImage.bmp"));
+            Set(form, "_imageFrame", Frame(Image(3)));
+
+            // The reference image setup pane's "set reference" button.
+            Call(form, "refImageSetupPanel_UserEvent", form, new UserEventArgs(0, 2, null));
+            // A run with images reads the sensor's next frame into the pixels of the frame shown.
+            byte[] shown = ((BitmapUtilities.SVSFrame)Get(form, "_imageFrame")).FramePixel;
+            for (int i = 0; i < shown.Length; i++)
+                shown[i] = 0;
+
+            Assert.Equal(Image(3), ((BitmapUtilities.SVSFrame)Get(form, "_refImageFrame")).FramePixel);
+        }
+        finally
+        {
+            Set(null, "_curImageName", image);
+            Set(null, "_curRefImageName", reference);
+        }
+    }
+
     // Connects the window to the sensor stand-in as connectionWorker does, up to the handshake.
     private static RunWorkerCompletedEventArgs Connect(Form1 form, TcpListener sensor)
     {

@@ -265,7 +265,6 @@ namespace LayoutEFbis
                     LoadBitmap(out im, _curRefImageName);
                     _refImage = im;
                     bmp.Dispose();
-                    _refImageFrame = _imageFrame;
                     if (!stepsPanel1.StepEnabled(2))
                     {
                         stepsPanel1.SetStepEnabled(2, true);
