@@ -288,10 +288,9 @@ namespace LayoutEFbis
                                 if (stepsPanel1.StepSelected != 3)
                                     stepsPanel1.StepSelected = 3;
 
-                                _curInspection.PreRunMode = 0;
-
                                 if (_curInspection != null)
                                 {
+                                    _curInspection.PreRunMode = 0;
                                     SetROIVisible(true);
                                     foreach (LogicalTool lt in _curInspection.InspectionToolsPool)
                                     {
