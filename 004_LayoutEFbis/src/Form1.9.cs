@@ -709,10 +709,10 @@ namespace LayoutEFbis
 				stepsPanel1.SetStepEnabled(Steps.Open,true);
 		
 				ResetState();
+				return;
 			}
 
-			// This runs after both branches, including after ResetState when the dialog was
-			// cancelled.
+			// This runs after both open branches, but not when the dialog was cancelled.
 			_savedOnPC = true;
 			_savedOnSensor = false;
 			
