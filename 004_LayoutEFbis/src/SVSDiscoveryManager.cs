@@ -257,8 +257,9 @@ namespace LayoutEFbis
             catch (Exception e)
             {
                 // Runs after every exception, including the receive timeout that ends a normal
-                // search. sSocket is the last send socket and is already closed here.
-                this.sSocket.Close();
+                // search. sSocket, when set, is the last send socket and is already closed here.
+                if (this.sSocket != null)
+                    this.sSocket.Close();
 				this.rSocket.Close();
                 bw.ReportProgress(100);
                 // Cancels the worker so the caller can tell the run ended through an exception.
