@@ -188,6 +188,11 @@ public class ConnectionTests
 
         job.InspectionName = "Renamed";
         Assert.Equal("Renamed", tree.Nodes[0].Text);
+
+        // Unlinked, the tree no longer follows the inspection.
+        explorer.Model = null;
+        job.InspectionName = "Closed";
+        Assert.Equal("No Inspection loaded", tree.Nodes[0].Text);
     }
 
     // Runs a program to its end (at most 30 s) and gives its exit code, or -1 if it cannot run.

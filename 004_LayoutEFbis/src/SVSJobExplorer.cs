@@ -94,6 +94,9 @@ namespace LayoutEFbis
 			}
 			set 
 			{	
+				//Sgancio la callback dal modello precedente
+				if (inspectionModel != null)
+					inspectionModel.InspectionEvent -= new SVSInspection.InspectionEventHandler(inspectionModel_InspectionEvent);
 				//Aggancio il modello
 				inspectionModel = value;
 				//Se Ispezione nulla
