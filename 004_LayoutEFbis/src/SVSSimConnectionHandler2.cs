@@ -421,7 +421,7 @@ namespace LayoutEFbis
                     Send(messageBytes);
 
                     //legge risultato ACK + "&"
-                    Read(ref resultStream);
+                    int readCount = ReadInt(ref resultStream);
 
                     string[] Response = Encoding.ASCII.GetString(resultStream).Split('&');
 
@@ -438,10 +438,10 @@ namespace LayoutEFbis
                       ByteStreamUtilities.ReadInt32LI(out dim, ref resultStream, ref startIndex);
                           
                        Console.WriteLine("DIM RES: " +dim);
-                       if (dim > resultStream.Length - (Response[0].Length+1))
+                       if (dim > readCount - (Response[0].Length+1))
                        {
 
-                           int dim2 = dim - (resultStream.Length - (Response[0].Length+1));
+                           int dim2 = dim - (readCount - (Response[0].Length+1));
                            byte[] totResultStream2 = new byte[dim2];
 
                           int firstbytesRead = ReadInt(ref totResultStream2);
@@ -462,7 +462,7 @@ namespace LayoutEFbis
                           byte[] totResultStream = new byte[dim];
 
                           int ii = 0;
-                          for (int i = startIndex1; i < resultStream.Length; i++)
+                          for (int i = startIndex1; i < readCount; i++)
                               totResultStream[ii++] = resultStream[i];
 
                           for (int i = 0; i < totResultStream2.Length; i++)
@@ -522,7 +522,7 @@ namespace LayoutEFbis
                     Send(messageBytes);
 
                     //legge risultato
-                    Read(ref resultStream);
+                    int readCount = ReadInt(ref resultStream);
 
                     string[] Response = Encoding.UTF8.GetString(resultStream).Split('&');
 
@@ -538,10 +538,10 @@ namespace LayoutEFbis
                         int dim = System.Convert.ToInt32(Response[1]);
 
                     Console.WriteLine("DIM RES: " + dim);
-                    if (dim > resultStream.Length - (Response[0].Length + 1 + Response[1].Length + 1))
+                    if (dim > readCount - (Response[0].Length + 1 + Response[1].Length + 1))
                     {
 
-                        int dim2 = dim - (resultStream.Length - (Response[0].Length + 1 + Response[1].Length + 1));
+                        int dim2 = dim - (readCount - (Response[0].Length + 1 + Response[1].Length + 1));
                         byte[] totResultStream2 = new byte[dim2];
 
                         int firstbytesRead = ReadInt(ref totResultStream2);
@@ -562,7 +562,7 @@ namespace LayoutEFbis
                         byte[] totResultStream = new byte[dim];
 
                         int ii = 0;
-                        for (int i = startIndex; i < resultStream.Length; i++)
+                        for (int i = startIndex; i < readCount; i++)
                             totResultStream[ii++] = resultStream[i];
 
                         for (int i = 0; i < totResultStream2.Length; i++)
@@ -577,7 +577,7 @@ namespace LayoutEFbis
                         for (int i = startIndex; i < resultStream.Length; i++)
                             resultStream[i - startIndex] = resultStream[i];
 
-                        resultString = Encoding.UTF8.GetString(resultStream);
+                        resultString = Encoding.UTF8.GetString(resultStream, 0, dim);
                     }
 
 
