@@ -183,6 +183,7 @@ namespace PelraLor
             {
                 SetRowsCallBack d = new SetRowsCallBack(SetRows);
                 this.Invoke(d, new object[] { rows, rowsLen });
+                return;    // The stuff below will be called by the main thread via the delegate
             }
             else
             {
@@ -272,8 +273,7 @@ namespace PelraLor
                     eraseAllButton.Enabled = false;
                 }
             }
-            // This runs after the Invoke call returns on the worker path, and again on the UI
-            // path. Both reach the control from the calling thread.
+            // This runs only on the UI thread, since the worker path returns after Invoke.
             changeInspectionButton.Enabled = false;
 
             _userInput = true;
