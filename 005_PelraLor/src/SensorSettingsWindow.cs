@@ -25,7 +25,8 @@ namespace PelraLor
             greenSlot = Resources.bullet_square_green;
             redSlot = Resources.bullet_square_red;
 
-            
+            culture = System.Globalization.CultureInfo.CurrentUICulture;
+            UpdateCulture();
 
             // The combo items come from the string fields, which UpdateCulture can localise;
             // SelectedIndex 0 requires the items to be added first.
