@@ -214,8 +214,9 @@ namespace VisionToolLibrary5
                     ToolEventArgs e6 = new ToolEventArgs(ToolEventTypes.RoiTypeChanged, val1);
                     ActivateToolEvent(e6);          //Trigger RoiTypeChanged Event on Tool
                     break;
-                // The gain is not stored here. Only ParameterChanged is raised.
+                // The gain is stored here, then ParameterChanged is raised.
                 case ParamEventType.BrightnessGain:
+                    brightnessGain = (int)pe.value;
                     ToolEventArgs e9 = new ToolEventArgs(ToolEventTypes.ParameterChanged, null);
                     ActivateToolEvent(e9);          //Trigger ParameterChanged Event on Tool
                     break;
