@@ -402,6 +402,7 @@ namespace VisionToolLibrary5.LogicalToolsPanel
                     if (TryMoveElement(deltaX, deltaY))
                     {
                         this.BringIntoView();
+                        SetToolPosition();
                         if (GotMoved != null)
                         {
                             GotMoved(this);
