@@ -23,7 +23,7 @@ namespace VisionToolLibrary5
         private System.Drawing.Point[] contourPoints;
         private System.Drawing.Point[] templateContourPoints;
 
-        private List<Polyline> removedLines;
+        private List<Polyline> removedLines = new List<Polyline>();
 
         private Style _arrowStyle;
         private Style _pathStyle;
@@ -203,6 +203,10 @@ namespace VisionToolLibrary5
                         Polyline line = new Polyline();
                         line.Style = _contoursStyle;
                         line.Points = pc;
+                        line.MouseEnter += SelectLine;
+                        line.MouseLeave += UnselectLine;
+                        line.MouseLeftButtonUp += DeleteLine;
+                        line.MouseRightButtonUp += SplitLine;
 
                         canvas.Children.Add(line);
                     }
@@ -341,8 +345,8 @@ namespace VisionToolLibrary5
                     line2.MouseLeftButtonUp += DeleteLine;
                     line2.MouseRightButtonUp += SplitLine;
 
-                    // Points go to the first half until the first point not near the click; every
-                    // later point goes to the second half, even one that comes near again.
+                    // Points go to the first half until the first point near the click; every
+                    // later point goes to the second half, even one that moves away again.
                     bool line1Flag = true;
                     // Create points lists
                     foreach (Point point in pMatch.Points)
