@@ -95,10 +95,12 @@ namespace VisionToolLibrary5
 
             switch (valueType)
             {
-                // The layout update alone is called directly, even off the UI thread, without
-                // going through Invoke.
+                // The layout update is marshalled to the UI thread like the others.
                 case (int)UpdateType.UPDATE_LAYOUT:
-                    UpdateLayout();
+                    if (InvokeRequired)
+                        Invoke(new MethodInvoker(UpdateLayout));
+                    else
+                        UpdateLayout();
                     break;
                 case (int)UpdateType.UPDATE_ROI:
                     if (InvokeRequired)
