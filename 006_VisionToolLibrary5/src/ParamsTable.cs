@@ -125,7 +125,7 @@ namespace VisionToolLibrary5
         }
 
         /// <summary>
-        /// Only codes 0 and 1 are reversed, although the table also maps BOTH to 2.
+        /// Codes 0, 1 and 2 are reversed, matching the table, which maps BOTH to 2.
         /// </summary>
         public static string GetTriggerPolarityAsString(byte triggerPolarity)
         {
@@ -135,6 +135,8 @@ namespace VisionToolLibrary5
                     return "RISING";
                 case 1:
                     return "FALLING";
+                case 2:
+                    return "BOTH";
                 default:
                     return "";
             }
