@@ -363,14 +363,13 @@ namespace VisionToolLibrary5
                 double best = 0;
                 if (results != null && results.Length != 0)
                 {
-                    // Starts at 1 and keeps the lowest score, so SCORE holds the weakest match,
-                    // not the best; scores of 0.9, 0.7 and 0.8 give 0.7. Any score above 1 is
-                    // ignored.
-                    best = 1;
+                    // Keeps the highest score, so SCORE holds the best match; scores of 0.9, 0.7
+                    // and 0.8 give 0.9.
+                    best = double.MinValue;
                     foreach (MatchResult m in results)
                     {
                         double score = m.score;
-                        if (score < best)
+                        if (score > best)
                             best = score;
                         Console.WriteLine("Score: " + m.score + " " + score + " " + best);
 

@@ -301,7 +301,7 @@ namespace VisionToolLibrary5
 
         #region RESULTS
         /// <summary>
-        /// Also sets SCORE to the lowest score of the matches, as the other match tools do; no match
+        /// Also sets SCORE to the lowest score of the matches, as SVEPatternMatch does; no match
         /// gives 0.
         /// </summary>
         public MatchResult[] Results
