@@ -16,10 +16,10 @@ namespace VisionToolLibrary5.ROIShapeChange
             double element_oldLeft = Canvas.GetLeft(element);
             double element_oldTop = Canvas.GetTop(element);
 
-            // The centre is taken before NaN sizes are replaced, so an auto-sized element gives a
-            // NaN centre here.
-            double element_oldCenterX = element_oldLeft + element.Width / 2 + deltaCX;
-            double element_oldCenterY = element_oldTop + element.Height / 2 + deltaCY;
+            // The centre is taken before NaN sizes are replaced, so an auto-sized element uses its
+            // measured size here.
+            double element_oldCenterX = element_oldLeft + (Double.IsNaN(element.Width) ? element.DesiredSize.Width : element.Width) / 2 + deltaCX;
+            double element_oldCenterY = element_oldTop + (Double.IsNaN(element.Height) ? element.DesiredSize.Height : element.Height) / 2 + deltaCY;
 
 
             // An auto-sized element has NaN Width or Height; adding a delta to NaN would stay NaN,
@@ -33,8 +33,8 @@ namespace VisionToolLibrary5.ROIShapeChange
             double oldHeight = element.Height;
             double oldWidth = element.Width;
 
-            element.Height += deltaHeight;
-            element.Width += deltaWidth;
+            element.Height = Math.Max(bounds.MinHeight, element.Height + deltaHeight);
+            element.Width = Math.Max(bounds.MinWidth, element.Width + deltaWidth);
 
             double element_newLeft = element_oldCenterX - element.Width / 2;
             double element_newTop = element_oldCenterY - element.Height / 2;
