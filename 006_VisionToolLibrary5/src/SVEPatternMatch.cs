@@ -308,7 +308,7 @@ namespace VisionToolLibrary5
 
         /// <summary>
         /// These cases write the fields directly, so the property setters' UpdateValue(3) does not
-        /// run. Case 11 also leaves toolType unchanged.
+        /// run. Case 11 also updates toolType for modes 0 and 1.
         /// </summary>
         public override void ParamChanged(object sebder, ParamEventArgs pe)
         {
@@ -351,6 +351,10 @@ namespace VisionToolLibrary5
                     break;
                 case 11://NCounter Mode change
                     nCounterMode = Convert.ToInt32(pe.value);
+                    if (nCounterMode == 0)
+                        toolType = ToolType.PatternMatchFinder;
+                    else if (nCounterMode == 1)
+                        toolType = ToolType.PatternMatchCounter;
                     my_eventArgs = new ToolEventArgs(11, nCounterMode);
                     ActivateToolEvent(my_eventArgs);
                     break;
