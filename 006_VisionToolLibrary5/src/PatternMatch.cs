@@ -730,9 +730,13 @@ namespace VisionToolLibrary5
                     break;
                 // NCounterMode
                 case ParamEventArgs.NCOUNTERMODE:
-                    // Unlike the N_COUNTER_MODE setter, this path does not switch toolType between
+                    // Like the N_COUNTER_MODE setter, this path switches toolType between
                     // PATTERN_MATCH and NEWPATTERN_MATCH.
                     nCounterMode = Convert.ToInt32(pe.value);
+                    if (nCounterMode == 0)
+                        toolType = ToolType.NEWPATTERN_MATCH;
+                    else if (nCounterMode == 1)
+                        toolType = ToolType.PATTERN_MATCH;
                     teArg = new ToolEventArgs(ToolEventType.N_COUNTER_MODE_CHANGED, nCounterMode);
                     ActivateToolEvent(teArg);
                     break;
