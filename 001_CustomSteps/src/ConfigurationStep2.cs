@@ -45,6 +45,10 @@ namespace CustomSteps
     private ImageComboBox.ImageComboBoxItem[] toolItemCollectionPro_15;
     private ImageComboBox.ImageComboBoxItem[] toolItemCollectionPro_14;
     private ImageComboBox.ImageComboBoxItem[] toolItemCollectionPro_13;
+    /// <summary>
+    /// The items' designer texts, kept as resource keys so a culture change does not alter them.
+    /// </summary>
+    private Dictionary<ImageComboBox.ImageComboBoxItem, string> itemKeyTexts = new Dictionary<ImageComboBox.ImageComboBoxItem, string>();
     private System.Resources.ResourceManager rm;
     System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
     /// <summary>
@@ -629,6 +633,11 @@ namespace CustomSteps
         this.imageComboBoxItem21
                                                                               };
 
+      // Every item of the other lists is in the Pro_15 lists.
+      foreach (ImageComboBox.ImageComboBoxItem item in this.toolItemCollectionPro_15)
+        this.itemKeyTexts[item] = item.ToString().Trim();
+      foreach (ImageComboBox.ImageComboBoxItem item in this.locatorItemCollectionPro_15)
+        this.itemKeyTexts[item] = item.ToString().Trim();
 
       this.imageComboBox3.Items.AddRange(this.locatorItemCollectionBasic);
       // Selects the "NONE" locator. StepEvent has no subscribers during construction, so this
@@ -743,10 +752,10 @@ namespace CustomSteps
       // change to -1 also lands there and clears the flag.
       if (imageComboBox2.SelectedIndex != -1 && !_updatingToolSelection)
       {
-        // The resource key is the item text with the spaces removed, e.g. "Contour Match" becomes
-        // "ContourMatch". After UpdateCulture the item text is the localized label, so the
-        // resources for a culture need keys built from that culture's own labels.
-        string strType = imageComboBox2.SelectedItem.ToString().Trim();
+        // The resource key is the item's designer text with the spaces removed, e.g. "Contour
+        // Match" becomes "ContourMatch". The designer text is kept in itemKeyTexts, so the key
+        // does not follow a culture change.
+        string strType = this.itemKeyTexts[(ImageComboBox.ImageComboBoxItem)imageComboBox2.SelectedItem];
         string[] words = strType.Split(' ');
         strType = "";
         for (int i = 0; i < words.Length; i++) strType = strType + words[i];
@@ -2094,7 +2103,7 @@ namespace CustomSteps
       // branch, which clears the one-shot flag.
       if (imageComboBox3.SelectedIndex != -1 && !_updatingLocatorSelection)
       {
-        string strType = imageComboBox3.SelectedItem.ToString().Trim();
+        string strType = this.itemKeyTexts[(ImageComboBox.ImageComboBoxItem)imageComboBox3.SelectedItem];
         string[] words = strType.Split(' ');
         strType = "";
         for (int i = 0; i < words.Length; i++) strType = strType + words[i];
