@@ -386,6 +386,13 @@ namespace LayoutEFbis
                     {
                         LogUtilities.PrintLogMessage("DisconnectFromSVS: connectionWorker is Busy. ");
                         this.connectionWorker.CancelAsync();
+                        this.connectionWorker.Dispose();
+                        this.connectionWorker = new BackgroundWorker();
+                        this.connectionWorker.WorkerReportsProgress = true;
+                        this.connectionWorker.WorkerSupportsCancellation = true;
+                        this.connectionWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.connectionWorker_RunWorkerCompleted);
+                        this.connectionWorker.DoWork += new DoWorkEventHandler(this.connectionWorker_DoWork);
+                        this.connectionWorker.ProgressChanged += new ProgressChangedEventHandler(this.connectionWorker_ProgressChanged);
                     }
                     if (this._live)
                     {
