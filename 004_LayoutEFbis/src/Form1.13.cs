@@ -108,10 +108,11 @@ namespace LayoutEFbis
                         int current = svsConnManager.GetCurrentScriptID();
                         // Script IDs of 48 and above belong to the second range and are folded
                         // onto the same row index. For example, ID 50 marks row 2. An ID of -1
-                        // means no current script and marks no row.
+                        // means no current script and marks no row, nor does an ID outside the
+                        // reported slots.
                         if (current >= 48) //primo passo al secondo range di inspection
                             current = current - 48;
-                        if (current != -1)
+                        if (current >= 0 && current < s.Length)
                             _svsInspStatus[current, 3] = true;
                         _curSVSInspId = current;
                         _savedOnSensor = false;
