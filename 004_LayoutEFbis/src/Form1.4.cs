@@ -1101,7 +1101,7 @@ namespace LayoutEFbis
                 stepsPanel1.SetStepEnabled(2, true);
             }
             // The locator box stays disabled while the inspection already has a locator.
-            if (_curInspection.HasLocator)
+            if (_curInspection != null && _curInspection.HasLocator)
             {
                 stepsPanel1.LocatorBoxEnabled = false;
             }
