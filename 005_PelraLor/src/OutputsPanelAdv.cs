@@ -55,6 +55,9 @@ namespace PelraLor
 
             set
             {
+                // Unsubscribe from the previous model
+                if (inspectionModel != null)
+                    inspectionModel.InspectionEvent -= new SVSInspection.InspectionEventHandler(inspectionModel_InspectionEvent);
                 // Store Inspection model
                 inspectionModel = value;
 
