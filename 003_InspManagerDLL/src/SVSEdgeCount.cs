@@ -1173,7 +1173,7 @@ namespace InspManagerDLL
             }
 
             /* CountMax ajustable */
-            if (!ByteStreamUtilities.BSWrite(this.CountMin_Adjustable, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite(this.CountMax_Adjustable, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
             }
@@ -2539,9 +2539,6 @@ namespace InspManagerDLL
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
-            // This line replaces the value just read, so the stored count-max flag never takes
-            // effect.
-            CountMax_Adjustable = CountMin_Adjustable; //same adjusment for MIN and MAX count
 
 			/* COUNT_MAX */
 			int count_max = 0;

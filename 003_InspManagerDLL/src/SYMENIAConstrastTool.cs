@@ -1068,7 +1068,7 @@ namespace InspManagerDLL
 
 
           // MaxThreshold
-          if (!ByteStreamUtilities.BSWrite(Threshold_Adjustable, ref stream, ref offset))
+          if (!ByteStreamUtilities.BSWrite(MaxThreshold_Adjustable, ref stream, ref offset))
           {
               throw new SYMENIAToolException("", toolType);
           }
@@ -1981,10 +1981,6 @@ namespace InspManagerDLL
           {
               throw new SYMENIAToolException("", toolType);
           }
-
-          // Here the max-threshold flag always ends up equal to the threshold flag, whatever byte
-          // was read just above.
-          MaxThreshold_Adjustable = Threshold_Adjustable;
 
           // Max Treshold
           float maxThreshold = 0;

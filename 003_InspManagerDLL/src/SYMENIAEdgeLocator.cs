@@ -1200,9 +1200,7 @@ using System;using System.IO;using System.Xml;using System.Text;using System.Dra
             {
                 throw new SYMENIAToolException("", ToolType);
             }
-            // The distance-min flag is written in the distance-max flag slot. The 3.0 reader
-            // copies DistMin_Adjustable over DistMax_Adjustable, so both sides agree on the value.
-            if (!ByteStreamUtilities.BSWrite(DistMin_Adjustable, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite(DistMax_Adjustable, ref stream, ref offset))
             {
                 throw new SYMENIAToolException("", ToolType);
             }
@@ -2409,9 +2407,6 @@ using System;using System.IO;using System.Xml;using System.Text;using System.Dra
             {
                 throw new SYMENIAToolException("", ToolType);
             }
-            // The distance-max flag read from the stream is overwritten with the distance-min
-            // flag. This pairs with the 3.0 writer, which writes DistMin_Adjustable in both slots.
-            DistMax_Adjustable = DistMin_Adjustable;
             double distMax = 0;
             if (!ByteStreamUtilities.BSRead(out distMax, ref stream, ref offset))
             {
