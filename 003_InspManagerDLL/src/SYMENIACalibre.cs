@@ -2939,9 +2939,9 @@ namespace InspManagerDLL
                 else if (inputName.Equals(ThresholdBarNodeNameInnerText))
                     THRESHOLD_BAR           = int.Parse(inputValue);
                 else if (inputName.Equals(DistMinNodeNameInnerText))
-                    DIST_MIN                = (double)int.Parse(inputValue);
+                    DIST_MIN                = ByteStreamUtilities.DoubleParser(inputValue);
                 else if (inputName.Equals(DistMaxNodeNameInnerText))
-                    DIST_MAX                = (double)int.Parse(inputValue);
+                    DIST_MAX                = ByteStreamUtilities.DoubleParser(inputValue);
                 else if (inputName.Equals(TolleranceNodeNameInnerText))
                     TOLLERANCE              = (double)int.Parse(inputValue);
                 else if (inputName.Equals(TipoCalibroNodeNameInnerText))
@@ -3031,7 +3031,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMinNodeNameInnerText))
                 {
-                    DIST_MIN = (double)int.Parse(inputValue);
+                    DIST_MIN = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMin_Adjustable = Convert.ToBoolean(adjustableVal);
                     else
@@ -3039,7 +3039,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMaxNodeNameInnerText))
                 {
-                    DIST_MAX = (double)int.Parse(inputValue);
+                    DIST_MAX = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMax_Adjustable = Convert.ToBoolean(adjustableVal);
                     else
@@ -3151,7 +3151,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMinNodeNameInnerText))
                 {
-                    DIST_MIN = (double)int.Parse(inputValue);
+                    DIST_MIN = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMin_Adjustable = Convert.ToBoolean(adjustableVal);
                     else
@@ -3159,7 +3159,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMaxNodeNameInnerText))
                 {
-                    DIST_MAX = (double)int.Parse(inputValue);
+                    DIST_MAX = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMax_Adjustable = Convert.ToBoolean(adjustableVal);
                     else
@@ -3275,7 +3275,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMinNodeNameInnerText))
                 {
-                    DIST_MIN = (double)int.Parse(inputValue);
+                    DIST_MIN = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMin_Adjustable = Convert.ToBoolean(adjustableVal);
                     else
@@ -3283,7 +3283,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMaxNodeNameInnerText))
                 {
-                    DIST_MAX = (double)int.Parse(inputValue);
+                    DIST_MAX = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMax_Adjustable = Convert.ToBoolean(adjustableVal);
                     else
