@@ -1339,6 +1339,7 @@ namespace InspManagerDLL
 
             tmpROI1.RifSize = new System.Drawing.Size(w1, h1);
             tmpROI1.RifLocation = new System.Drawing.Point(rif_x1, rif_y1);
+            tmpROI1.Alpha = alpha1;
             ToolRoi = tmpROI1;
 
             // -----------------

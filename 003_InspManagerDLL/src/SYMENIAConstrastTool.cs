@@ -1389,9 +1389,9 @@ namespace InspManagerDLL
           }
 
           rifRoi.RifSize = new System.Drawing.Size(wRoi, hRoi);
-          // 2.0 reads the alpha and checks its tag but does not apply it. The ROI is placed by its
-          // top-left corner.
+          // The ROI is placed by its top-left corner.
           rifRoi.RifLocation = new System.Drawing.Point(xRoi, yRoi);
+          rifRoi.Alpha = alpha;
 
           // Update roi
           this.ToolRoi = rifRoi;
