@@ -2405,7 +2405,7 @@ namespace InspManagerDLL
             if (!ByteStreamUtilities.WriteInt32LI(EXPECTED_QUALITY, ref stream, ref offset)) { throw new SVSToolException("", ToolType); }
 
             // The count byte precedes the indexes of inputs found in allowedInputs.
-            stream[offset++] = Convert.ToByte(inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
             foreach (LogicalTool inputToCond in inputs)
             {
                 if (allowedInputs.Contains(inputToCond))
@@ -2503,7 +2503,7 @@ namespace InspManagerDLL
 
             if (!ByteStreamUtilities.BSWrite(Input_Adjustable, ref stream, ref offset)) { throw new SVSToolException("", ToolType); }
             // The count is cast to byte, so more than 255 inputs would wrap.
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset)) { throw new SVSToolException("", ToolType); }
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset)) { throw new SVSToolException("", ToolType); }
             foreach (LogicalTool inputToCond in inputs)
             {
                 if (allowedInputs.Contains(inputToCond))

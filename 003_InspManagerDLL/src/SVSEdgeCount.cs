@@ -761,7 +761,7 @@ namespace InspManagerDLL
 
 
             /* Input_num*/
-            stream[offset++] = Convert.ToByte(this.inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
             
             /* Inputs */
             foreach (LogicalTool input in inputs)
@@ -1192,7 +1192,7 @@ namespace InspManagerDLL
             }
 
             /* Input_num*/
-            if (!ByteStreamUtilities.BSWrite((Byte) this.inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((Byte) CountAllowedInputs(), ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
             }

@@ -838,7 +838,7 @@ namespace InspManagerDLL
                 throw new SVSToolException("", ToolType);
 
             // INPUTS
-            stream[offset++] = Convert.ToByte(inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
 
             int position;
             // Each input is stored as its index in allowedInputs, so the order of allowedInputs
@@ -1008,7 +1008,7 @@ namespace InspManagerDLL
 
             // The count is cast to byte, so more than 255 inputs wraps around rather than
             // throwing.
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
 
             foreach (LogicalTool l in inputs)

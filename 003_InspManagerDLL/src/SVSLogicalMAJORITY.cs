@@ -195,12 +195,12 @@ namespace InspManagerDLL
 			}
 			
 			//	Scrittura Numero degli input effettivamente utilizzati
-			if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+			if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
 			{
 				throw new SVSToolException("", ToolType);
 			}
-			// Only inputs found in allowedInputs write an index. The count byte written above
-			// still counts every input, so each input is expected to be allowed.
+			// Only inputs found in allowedInputs write an index, and the count byte written above
+			// counts only those.
 			foreach (LogicalTool input in inputs)
 			{
 				if (allowedInputs.Contains(input))

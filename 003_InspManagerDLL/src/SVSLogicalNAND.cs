@@ -239,7 +239,7 @@ namespace InspManagerDLL
                 throw (new SVSToolException(TextResources.ErrorMsgGeneralSVSToolException, ToolType));
 
             // The input count is stored as a single byte, and the cast keeps only its low 8 bits.
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
                 throw (new SVSToolException(TextResources.ErrorMsgGeneralSVSToolException, ToolType));
 
             // Each input is stored as its position in allowedInputs rather than by name, so

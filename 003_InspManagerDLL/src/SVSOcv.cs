@@ -599,9 +599,9 @@ namespace InspManagerDLL
             if (!ByteStreamUtilities.WriteInt16LI(SOGLIA_PER_SCARTO_GLOBALE, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
 
-            // The count is inputs.Count, while the loop below writes a byte only for inputs found
-            // in allowedInputs. Convert.ToByte throws above 255 inputs or positions.
-            stream[offset++] = Convert.ToByte(inputs.Count);
+            // The count covers only the inputs found in allowedInputs, the ones the loop below
+            // writes a byte for. Convert.ToByte throws above 255 inputs or positions.
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
             foreach (LogicalTool currentInput in inputs)
             {
                 if (allowedInputs.Contains(currentInput))
@@ -693,7 +693,7 @@ namespace InspManagerDLL
             if (!ByteStreamUtilities.BSWrite(Input_Adjustable, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
             // The (byte) cast wraps instead of throwing: 256 inputs would be written as 0.
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
             foreach (LogicalTool currentInput in inputs)
             {

@@ -819,11 +819,10 @@ namespace InspManagerDLL
                 throw new SVSToolException(Resources.WRITE_FAIL, ToolType);
 
             // Scrittura in byte del numero di ingressi
-            stream[offset++] = Convert.ToByte(inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
 
-            // Only inputs found in allowedInputs are written, but the count byte above is
-            // inputs.Count; the reader trusts the count, so every input must be in allowedInputs
-            // or the stream shifts.
+            // Only inputs found in allowedInputs are written, and the count byte above counts
+            // only those.
             foreach (LogicalTool i in inputs)
             {
 
@@ -1009,11 +1008,11 @@ namespace InspManagerDLL
 
             // Si scrive SEMPRE il numero di 
             // inputs nello stream
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
                 throw new SVSToolException(Resources.WRITE_FAIL, ToolType);
 
-            // Same rule as in the 2.2 layout: the count byte is inputs.Count, while positions are
-            // written only for inputs in allowedInputs.
+            // Same rule as in the 2.2 layout: the count byte and the positions cover only inputs
+            // in allowedInputs.
             foreach (LogicalTool i in inputs)
             {
 

@@ -816,7 +816,7 @@ namespace InspManagerDLL
 
 
             // serie di int: binari
-            stream[offset++] = Convert.ToByte(inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
             // The reader keeps only these positions, so the order of allowedInputs at write time
             // has to match the order at read time.
             foreach (LogicalTool i in inputs)
@@ -985,7 +985,7 @@ namespace InspManagerDLL
                                            this.ToolType);
 
             // serie di int: binari
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
                 throw new SYMENIAToolException(ErrLog.getGetParamsAsStreamErrorString(),
                                            this.ToolType);
 

@@ -2464,7 +2464,7 @@ namespace InspManagerDLL
             }
 
             //Input selected number
-            stream[offset++] = Convert.ToByte(inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
 
 
             foreach (LogicalTool alg in inputs)
@@ -2671,7 +2671,7 @@ namespace InspManagerDLL
             }
 
             //Input selected number
-            if (!ByteStreamUtilities.BSWrite((byte)this.inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
             {
                 throw new SYMENIAToolException("", this.ToolType);
             }

@@ -753,7 +753,7 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException("", ToolType);
 
             // inputsnum
-            stream[offset++] = Convert.ToByte(inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
             foreach (LogicalTool logicalTool in inputs)
             {
                 if (allowedInputs.Contains(logicalTool))

@@ -968,7 +968,7 @@ namespace InspManagerDLL
           }
 
           // Inputs 
-          stream[offset++] = Convert.ToByte(inputs.Count);
+          stream[offset++] = Convert.ToByte(CountAllowedInputs());
           // Each linked input is stored as its index in allowedInputs, not by name. Reordering
           // allowedInputs changes which tools a saved file links to.
           foreach (LogicalTool temp in inputs)
@@ -1115,7 +1115,7 @@ namespace InspManagerDLL
           }
 
           // Inputs - number
-          if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+          if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
           {
               throw new SYMENIAToolException("", toolType);
           }

@@ -692,7 +692,7 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException(LibSYMENIAStrings.LIBSVS_TOOL_ROI_WRITE_ERROR, ToolType);
 
             // numero di inputs
-            stream[offset++] = Convert.ToByte(inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
 
             // toolname degli inputs
             foreach (LogicalTool input in inputs)
