@@ -761,7 +761,7 @@ namespace InspManagerDLL
 
 
             /* Input_num*/
-            stream[offset++] = Convert.ToByte(this.inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
             
             /* Inputs */
             foreach (LogicalTool input in inputs)
@@ -1173,7 +1173,7 @@ namespace InspManagerDLL
             }
 
             /* CountMax ajustable */
-            if (!ByteStreamUtilities.BSWrite(this.CountMin_Adjustable, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite(this.CountMax_Adjustable, ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
             }
@@ -1192,7 +1192,7 @@ namespace InspManagerDLL
             }
 
             /* Input_num*/
-            if (!ByteStreamUtilities.BSWrite((Byte) this.inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((Byte) CountAllowedInputs(), ref stream, ref offset))
             {
                 throw new SVSToolException("", this.ToolType);
             }
@@ -2539,9 +2539,6 @@ namespace InspManagerDLL
 			{
 				throw new SVSToolException("", this.ToolType);
 			}
-            // This line replaces the value just read, so the stored count-max flag never takes
-            // effect.
-            CountMax_Adjustable = CountMin_Adjustable; //same adjusment for MIN and MAX count
 
 			/* COUNT_MAX */
 			int count_max = 0;
@@ -3910,13 +3907,11 @@ namespace InspManagerDLL
 				}
 				else if (pName.Equals(DistMinNodeNameInnerText))
 				{
-					// Distances must be integer text here. A value such as "12.5" throws
-					// FormatException even though DIST_MIN is written as a double.
-					this.DIST_MIN = Int32.Parse(pValue);
+					this.DIST_MIN = ByteStreamUtilities.DoubleParser(pValue);
 				}
 				else if (pName.Equals(DistMaxNodeNameInnerText))
 				{
-					this.DIST_MAX = Int32.Parse(pValue);
+					this.DIST_MAX = ByteStreamUtilities.DoubleParser(pValue);
 				}
 				else if (pName.Equals(CountMinNodeNameInnerText))
 				{
@@ -3994,7 +3989,7 @@ namespace InspManagerDLL
 				}
 				else if (pName.Equals(DistMinNodeNameInnerText))
 				{
-					this.DIST_MIN = Int32.Parse(pValue);
+					this.DIST_MIN = ByteStreamUtilities.DoubleParser(pValue);
                     if (pAdjustableNode != null)
                         this.DistMin_Adjustable = Convert.ToBoolean(pAdjustable);
                     else
@@ -4002,7 +3997,7 @@ namespace InspManagerDLL
 				}
 				else if (pName.Equals(DistMaxNodeNameInnerText))
 				{
-					this.DIST_MAX = Int32.Parse(pValue);
+					this.DIST_MAX = ByteStreamUtilities.DoubleParser(pValue);
                     if (pAdjustableNode != null)
                         this.DistMax_Adjustable = Convert.ToBoolean(pAdjustable);
                     else
@@ -4100,7 +4095,7 @@ namespace InspManagerDLL
                 }
                 else if (pName.Equals(DistMinNodeNameInnerText))
                 {
-                    this.DIST_MIN = Int32.Parse(pValue);
+                    this.DIST_MIN = ByteStreamUtilities.DoubleParser(pValue);
                     if (pAdjustableNode != null)
                         this.DistMin_Adjustable = Convert.ToBoolean(pAdjustable);
                     else
@@ -4108,7 +4103,7 @@ namespace InspManagerDLL
                 }
                 else if (pName.Equals(DistMaxNodeNameInnerText))
                 {
-                    this.DIST_MAX = Int32.Parse(pValue);
+                    this.DIST_MAX = ByteStreamUtilities.DoubleParser(pValue);
                     if (pAdjustableNode != null)
                         this.DistMax_Adjustable = Convert.ToBoolean(pAdjustable);
                     else
@@ -4212,7 +4207,7 @@ namespace InspManagerDLL
 				}
 				else if (pName.Equals(DistMinNodeNameInnerText))
 				{
-					this.DIST_MIN = Int32.Parse(pValue);
+					this.DIST_MIN = ByteStreamUtilities.DoubleParser(pValue);
 					if (pAdjustableNode != null)
 						this.DistMin_Adjustable = Convert.ToBoolean(pAdjustable);
 					else
@@ -4220,7 +4215,7 @@ namespace InspManagerDLL
 				}
 				else if (pName.Equals(DistMaxNodeNameInnerText))
 				{
-					this.DIST_MAX = Int32.Parse(pValue);
+					this.DIST_MAX = ByteStreamUtilities.DoubleParser(pValue);
 					if (pAdjustableNode != null)
 						this.DistMax_Adjustable = Convert.ToBoolean(pAdjustable);
 					else

@@ -838,7 +838,7 @@ namespace InspManagerDLL
                 throw new SVSToolException("", ToolType);
 
             // INPUTS
-            stream[offset++] = Convert.ToByte(inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
 
             int position;
             // Each input is stored as its index in allowedInputs, so the order of allowedInputs
@@ -996,7 +996,7 @@ namespace InspManagerDLL
                 throw new SVSToolException("", ToolType);
 
             // Distance Max
-            if (!ByteStreamUtilities.BSWrite(DistMin_Adjustable, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite(DistMax_Adjustable, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
 
             if (!ByteStreamUtilities.BSWrite((double)DIST_MAX, ref stream, ref offset))
@@ -1008,7 +1008,7 @@ namespace InspManagerDLL
 
             // The count is cast to byte, so more than 255 inputs wraps around rather than
             // throwing.
-            if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
 
             foreach (LogicalTool l in inputs)
@@ -2121,9 +2121,6 @@ namespace InspManagerDLL
 
             if (!ByteStreamUtilities.BSRead(out DistMax_Adjustable, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
-
-            // The value just read for DistMax_Adjustable is replaced with DistMin_Adjustable.
-            DistMax_Adjustable = DistMin_Adjustable;
 
             double distMax = 0;
             if (!ByteStreamUtilities.BSRead(out distMax, ref stream, ref offset))

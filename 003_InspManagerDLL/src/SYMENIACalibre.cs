@@ -753,7 +753,7 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException("", ToolType);
 
             // inputsnum
-            stream[offset++] = Convert.ToByte(inputs.Count);
+            stream[offset++] = Convert.ToByte(CountAllowedInputs());
             foreach (LogicalTool logicalTool in inputs)
             {
                 if (allowedInputs.Contains(logicalTool))
@@ -888,7 +888,7 @@ namespace InspManagerDLL
                     throw new SYMENIAToolException("", ToolType);
 
                 // DistMax_Adjustable
-                if (!ByteStreamUtilities.BSWrite(DistMin_Adjustable, ref stream, ref offset))
+                if (!ByteStreamUtilities.BSWrite(DistMax_Adjustable, ref stream, ref offset))
                     throw new SYMENIAToolException("", ToolType);
                 // DIST_MAX
                 if (!ByteStreamUtilities.BSWrite(DIST_MAX, ref stream, ref offset))
@@ -912,7 +912,7 @@ namespace InspManagerDLL
                 if (!ByteStreamUtilities.BSWrite(Input_Adjustable, ref stream, ref offset))
                     throw new SYMENIAToolException("", ToolType);
                 // inputsnum
-                if (!ByteStreamUtilities.BSWrite((Byte)inputs.Count, ref stream, ref offset))
+                if (!ByteStreamUtilities.BSWrite((Byte)CountAllowedInputs(), ref stream, ref offset))
                     throw new SYMENIAToolException("", ToolType);
                 foreach (LogicalTool logicalTool in inputs)
                 {
@@ -1847,7 +1847,6 @@ namespace InspManagerDLL
                     // DistMax_Adjustable
                     if (!ByteStreamUtilities.BSRead(out DistMax_Adjustable, ref stream, ref offset))
                         throw new SYMENIAToolException("", ToolType);
-                    DistMax_Adjustable = DistMin_Adjustable;
                     double distMax = 0.0;
                     if (!ByteStreamUtilities.BSRead(out distMax, ref stream, ref offset))
                         throw new SYMENIAToolException("", ToolType);
@@ -2940,9 +2939,9 @@ namespace InspManagerDLL
                 else if (inputName.Equals(ThresholdBarNodeNameInnerText))
                     THRESHOLD_BAR           = int.Parse(inputValue);
                 else if (inputName.Equals(DistMinNodeNameInnerText))
-                    DIST_MIN                = (double)int.Parse(inputValue);
+                    DIST_MIN                = ByteStreamUtilities.DoubleParser(inputValue);
                 else if (inputName.Equals(DistMaxNodeNameInnerText))
-                    DIST_MAX                = (double)int.Parse(inputValue);
+                    DIST_MAX                = ByteStreamUtilities.DoubleParser(inputValue);
                 else if (inputName.Equals(TolleranceNodeNameInnerText))
                     TOLLERANCE              = (double)int.Parse(inputValue);
                 else if (inputName.Equals(TipoCalibroNodeNameInnerText))
@@ -3032,7 +3031,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMinNodeNameInnerText))
                 {
-                    DIST_MIN = (double)int.Parse(inputValue);
+                    DIST_MIN = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMin_Adjustable = Convert.ToBoolean(adjustableVal);
                     else
@@ -3040,7 +3039,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMaxNodeNameInnerText))
                 {
-                    DIST_MAX = (double)int.Parse(inputValue);
+                    DIST_MAX = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMax_Adjustable = Convert.ToBoolean(adjustableVal);
                     else
@@ -3152,7 +3151,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMinNodeNameInnerText))
                 {
-                    DIST_MIN = (double)int.Parse(inputValue);
+                    DIST_MIN = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMin_Adjustable = Convert.ToBoolean(adjustableVal);
                     else
@@ -3160,7 +3159,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMaxNodeNameInnerText))
                 {
-                    DIST_MAX = (double)int.Parse(inputValue);
+                    DIST_MAX = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMax_Adjustable = Convert.ToBoolean(adjustableVal);
                     else
@@ -3276,7 +3275,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMinNodeNameInnerText))
                 {
-                    DIST_MIN = (double)int.Parse(inputValue);
+                    DIST_MIN = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMin_Adjustable = Convert.ToBoolean(adjustableVal);
                     else
@@ -3284,7 +3283,7 @@ namespace InspManagerDLL
                 }
                 else if (inputName.Equals(DistMaxNodeNameInnerText))
                 {
-                    DIST_MAX = (double)int.Parse(inputValue);
+                    DIST_MAX = ByteStreamUtilities.DoubleParser(inputValue);
                     if (inputParamAdjustableNode != null)
                         DistMax_Adjustable = Convert.ToBoolean(adjustableVal);
                     else

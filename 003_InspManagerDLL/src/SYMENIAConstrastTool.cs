@@ -968,7 +968,7 @@ namespace InspManagerDLL
           }
 
           // Inputs 
-          stream[offset++] = Convert.ToByte(inputs.Count);
+          stream[offset++] = Convert.ToByte(CountAllowedInputs());
           // Each linked input is stored as its index in allowedInputs, not by name. Reordering
           // allowedInputs changes which tools a saved file links to.
           foreach (LogicalTool temp in inputs)
@@ -1068,7 +1068,7 @@ namespace InspManagerDLL
 
 
           // MaxThreshold
-          if (!ByteStreamUtilities.BSWrite(Threshold_Adjustable, ref stream, ref offset))
+          if (!ByteStreamUtilities.BSWrite(MaxThreshold_Adjustable, ref stream, ref offset))
           {
               throw new SYMENIAToolException("", toolType);
           }
@@ -1115,7 +1115,7 @@ namespace InspManagerDLL
           }
 
           // Inputs - number
-          if (!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+          if (!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
           {
               throw new SYMENIAToolException("", toolType);
           }
@@ -1389,9 +1389,9 @@ namespace InspManagerDLL
           }
 
           rifRoi.RifSize = new System.Drawing.Size(wRoi, hRoi);
-          // 2.0 reads the alpha and checks its tag but does not apply it. The ROI is placed by its
-          // top-left corner.
+          // The ROI is placed by its top-left corner.
           rifRoi.RifLocation = new System.Drawing.Point(xRoi, yRoi);
+          rifRoi.Alpha = alpha;
 
           // Update roi
           this.ToolRoi = rifRoi;
@@ -1981,10 +1981,6 @@ namespace InspManagerDLL
           {
               throw new SYMENIAToolException("", toolType);
           }
-
-          // Here the max-threshold flag always ends up equal to the threshold flag, whatever byte
-          // was read just above.
-          MaxThreshold_Adjustable = Threshold_Adjustable;
 
           // Max Treshold
           float maxThreshold = 0;

@@ -1028,10 +1028,9 @@ using System;using System.IO;using System.Xml;using System.Text;using System.Dra
             #endregion DistMax
             #region ConnectedInputs
             //Write number of connected inputs (just one is acceptable)
-            stream[offset++] = System.Convert.ToByte(inputs.Count);
-            // Only inputs that appear in allowedInputs are written. If any input is missing from
-            // that list, fewer bytes follow than the count just written, and a reader will consume
-            // the next field as an input index.
+            stream[offset++] = System.Convert.ToByte(CountAllowedInputs());
+            // Only inputs that appear in allowedInputs are written, and the count just written
+            // covers only those inputs.
             System.Console.WriteLine("POS LOC - SERALIZE: connectedInputs = " + inputs.Count);
             //Write connected input
             foreach (LogicalTool tool in inputs)
@@ -1201,9 +1200,7 @@ using System;using System.IO;using System.Xml;using System.Text;using System.Dra
             {
                 throw new SYMENIAToolException("", ToolType);
             }
-            // The distance-min flag is written in the distance-max flag slot. The 3.0 reader
-            // copies DistMin_Adjustable over DistMax_Adjustable, so both sides agree on the value.
-            if (!ByteStreamUtilities.BSWrite(DistMin_Adjustable, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite(DistMax_Adjustable, ref stream, ref offset))
             {
                 throw new SYMENIAToolException("", ToolType);
             }
@@ -1215,7 +1212,7 @@ using System;using System.IO;using System.Xml;using System.Text;using System.Dra
             {
                 throw new SYMENIAToolException("", ToolType);
             }
-            if(!ByteStreamUtilities.BSWrite((byte)inputs.Count, ref stream, ref offset))
+            if(!ByteStreamUtilities.BSWrite((byte)CountAllowedInputs(), ref stream, ref offset))
             {
                 throw new SYMENIAToolException("", ToolType);
             }
@@ -2410,9 +2407,6 @@ using System;using System.IO;using System.Xml;using System.Text;using System.Dra
             {
                 throw new SYMENIAToolException("", ToolType);
             }
-            // The distance-max flag read from the stream is overwritten with the distance-min
-            // flag. This pairs with the 3.0 writer, which writes DistMin_Adjustable in both slots.
-            DistMax_Adjustable = DistMin_Adjustable;
             double distMax = 0;
             if (!ByteStreamUtilities.BSRead(out distMax, ref stream, ref offset))
             {
