@@ -353,7 +353,7 @@ namespace VisionToolLibrary5
                     {
                         // Update line1 flag, if there are no more points, goes to line2
                         if (
-                            !ContoursUtil.IsNear(point, p,
+                            !ContoursUtil.IsFarApart(point, p,
                             (Model as PatternMatch).SUBSAMPLING))
                             line1Flag = false;
 

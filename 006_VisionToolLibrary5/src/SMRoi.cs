@@ -586,12 +586,12 @@ namespace VisionToolLibrary5
                 newline2.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(DeleteLine);
                 newline2.MouseRightButtonUp += new System.Windows.Input.MouseButtonEventHandler(SplitLine);
                 bool firstSplit = true;
-                // Points go to the first half until one lies outside the SUBSAMPLING distance of
+                // Points go to the first half until one lies within the SUBSAMPLING distance of
                 // the click; from there on every point goes to the second half. If the first point
-                // is already far away, the first half stays empty.
+                // is already near the click, the first half stays empty.
                 foreach (Point point in line.Points)
                 {
-                    if (!ContoursUtil.IsNear(point, left, (model as ShapeMatchTool).SUBSAMPLING))
+                    if (!ContoursUtil.IsFarApart(point, left, (model as ShapeMatchTool).SUBSAMPLING))
                     {
                         firstSplit = false;
                     }

@@ -7,7 +7,7 @@ namespace VisionToolLibrary5.Utils
 {
     /// <summary>
     /// Splits a traced outline into runs of consecutive points, starting a new run wherever two
-    /// neighbours are farther apart than IsNear allows.
+    /// neighbours are far apart (IsFarApart).
     /// </summary>
     public class ContoursUtil
     {
@@ -37,7 +37,7 @@ namespace VisionToolLibrary5.Utils
                 for (; pointArrayStart <= pointArrayStop; pointArrayStart++)
                 {
                     Point p2 = new Point(pointArray[pointArrayStart].X, pointArray[pointArrayStart].Y);
-                    if (IsNear(p1, p2, subsampling))
+                    if (IsFarApart(p1, p2, subsampling))
                         break;
                     connectedComponent.Add(p2);
                     p1 = p2;
@@ -82,7 +82,7 @@ namespace VisionToolLibrary5.Utils
                 for (; pointArrayStart <= pointArrayStop; pointArrayStart++)
                 {
                     Point p2 = new Point(pointArray[pointArrayStart].X, pointArray[pointArrayStart].Y);
-                    if (IsNear(p1, p2, subsampling))
+                    if (IsFarApart(p1, p2, subsampling))
                         break;
                     connectedComponent.Add(p2);
                     p1 = p2;
@@ -102,10 +102,10 @@ namespace VisionToolLibrary5.Utils
         }
 
         /// <summary>
-        /// Returns true when the points are far apart, i.e. a break, despite the name. With
+        /// Returns true when the points are far apart, i.e. a break. With
         /// subsampling 2 the limit is (1+2)*1*1.5 = 4.5, so a gap of 5 splits and 4 does not.
         /// </summary>
-        public static Boolean IsNear(Point p1, Point p2, int subsampling)
+        public static Boolean IsFarApart(Point p1, Point p2, int subsampling)
         {
             double distance = Math.Sqrt((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y));
 
