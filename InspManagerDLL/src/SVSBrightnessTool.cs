@@ -1341,11 +1341,11 @@ namespace InspManagerDLL
             return result;
         }
 
-        public String[] ToStringArray(System.Globalization.CultureInfo culture, bool statitics)
+        public String[] ToStringArray(System.Globalization.CultureInfo culture, bool statistics)
         {
             // The statistics variant leaves out the measured value and returns five lines instead
             // of six.
-            if (statitics == true)
+            if (statistics == true)
             {
                 System.Resources.ResourceManager rm =
                     new System.Resources.ResourceManager(

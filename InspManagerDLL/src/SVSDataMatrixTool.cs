@@ -2119,9 +2119,9 @@ namespace InspManagerDLL
         /// With statistics set, only the configuration rows are shown and no per-code rows.
         /// Otherwise it falls back to the result summary.
         /// </summary>
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
-            if (!statitics)
+            if (!statistics)
             {
                 return ToStringArray(culture);
             }

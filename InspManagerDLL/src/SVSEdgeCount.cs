@@ -3016,9 +3016,9 @@ namespace InspManagerDLL
         /// The statistics form leaves out the computed count and the points found. Its indexes are
         /// shifted from the plain form.
         /// </summary>
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
-            if (statitics)
+            if (statistics)
             {
                 ResourceManager rmSVSApp = new ResourceManager("InspmanagerDLL.Labels.DS.SVSInspection.culture", this.GetType().Assembly);
 

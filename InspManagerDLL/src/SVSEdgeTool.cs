@@ -2521,12 +2521,12 @@ namespace InspManagerDLL
         }
 
         //---------------------------------------------------------------
-        public string[] ToStringArray(System.Globalization.CultureInfo culture, bool statitics)
+        public string[] ToStringArray(System.Globalization.CultureInfo culture, bool statistics)
         {
             // Statistics view: the same lines without the measured distance and the found
             // position, so every index after the tool type moves down by one compared with the
             // other overload.
-            if (statitics)
+            if (statistics)
             {
                 System.Resources.ResourceManager resourceLib = new System.Resources.ResourceManager("InspmanagerDLL.Labels.DS.SVSInspection.culture", this.GetType().Assembly);
 

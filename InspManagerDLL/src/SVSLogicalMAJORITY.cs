@@ -935,7 +935,7 @@ namespace InspManagerDLL
                                 rm.GetString("inspParams_toolType",culture) + " " + rm.GetString(ParamsTable.GetToolTypeAsString(ToolType), culture)};
         }
 
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
             return ToStringArray(culture);
         }

@@ -867,7 +867,7 @@ namespace InspManagerDLL
         /// <summary>
         /// The statistics flag is ignored, and the result matches the single-argument overload.
         /// </summary>
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
             return ToStringArray(culture);
         }

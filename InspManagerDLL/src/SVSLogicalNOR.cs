@@ -708,7 +708,7 @@ namespace InspManagerDLL
         /// The statistics flag is ignored. The result is always the same as the one-argument
         /// overload.
         /// </summary>
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
             return ToStringArray(culture);
         }

@@ -842,7 +842,7 @@ namespace InspManagerDLL
                 return stringArray;
         }
 		
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
                 return this.ToStringArray(culture);
         }

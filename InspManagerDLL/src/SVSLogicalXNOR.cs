@@ -730,7 +730,7 @@ namespace InspManagerDLL
         /// The statistics flag is ignored, and the result is the same as the single-argument
         /// overload.
         /// </summary>
-        public String[] ToStringArray(System.Globalization.CultureInfo culture, bool statitics)
+        public String[] ToStringArray(System.Globalization.CultureInfo culture, bool statistics)
         {
             return ToStringArray(culture);
         }

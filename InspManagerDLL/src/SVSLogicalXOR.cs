@@ -995,7 +995,7 @@ namespace InspManagerDLL
         /// <summary>
         /// The statistics flag is ignored, and the result is the same two-line summary.
         /// </summary>
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
             return ToStringArray(culture);
         }

@@ -1308,9 +1308,9 @@ namespace InspManagerDLL
         /// With statistics true, the measured brightness and read string are left out. Otherwise
         /// the full seven-line form is returned.
         /// </summary>
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
-            if (statitics)
+            if (statistics)
             {
                 ResourceManager rm = new ResourceManager("InspmanagerDLL.Labels.DS.SVSInspection.culture", this.GetType().Assembly);
                 string[] ret = new string[5];

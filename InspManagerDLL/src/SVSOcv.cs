@@ -1699,9 +1699,9 @@ namespace InspManagerDLL
         /// calculated score, with contrast, dilation and noise rejection moved up one index.
         /// Otherwise it returns the 7-line form.
         /// </summary>
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
-            if (statitics)
+            if (statistics)
             {
                 ResourceManager rm = new ResourceManager("InspmanagerDLL.Labels.DS.SVSInspection.culture", this.GetType().Assembly);
                 string[] arrayString = new string[6];

@@ -2709,9 +2709,9 @@ namespace InspManagerDLL
             return tmpString;
         }
 
-        public String[] ToStringArray(CultureInfo culture, bool statitics)
+        public String[] ToStringArray(CultureInfo culture, bool statistics)
         {
-            if (statitics)
+            if (statistics)
             {
                 // Creazione della lista di stringhe per il salvataggio
                 ResourceManager rm = new ResourceManager("InspmanagerDLL.Labels.DS.SVSInspection.culture", GetType().Assembly);

@@ -2217,11 +2217,11 @@ namespace InspManagerDLL
             return toolStatus;
         }
 
-        public string[] ToStringArray(System.Globalization.CultureInfo culture, bool statitics)
+        public string[] ToStringArray(System.Globalization.CultureInfo culture, bool statistics)
         {
             // The statistics view drops the computed score and the found position or count.
             // Evaluate mode gives 4 lines and count mode gives 6.
-            if (statitics)
+            if (statistics)
             {
                 ResourceManager ResManager = new ResourceManager("InspmanagerDLL.Labels.DS.SYMENIAInspection.culture", base.GetType().Assembly);
 

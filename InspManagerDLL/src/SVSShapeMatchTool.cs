@@ -1105,9 +1105,9 @@ namespace InspManagerDLL
 
         }
 		//Statistics
-		public string[] ToStringArray(CultureInfo culture, Boolean statitics)
+		public string[] ToStringArray(CultureInfo culture, Boolean statistics)
 		{
-			if (statitics == true)
+			if (statistics == true)
 			{
 				ResourceManager rm = new System.Resources.ResourceManager("InspmanagerDLL.Labels.DS.SVSInspection.culture", this.GetType().Assembly);
 				string[] tempStr = null;

@@ -2097,12 +2097,12 @@ namespace InspManagerDLL
             return res;
         }
         /// <summary>
-        /// Returns a string containing all tools parameters statitics for log
+        /// Returns a string containing all tools parameters statistics for log
         /// </summary>
         /// <returns></returns>
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
-            if (statitics)
+            if (statistics)
             {
                 ResourceManager ResMgr = new ResourceManager("InspmanagerDLL.Labels.DS.SYMENIAInspection.culture", this.GetType().Assembly);
                 string[] res;

@@ -3140,9 +3140,9 @@ namespace InspManagerDLL
       /// With statistics requested, the measured value is left out, giving five entries. Otherwise
       /// it is the same as the one-argument form.
       /// </summary>
-      public string[] ToStringArray(CultureInfo culture, bool statitics)
+      public string[] ToStringArray(CultureInfo culture, bool statistics)
       {
-          if (statitics)
+          if (statistics)
           {
               ResourceManager rm = new ResourceManager("InspmanagerDLL.Labels.DS.SYMENIAInspection.culture", GetType().Assembly);
 

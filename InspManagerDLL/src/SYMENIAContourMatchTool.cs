@@ -1960,13 +1960,13 @@ namespace InspManagerDLL
             return args;
         }
         /// <summary>
-        /// With statitics true this returns the five-entry form without the score line. Otherwise
+        /// With statistics true this returns the five-entry form without the score line. Otherwise
         /// it returns the same result as ToStringArray(culture).
         /// </summary>
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
             // Statistics view: the score line is omitted.
-            if (statitics)
+            if (statistics)
             {
                 // A new ResourceManager is built on every call, as in the six-entry form.
                 ResourceManager rm = new ResourceManager("InspmanagerDLL.Labels.DS.SYMENIAInspection.culture", Assembly.GetAssembly(GetType()));

@@ -2796,9 +2796,9 @@ using System;using System.IO;using System.Xml;using System.Text;using System.Dra
         #endregion
 
         #region Statistics textuais
-        public String[] ToStringArray(CultureInfo culture, bool statitics)
+        public String[] ToStringArray(CultureInfo culture, bool statistics)
         {
-            if (statitics)
+            if (statistics)
             {
                 ResourceManager rm = new ResourceManager("InspmanagerDLL.Labels.DS.SYMENIAInspection.culture", this.GetType().Assembly);
 

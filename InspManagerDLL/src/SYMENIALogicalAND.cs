@@ -974,7 +974,7 @@ namespace InspManagerDLL
             return strs;
         }
 
-        public String[] ToStringArray(System.Globalization.CultureInfo culture, bool statitics)
+        public String[] ToStringArray(System.Globalization.CultureInfo culture, bool statistics)
         {
             return ToStringArray(culture);
         }

@@ -871,7 +871,7 @@ namespace InspManagerDLL
         /// <summary>
         /// The statistics flag has no effect here.
         /// </summary>
-        public string[] ToStringArray(CultureInfo culture, bool statitics)
+        public string[] ToStringArray(CultureInfo culture, bool statistics)
         {
             return ToStringArray(culture);
         }

@@ -399,7 +399,7 @@ namespace VisionToolLibrary5
         /// Maps view edits to tool state and events. ROI fields are parsed from text, so a
         /// non-numeric value throws a FormatException.
         /// </summary>
-        public override void ParamChanged(Object sebder, ParamEventArgs pe)
+        public override void ParamChanged(Object sender, ParamEventArgs pe)
         {
             switch ((ParamEventType)pe.type)
             {

@@ -138,7 +138,7 @@ namespace VisionToolLibrary5
 			return "";
 		}
 
-        public override void ParamChanged(Object sebder, ParamEventArgs pe)
+        public override void ParamChanged(Object sender, ParamEventArgs pe)
         {
             switch ((ParamEventType)pe.type)
             {

@@ -374,7 +374,7 @@ namespace VisionToolLibrary5
         /// Writes fields directly rather than through the properties, so no UpdateValue goes back
         /// to the views. Each change raises a tool event instead.
         /// </summary>
-        public override void ParamChanged(Object sebder, ParamEventArgs pe)
+        public override void ParamChanged(Object sender, ParamEventArgs pe)
         {
             switch (pe.type)
             {

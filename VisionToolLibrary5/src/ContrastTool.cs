@@ -181,7 +181,7 @@ namespace VisionToolLibrary5
         /// THRESHOLD, GAIN, TYPE_CHANGE, NOT_GATE and MAX_THRESHOLD return without an event when
         /// the value is unchanged. Repeated echoes from the views therefore raise nothing.
         /// </summary>
-        public override void ParamChanged(Object sebder, ParamEventArgs pe)
+        public override void ParamChanged(Object sender, ParamEventArgs pe)
         {
             switch (pe.type)
             {

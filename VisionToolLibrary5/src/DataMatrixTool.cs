@@ -508,7 +508,7 @@ namespace VisionToolLibrary5
         /// Handles edits from a parameter view. ROI fields parse pe.value as an int, so a
         /// non-numeric value throws FormatException. Each edit then raises a matching tool event.
         /// </summary>
-        public override void ParamChanged(object sebder, ParamEventArgs pe)
+        public override void ParamChanged(object sender, ParamEventArgs pe)
         {
             switch ((ParameterViewTypes)pe.type)
             {

@@ -33,7 +33,7 @@ namespace VisionToolLibrary5
 		/// Unlike most of the other gates, AND raises the input-changed event even when the add or
 		/// remove did nothing, such as for a duplicate or unknown name.
 		/// </summary>
-		public override void ParamChanged(object sebder, ParamEventArgs pe)
+		public override void ParamChanged(object sender, ParamEventArgs pe)
 		{
 			int type = pe.type ;
 			string inputName ;

@@ -76,7 +76,7 @@ namespace VisionToolLibrary5
             get { return new string[] { "Input_Adjustable", "GetResult_Adjustable", "Name_Adjustable", "IncludedParams_Adjustable", "Img_Saving_Adjustable" }; }
         }
 
-        public override void ParamChanged(Object sebder, ParamEventArgs pe)
+        public override void ParamChanged(Object sender, ParamEventArgs pe)
         {
             switch (pe.type)
             {

@@ -46,7 +46,7 @@ namespace VisionToolLibrary5
             }
         }
 
-		public override void ParamChanged(object sebder, ParamEventArgs pe)
+		public override void ParamChanged(object sender, ParamEventArgs pe)
 		{
 			int type = pe.type ;
 			string inputName ;

@@ -27,7 +27,7 @@ namespace VisionToolLibrary5
 			resultStringParameterList.Add("logicResult", true);
         }
 
-		public override void ParamChanged(object sebder, ParamEventArgs pe)
+		public override void ParamChanged(object sender, ParamEventArgs pe)
 		{
 			int type = pe.type ;
 			string inputName ;

@@ -134,7 +134,7 @@ namespace VisionToolLibrary5
         /// <summary>
         /// Remove raises no tool event here, unlike add, and rename and ASCII changes are ignored.
         /// </summary>
-        public override void ParamChanged(object sebder, ParamEventArgs pe)
+        public override void ParamChanged(object sender, ParamEventArgs pe)
 		{
 			int type = pe.type ;
 			string inputName ;

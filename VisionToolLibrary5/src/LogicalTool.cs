@@ -610,7 +610,7 @@ namespace VisionToolLibrary5
 
         public event ResultChangeHandler ResultChanged;
 
-        public abstract void ParamChanged(object sebder, ParamEventArgs pe);
+        public abstract void ParamChanged(object sender, ParamEventArgs pe);
 
         public delegate void ToolEventHandler(object sender, ToolEventArgs re);
 

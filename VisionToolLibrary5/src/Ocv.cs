@@ -367,7 +367,7 @@ namespace VisionToolLibrary5
         /// property, so the views are not told to reload and no loop starts. It then raises a tool
         /// event so listeners react. Types not listed are ignored.
         /// </summary>
-        public override void ParamChanged(object sebder, ParamEventArgs pe)
+        public override void ParamChanged(object sender, ParamEventArgs pe)
         {
             int type = pe.type;
             string old, input;

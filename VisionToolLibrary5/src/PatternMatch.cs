@@ -677,7 +677,7 @@ namespace VisionToolLibrary5
         /// Handles change in parameters. It stores the new value of the selected parameter and notifies the change.
         /// </summary>
         /// <param name="pe"> params view eventargs </param>
-        public override void ParamChanged(object sebder, ParamEventArgs pe)
+        public override void ParamChanged(object sender, ParamEventArgs pe)
         {
             switch (pe.type)
             {

@@ -310,7 +310,7 @@ namespace VisionToolLibrary5
         /// These cases write the fields directly, so the property setters' UpdateValue(3) does not
         /// run. Case 11 also updates toolType for modes 0 and 1.
         /// </summary>
-        public override void ParamChanged(object sebder, ParamEventArgs pe)
+        public override void ParamChanged(object sender, ParamEventArgs pe)
         {
             int type = pe.type;
             string oldNome;
