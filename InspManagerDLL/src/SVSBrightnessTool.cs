@@ -448,7 +448,7 @@ namespace InspManagerDLL
             // From 3.0 on, the counters come from the stream and replace the local values. Before
             // 3.0 they are counted here, one part per fast result.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             else  //Contadores
             {
                 PartCounter++;
@@ -462,10 +462,10 @@ namespace InspManagerDLL
             return true;
         }
         /// <summary>
-        /// Despite its name, this method reads the three counters from the stream into the fields,
+        /// Reads the three counters from the stream into the fields,
         /// in the order total, pass, fail.
         /// </summary>
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))
                 throw new SVSToolException("Error reading PartCounter", this.ToolType);
@@ -3091,13 +3091,13 @@ namespace InspManagerDLL
                 throw new SVSToolException("BinReadError_ErrorReadingAdjustable",
                         this.ToolType);
 
-            byte maxValue;
-            if (!ByteStreamUtilities.BSRead(out maxValue, ref stream, ref offset))
+            byte includedParamsMask;
+            if (!ByteStreamUtilities.BSRead(out includedParamsMask, ref stream, ref offset))
                 throw new SVSToolException("BinReadError_ErrorReadingBrightnessIncludedParams",
                     this.ToolType);
 
-            // The last byte is the included-parameters mask, despite the variable's name.
-            SetParamsListFromBitMask(maxValue);
+            // The last byte is the included-parameters mask.
+            SetParamsListFromBitMask(includedParamsMask);
 
             return true;
         }

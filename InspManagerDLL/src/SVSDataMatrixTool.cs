@@ -592,7 +592,7 @@ namespace InspManagerDLL
             // IntResult, where 0 means pass.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             }
             else
             {
@@ -606,10 +606,10 @@ namespace InspManagerDLL
         }
 
         /// <summary>
-        /// Despite the name, this reads three Int32 counters in the order total, pass, fail,
+        /// Reads three Int32 counters in the order total, pass, fail,
         /// straight into the fields.
         /// </summary>
-        public bool WriteFastResult_30(ref Byte[] stream, ref Int32 offset)
+        public bool ReadFastResult_30(ref Byte[] stream, ref Int32 offset)
         {
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset)) { throw new SVSToolException("", ToolType); }
             if (!ByteStreamUtilities.ReadInt32LI(out PartPassCounter, ref stream, ref offset)) { throw new SVSToolException("", ToolType); }

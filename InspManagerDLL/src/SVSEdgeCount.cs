@@ -2927,7 +2927,7 @@ namespace InspManagerDLL
 			// early return skips the local increment below, so the counts are not added twice.
 			if (InspVersion.CompareVersions(version, "3.0") >= 0)
 			{
-				return this.WriteFastResult_30(ref stream, ref offset);
+				return this.ReadFastResult_30(ref stream, ref offset);
 			}
 		
 			// Older versions count locally, and only result 0 counts as a pass.
@@ -2948,7 +2948,7 @@ namespace InspManagerDLL
 		/// The name says Write, but this reads three int32 counters from the stream into the
 		/// fields, in the order total, pass, fail.
 		/// </summary>
-		public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+		public bool ReadFastResult_30(ref byte[] stream, ref int offset)
 		{
 			/* read part counter */
 			if (!ByteStreamUtilities.ReadInt32LI(out this.PartCounter, ref stream, ref offset))
@@ -3477,17 +3477,16 @@ namespace InspManagerDLL
 
 
 			/* Inputs param*/
-			XmlElement reversedNode = xmlDocument.CreateElement(InputParamNodeName);
-			XmlElement reversedNameNode = xmlDocument.CreateElement(InputParamNameNodeName);
-			// The node variables are named "reversed", but this entry carries edge_variation.
-			reversedNameNode.InnerText = EdgeVariationNodeNameInnerText;
-			reversedNode.AppendChild(reversedNameNode);
+			XmlElement edgeVariationNode = xmlDocument.CreateElement(InputParamNodeName);
+			XmlElement edgeVariationNameNode = xmlDocument.CreateElement(InputParamNameNodeName);
+			edgeVariationNameNode.InnerText = EdgeVariationNodeNameInnerText;
+			edgeVariationNode.AppendChild(edgeVariationNameNode);
                            
-			XmlElement reversedValueNode = xmlDocument.CreateElement(InputParamValueNodeName);
-			reversedValueNode.InnerText = "" + this.EDGE_VARIATION;
-			reversedNode.AppendChild(reversedValueNode);
+			XmlElement edgeVariationValueNode = xmlDocument.CreateElement(InputParamValueNodeName);
+			edgeVariationValueNode.InnerText = "" + this.EDGE_VARIATION;
+			edgeVariationNode.AppendChild(edgeVariationValueNode);
 
-			paramsNode.AppendChild(reversedNode);
+			paramsNode.AppendChild(edgeVariationNode);
 
 
 

@@ -2442,7 +2442,7 @@ namespace InspManagerDLL
             // New statistic stuff
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             }
             else
             {
@@ -2465,11 +2465,11 @@ namespace InspManagerDLL
 		/// </summary>
 		/// <param name="stream">Pointer to the stream where to read data from.</param>
 		/// <param name="offset">Number of Bytes to skip at the beginning of the stream.</param>
-		public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+		public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
 
             // Reads three consecutive untagged Int32 values in this fixed order: total, pass,
-            // fail. It reads from the stream despite the method's name.
+            // fail.
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);
 

@@ -614,7 +614,7 @@ namespace InspManagerDLL
 			// carry only the result, so the counters are kept locally instead.
 			if (InspVersion.CompareVersions(version, "3.0") >= 0)
 			{
-				return WriteFastResult_30(ref stream, ref offset);
+				return ReadFastResult_30(ref stream, ref offset);
 			}
 			else
             {
@@ -632,7 +632,7 @@ namespace InspManagerDLL
 		/// The three counters are read, in order, as total, pass and fail. They overwrite the local
 		/// values rather than adding to them.
 		/// </summary>
-		public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+		public bool ReadFastResult_30(ref byte[] stream, ref int offset)
 		{
 			if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))
 			{

@@ -537,7 +537,7 @@ namespace InspManagerDLL
             // From version 3.0 on, the device sends the running totals, which replace the local
             // counters. Before 3.0, the counters are kept locally, one part per call.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             else
             {
                 PartCounter++;
@@ -558,7 +558,7 @@ namespace InspManagerDLL
         /// Reads three little-endian Int32 values in the fixed order total, pass, fail, and
         /// overwrites the counters with the device's values.
         /// </summary>
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))
                 throw (new SVSToolException(TextResources.ErrorMsgGeneralSVSToolException, ToolType));

@@ -367,7 +367,7 @@ namespace InspManagerDLL
             // status of 0 meaning pass and any other value meaning fail.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             }
             else
             {
@@ -386,10 +386,10 @@ namespace InspManagerDLL
         }
 
         /// <summary>
-        /// Despite its name, this reads from the stream: three little-endian Int32 counters in the
+        /// Reads from the stream: three little-endian Int32 counters in the
         /// order total, pass, fail.
         /// </summary>
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset)) { throw new SVSToolException(ErrorHandle.GetHandleToMessage("ERR_TOOLSET"), ToolType); }
             if (!ByteStreamUtilities.ReadInt32LI(out PartPassCounter, ref stream, ref offset)) { throw new SVSToolException(ErrorHandle.GetHandleToMessage("ERR_TOOLSET"), ToolType); }

@@ -494,7 +494,7 @@ namespace InspManagerDLL
             // IntResult 0 as pass and anything else as fail.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             }
             else
             {
@@ -515,10 +515,10 @@ namespace InspManagerDLL
         }
 
         /// <summary>
-        /// Despite its name this reads the part, pass and fail counters from the stream,
+        /// Reads the part, pass and fail counters from the stream,
         /// overwriting the local values.
         /// </summary>
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             if (!ByteStreamUtilities.ReadInt32LI(out this.PartCounter, ref stream, ref offset))
             {

@@ -423,7 +423,7 @@ namespace InspManagerDLL
             // Older versions count here instead, and an IntResult of 0 counts as a pass while any
             // other value counts as a fail.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             else
             {
                 ++PartCounter;
@@ -438,7 +438,7 @@ namespace InspManagerDLL
         /// This reads three little-endian Int32 counters in the order total, pass, fail, straight
         /// into the fields.
         /// </summary>
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);

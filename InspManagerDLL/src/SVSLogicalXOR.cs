@@ -611,7 +611,7 @@ namespace InspManagerDLL
             // they are counted here.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             }
 
             // Actualizamos las estadísticas
@@ -633,7 +633,7 @@ namespace InspManagerDLL
         /// Reads total, pass and fail counters in that order, each as a 4-byte little-endian int,
         /// straight into the fields.
         /// </summary>
-        public bool WriteFastResult_30(ref Byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref Byte[] stream, ref int offset)
         {
             // Leemos los valores de las estadísticas
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))

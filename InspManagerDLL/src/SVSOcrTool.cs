@@ -495,7 +495,7 @@ namespace InspManagerDLL
             // From 3.0 on the stream carries the counters themselves. They replace the local ones,
             // and the increments below are skipped.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
 
             // Counter is incremented also for Debugging results
             PartCounter++;
@@ -513,7 +513,7 @@ namespace InspManagerDLL
         /// The counters are read straight into the fields in the order total, pass, fail. A throw
         /// part-way leaves some counters replaced and others not.
         /// </summary>
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))
                 throw new SVSToolException("", ToolType);

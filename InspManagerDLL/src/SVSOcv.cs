@@ -1612,7 +1612,7 @@ namespace InspManagerDLL
             // Contatori (Aggiunti dalla 3.0)
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             }
             else
             {
@@ -1635,7 +1635,7 @@ namespace InspManagerDLL
         /// <param name="stream"></param>
         /// <param name="offset"></param>
         /// <returns></returns>
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             #region  v3 
             // Contatori di strumenti e pezzi

@@ -2328,7 +2328,7 @@ namespace InspManagerDLL
             // older formats count locally per result received.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             }
             else
             {
@@ -2343,10 +2343,10 @@ namespace InspManagerDLL
         }
 
         /// <summary>
-        /// Despite the name this reads the three counters from the stream, in the order total,
+        /// Reads the three counters from the stream, in the order total,
         /// passed, failed.
         /// </summary>
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))
                 throw new SVSToolException(Resources.READ_FAIL, ToolType);

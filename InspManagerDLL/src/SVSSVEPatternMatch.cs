@@ -348,11 +348,11 @@ namespace InspManagerDLL
             // The length field at beginOffset covers everything written after it. Only formats 1.0
             // and 1.2 subtract its own 4 bytes. For example, 60 bytes written in total are stored
             // as 56 in 1.2 and as 60 in 2.0 and later.
-            int SVESeraseColorsLength = offset - beginOffset - TOOLENDIM;
+            int toolLength = offset - beginOffset - TOOLENDIM;
             // A copy of beginOffset is used for this write so the caller's offset stays at the end
             // of the tool block.
             int aus = beginOffset;
-            if (!ByteStreamUtilities.WriteInt32LI(SVESeraseColorsLength, ref stream, ref aus))
+            if (!ByteStreamUtilities.WriteInt32LI(toolLength, ref stream, ref aus))
                 throw new SYMENIAToolException(ErrLog.getGetParamsAsStreamErrorString(),
                                            this.ToolType);
             return true;
@@ -2134,7 +2134,7 @@ namespace InspManagerDLL
             // locally, one part per call.
             if(InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                if (!WriteFastResult_30(ref stream, ref offset))
+                if (!ReadFastResult_30(ref stream, ref offset))
                 return false;
             }
             else
@@ -2151,7 +2151,7 @@ namespace InspManagerDLL
             return true;
         }
 
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             // The stream values replace the local counters outright instead of being added to
             // them.

@@ -513,7 +513,7 @@ namespace InspManagerDLL
 			// versions count locally, with outcome 0 counted as a pass and anything else as a
 			// fail.
 			if (InspVersion.CompareVersions(version, "3.0") >= 0)
-				return WriteFastResult_30(ref stream, ref offset);
+				return ReadFastResult_30(ref stream, ref offset);
 			this.PartCounter++;
             if(this.IntResult == 0)
                 this.PartPassCounter++;
@@ -522,10 +522,9 @@ namespace InspManagerDLL
             return true;            
         }
         /// <summary>
-        /// Reads the three part counters sent by the device in the order total, pass, fail. Despite
-        /// its name it only reads.
+        /// Reads the three part counters sent by the device in the order total, pass, fail.
         /// </summary>
-        public Boolean WriteFastResult_30(ref byte[] stream, ref int offset)
+        public Boolean ReadFastResult_30(ref byte[] stream, ref int offset)
         {
 			if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))
 				throw (new SVSToolException("", this.ToolType));

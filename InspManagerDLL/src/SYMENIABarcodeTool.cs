@@ -821,7 +821,7 @@ namespace InspManagerDLL
             // locally here, where a logic result of 0 counts as a pass.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             }
             else
             {
@@ -840,10 +840,10 @@ namespace InspManagerDLL
         }
 
         /// <summary>
-        /// Despite its name, this method reads three counters from the stream and overwrites the
+        /// Reads three counters from the stream and overwrites the
         /// local ones.
         /// </summary>
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             if (!ByteStreamUtilities.ReadInt32LI(out this.PartCounter, ref stream, ref offset))
             {

@@ -2188,7 +2188,7 @@ namespace InspManagerDLL
             // From 3.0 on, the device sends the counters and they replace the local ones. Before
             // that they are counted here per result.
             if (InspVersion.CompareVersions(version, InspVersion.VERSION_3_0) >= 0)
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             else
             {
                 ++PartCounter;
@@ -2206,7 +2206,7 @@ namespace InspManagerDLL
         /// <param name="stream"> Stream </param>
         /// <param name="offset"> Index </param>
         /// <returns> Esito </returns>
-        public bool WriteFastResult_30(ref Byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref Byte[] stream, ref int offset)
         {
             // PartCounter
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))

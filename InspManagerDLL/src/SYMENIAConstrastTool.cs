@@ -574,7 +574,7 @@ namespace InspManagerDLL
           // versions instead count this result locally, one call per part.
           if (InspVersion.CompareVersions(version, "3.0") >= 0)
           {
-              return WriteFastResult_30(ref stream, ref offset);
+              return ReadFastResult_30(ref stream, ref offset);
           }
 
           else
@@ -591,7 +591,7 @@ namespace InspManagerDLL
       }
 
       // 3.0
-      public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+      public bool ReadFastResult_30(ref byte[] stream, ref int offset)
       {
           if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))
           {

@@ -1896,7 +1896,7 @@ namespace InspManagerDLL
             // From 3.0 the counters come from the stream and overwrite the local totals. Before
             // 3.0 they are counted here, one part per record.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             else
             {
                 // Counting locally means the totals cover only records seen since the counters
@@ -1911,10 +1911,10 @@ namespace InspManagerDLL
         }
 
         /// <summary>
-        /// Despite the name, this reads three ints (total, pass, fail) straight into the counters.
+        /// Reads three ints (total, pass, fail) straight into the counters.
         /// A throw part way through leaves the earlier counters already replaced.
         /// </summary>
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             // Total parts.
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))

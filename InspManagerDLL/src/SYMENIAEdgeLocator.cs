@@ -2724,7 +2724,7 @@ using System;using System.IO;using System.Xml;using System.Text;using System.Dra
             // instead, so varType 0 counts as a pass and any other value as a fail.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             }
             else
             {
@@ -2742,10 +2742,10 @@ using System;using System.IO;using System.Xml;using System.Text;using System.Dra
 		}
 
         /// <summary>
-        /// Despite its name, this method reads three Int32 counters in the order total, pass, fail,
+        /// Reads three Int32 counters in the order total, pass, fail,
         /// and overwrites the local ones.
         /// </summary>
-        public bool WriteFastResult_30(ref Byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref Byte[] stream, ref int offset)
         {
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))
             {

@@ -588,7 +588,7 @@ namespace InspManagerDLL
             // versions derive the counts here, where a result of 0 means pass.
             if (InspVersion.CompareVersions(version, "3.0") >= 0)
             {
-                if (!WriteFastResult_30(ref stream, ref offset))
+                if (!ReadFastResult_30(ref stream, ref offset))
                    return false;
                
             }
@@ -605,7 +605,7 @@ namespace InspManagerDLL
             return true;
         }
 
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             // These overwrite the counters with the device totals and advance the offset by 12
             // bytes.

@@ -506,7 +506,7 @@ namespace InspManagerDLL
             // versions count here, so each call adds one part.
             if (InspVersion.CompareVersions(version, InspExeVersion.VERSION_3_0) >= 0)
             {
-                return WriteFastResult_30(ref stream, ref offset);
+                return ReadFastResult_30(ref stream, ref offset);
             }
             else
             {
@@ -528,9 +528,9 @@ namespace InspManagerDLL
         }
 
         /// <summary>
-        /// Despite its name, this reads three ints in order: total, pass and fail counters.
+        /// Reads three ints in order: total, pass and fail counters.
         /// </summary>
-        public bool WriteFastResult_30(ref byte[] stream, ref int offset)
+        public bool ReadFastResult_30(ref byte[] stream, ref int offset)
         {
             if (!ByteStreamUtilities.ReadInt32LI(out PartCounter, ref stream, ref offset))
             {
