@@ -780,8 +780,7 @@ namespace ObsaNor
             DirectoryInfo di;
             System.Security.AccessControl.DirectorySecurity ds;
             System.Security.AccessControl.AccessRule ar;
-            // Despite the variable name, this SID is the built-in Users group, not Everyone.
-            System.Security.Principal.SecurityIdentifier everyone = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinUsersSid,null);
+            System.Security.Principal.SecurityIdentifier builtinUsers = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinUsersSid,null);
             
             if (!Directory.Exists(CompanyFolderPath))
             {
@@ -789,7 +788,7 @@ namespace ObsaNor
                 ds = di.GetAccessControl();
                 // Without inheritance flags this rule covers the company folder alone, not its
                 // contents.
-                ar = new System.Security.AccessControl.FileSystemAccessRule(everyone, System.Security.AccessControl.FileSystemRights.Modify, System.Security.AccessControl.AccessControlType.Allow);
+                ar = new System.Security.AccessControl.FileSystemAccessRule(builtinUsers, System.Security.AccessControl.FileSystemRights.Modify, System.Security.AccessControl.AccessControlType.Allow);
                 bool dummy;
                 ds.ModifyAccessRule(System.Security.AccessControl.AccessControlModification.Add, ar, out dummy);
                 di.SetAccessControl(ds);
@@ -815,7 +814,7 @@ namespace ObsaNor
                     ds = di.GetAccessControl();
                     // Container and object inheritance pass Modify down to every subfolder and
                     // file inside the application folder.
-                    ar = new System.Security.AccessControl.FileSystemAccessRule(everyone, System.Security.AccessControl.FileSystemRights.Modify, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow);
+                    ar = new System.Security.AccessControl.FileSystemAccessRule(builtinUsers, System.Security.AccessControl.FileSystemRights.Modify, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow);
                     bool dummy;
                     ds.ModifyAccessRule(System.Security.AccessControl.AccessControlModification.Add, ar, out dummy);
                     di.SetAccessControl(ds);
@@ -844,13 +843,13 @@ namespace ObsaNor
             DirectoryInfo di;
             System.Security.AccessControl.DirectorySecurity ds;
             System.Security.AccessControl.AccessRule ar;
-            System.Security.Principal.SecurityIdentifier everyone = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinUsersSid, null);
+            System.Security.Principal.SecurityIdentifier builtinUsers = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinUsersSid, null);
 
                 // The company folder must already exist, since GetAccessControl throws otherwise
                 // and OnAfterInstall swallows that.
                 di = new DirectoryInfo(CompanyFolderPath);
                 ds = di.GetAccessControl();
-                ar = new System.Security.AccessControl.FileSystemAccessRule(everyone, System.Security.AccessControl.FileSystemRights.Modify, System.Security.AccessControl.AccessControlType.Allow);
+                ar = new System.Security.AccessControl.FileSystemAccessRule(builtinUsers, System.Security.AccessControl.FileSystemRights.Modify, System.Security.AccessControl.AccessControlType.Allow);
                 bool dummy;
                 // Add merges these rights into any allow rule the group already holds on the
                 // folder.
@@ -865,7 +864,7 @@ namespace ObsaNor
 
                     ds = di.GetAccessControl();
 
-                    ar = new System.Security.AccessControl.FileSystemAccessRule(everyone, System.Security.AccessControl.FileSystemRights.Modify, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow);
+                    ar = new System.Security.AccessControl.FileSystemAccessRule(builtinUsers, System.Security.AccessControl.FileSystemRights.Modify, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow);
                     ds.ModifyAccessRule(System.Security.AccessControl.AccessControlModification.Add, ar, out dummy);
                     di.SetAccessControl(ds);
                 }

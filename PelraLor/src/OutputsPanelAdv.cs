@@ -65,8 +65,7 @@ namespace PelraLor
                 if (inspectionModel != null)
                 {
                     UpdateTreeView();
-                    // This fills the separator and no-read text boxes, despite the method name.
-                    UpdateComboBoxes();
+                    UpdateTextBoxes();
                     //Subscribe to events
                     inspectionModel.InspectionEvent += new SVSInspection.InspectionEventHandler(inspectionModel_InspectionEvent);
                 }
@@ -239,11 +238,11 @@ namespace PelraLor
         /// <summary>
         /// Update text box controls
         /// </summary>
-        void UpdateComboBoxes()
+        void UpdateTextBoxes()
         {
             if (this.InvokeRequired)        // Invoking required?
             {
-                UpdateComboBoxesCallBack cb = new UpdateComboBoxesCallBack(UpdateComboBoxes);
+                UpdateTextBoxesCallBack cb = new UpdateTextBoxesCallBack(UpdateTextBoxes);
                 this.Invoke(cb, new object[] { });
             }
             else
@@ -455,7 +454,7 @@ namespace PelraLor
 
         #endregion
 
-        private delegate void UpdateComboBoxesCallBack();
+        private delegate void UpdateTextBoxesCallBack();
         private delegate void UpdateTreeViewCallBack();
         private delegate void UpdateCultureCallBack();
         private delegate void UpdatePreRunModeFlagCallBack();
