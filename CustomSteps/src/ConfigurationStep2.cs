@@ -814,8 +814,8 @@ namespace CustomSteps
     private void panel1_MouseDown(object sender, MouseEventArgs e)
     {
       if (!_enabled) return;
-      int width = (int)this.panel1.Size.Width;
-      int height = (int)this.panel1.Size.Height;
+      int width = this.panel1.Size.Width;
+      int height = this.panel1.Size.Height;
       // The handler is attached to tableLayoutPanel2, so e.Location would be in that control's
       // coordinates. The cursor position is converted to panel1's client space so that the corner
       // tests use panel1's origin and size.

@@ -69,7 +69,7 @@ namespace CustomSteps
             progressExDS1.Value = PixelCount;
             // The bar colour and the LED both follow the step's pass/fail result, so they always
             // change together.
-            if (((LogicalTool)_model).Result) progressExDS1.DrawingColor = Color.Chartreuse;
+            if (_model.Result) progressExDS1.DrawingColor = Color.Chartreuse;
             else progressExDS1.DrawingColor = Color.Red;
             if (_model.Result)led1.setColor(Led.LedColor.GREEN);
             else led1.setColor(Led.LedColor.RED);

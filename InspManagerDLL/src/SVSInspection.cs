@@ -2251,7 +2251,7 @@ namespace InspManagerDLL {
 
                 // Read tool type and create it
                 ToolType toolType = (ToolType)ParamsTable.GetToolTypeFromString(
-                                                ((XmlElement)tmpnode).GetElementsByTagName(ToolTypeNodeName).Item(0).InnerText);
+                                                tmpnode.GetElementsByTagName(ToolTypeNodeName).Item(0).InnerText);
 
                 // Assign tool from the value in the xml document
                 if(!LoadToolFromXml(toolType, tmpnode, this.InspectionVersion.ToString()))

@@ -340,14 +340,14 @@ namespace InspManagerDLL
             {
                 throw new SVSToolException("", ToolType);
             }
-            TopLeftX = (int)topLeftX;
+            TopLeftX = topLeftX;
 
             int topLeftY = 0;
             if (!ByteStreamUtilities.BSRead(out topLeftY, ref stream, ref offset))
             {
                 throw new SVSToolException("", ToolType);
             }
-            TopLeftY = (int)topLeftY;
+            TopLeftY = topLeftY;
 
             if (!ByteStreamUtilities.BSRead(out GetResult_Adjustable, ref stream, ref offset))
             {
@@ -397,14 +397,14 @@ namespace InspManagerDLL
             {
                 throw new SVSToolException("", ToolType);
             }
-            TopLeftX = (int)topLeftX;
+            TopLeftX = topLeftX;
 
             int topLeftY = 0;
             if (!ByteStreamUtilities.ReadInt32LI(out topLeftY, ref stream, ref offset))
             {
                 throw new SVSToolException("", ToolType);
             }
-            TopLeftY = (int)topLeftY;
+            TopLeftY = topLeftY;
 
             return true;
         }

@@ -2580,7 +2580,7 @@ namespace InspManagerDLL
                 throw new SVSToolException("", ToolType);
             // Rebuilds all five ParamsList entries from the mask. Bits other than the five in
             // BitParamsTable are ignored.
-            SetParamsListFromBitMask((byte)includedParamsMask);
+            SetParamsListFromBitMask(includedParamsMask);
 
             return true;
         }

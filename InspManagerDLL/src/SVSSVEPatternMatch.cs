@@ -1045,7 +1045,7 @@ namespace InspManagerDLL
 
             // Both pattern-match tool types are accepted because the same layout serves evaluate
             // and count mode.
-            int tempToolType = (int)Convert.ToInt32(stream[offset++]);
+            int tempToolType = Convert.ToInt32(stream[offset++]);
             if ((tempToolType != (int)WPFResourceLibrary.Shared.ToolType.SVSPATMATCH_E) &&
                 (tempToolType != (int)WPFResourceLibrary.Shared.ToolType.SVSPATMATCH))
                 throw new SYMENIAToolException(ErrLog.getSetParamsFromStreamErrorString(),
@@ -1914,7 +1914,7 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException(ErrLog.getSetParamsFromStreamErrorString(),
                                            this.ToolType);
 
-            int tempToolType = (int)Convert.ToInt32(stream[offset++]);
+            int tempToolType = Convert.ToInt32(stream[offset++]);
             if ((tempToolType != (int)WPFResourceLibrary.Shared.ToolType.SVSPATMATCH_E) &&
                 (tempToolType != (int)WPFResourceLibrary.Shared.ToolType.SVSPATMATCH))
                 throw new SYMENIAToolException(ErrLog.getSetParamsFromStreamErrorString(),
@@ -2098,7 +2098,7 @@ namespace InspManagerDLL
                 throw new SYMENIAToolException(ErrLog.getSetParamsFromStreamErrorString(),
                                            this.ToolType);
 
-            int tempToolType = (int)Convert.ToInt32(stream[offset++]);
+            int tempToolType = Convert.ToInt32(stream[offset++]);
             if ((tempToolType != (int)WPFResourceLibrary.Shared.ToolType.SVSPATMATCH_E) &&
                 (tempToolType != (int)WPFResourceLibrary.Shared.ToolType.SVSPATMATCH))
                 throw new SYMENIAToolException(ErrLog.getSetParamsFromStreamErrorString(),

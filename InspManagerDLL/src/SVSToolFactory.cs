@@ -133,9 +133,7 @@ namespace InspManagerDLL
 
         public static ROI CreateToolRoi(ToolType toolType, bool rotationArrowEnabled)
         {
-            ROI toolRoi = GetRoi(toolType, rotationArrowEnabled);
-
-            return toolRoi;
+            return GetRoi(toolType, rotationArrowEnabled);
         }
 
         /// <summary>

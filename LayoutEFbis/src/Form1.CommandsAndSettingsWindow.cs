@@ -9,7 +9,6 @@ namespace LayoutEFbis
     using System.Windows;
     using System.Windows.Forms;
     using ColorProgressBar;
-    using PresentationCore = System.Windows;
 
     public partial class Form1 : Form
     {

@@ -238,7 +238,7 @@ namespace LayoutEFbis
                         // diagnostic graphics on. They never open during the acquisition step.
                         if (_state != (int)SystemState.LIVE || diagnosticPanel.IsGraphicEnabled())
                         {
-                            if (_step != (int)STEP_ACQUISITION)
+                            if (_step != STEP_ACQUISITION)
                             {
 
                                 // Drop the adorners and focus of the previously focused tool
@@ -268,7 +268,7 @@ namespace LayoutEFbis
                     {
                         if (_activePanel == (int)PANEL.CONFIGURATION) //the output icon is clicked form filmstrip
                         {
-                            if (_step != (int)STEP_ACQUISITION)
+                            if (_step != STEP_ACQUISITION)
                             {
                                 AdjustControlPanel(outputsPane);
                                 outputsPane.SelectOutput(i);
@@ -282,7 +282,7 @@ namespace LayoutEFbis
                 {
                     if (_activePanel == (int)PANEL.CONFIGURATION)   //the output icon is in the Jobs Explorer
                     {
-                        if (_step != (int)STEP_ACQUISITION)
+                        if (_step != STEP_ACQUISITION)
                             AdjustControlPanel(outputsPane);
                     }
                 }
@@ -312,10 +312,10 @@ namespace LayoutEFbis
             ControlPanel cp = (ControlPanel)splitter221.ControlPanel;
             switch (button)
             {
-                case (int)Splitter221.BUTTON_STD:
+                case Splitter221.BUTTON_STD:
                     splitter221.ControlPanel = cp.GetStandardView();
                     break;
-                case (int)Splitter221.BUTTON_EXP:
+                case Splitter221.BUTTON_EXP:
                     if (cp.HasMultipleView())
                         splitter221.ControlPanel = cp.GetExpertView();
                     else

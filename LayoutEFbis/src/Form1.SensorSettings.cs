@@ -97,8 +97,7 @@ namespace LayoutEFbis
                             if(newIP.Equals("0.0.0.0") || newMask.Equals("0.0.0.0"))
                             {
                                 //NOTIFY USER THAT THERE WERE SOME PROBLEMS
-                                string m32 = workerWindow_message33;
-                                DisplayMessage(2, m32);
+                                DisplayMessage(2, workerWindow_message33);
                                 //SUGGEST STATIC IP
                                 string[] hostIP = LogUtilities.GetMyAddresses().Split('&');
                                 sensorSettingsWindow.S_IP = LogUtilities.CalculateSuggestedIP(hostIP[1]);
@@ -733,8 +732,7 @@ namespace LayoutEFbis
                     break;
 
                 case 14:
-                    string m34 = (string)se._value + workerWindow_message69;
-                    DisplayMessage(3, m34, false);
+                    DisplayMessage(3, (string)se._value + workerWindow_message69, false);
                     break;
 
                 case 15: //UPDATE BOOT FIRMWARE

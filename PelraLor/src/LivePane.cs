@@ -1433,7 +1433,7 @@ namespace PelraLor
 			if(((DotNetSkin.SkinControls.SkinRadioButton)sender).Checked && !extIllStatus.ToUpper().Equals("OFF"))
 			{
 				extIllStatus="OFF";
-				ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.EXTILLOFF, (string)extIllStatus));
+				ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.EXTILLOFF, extIllStatus));
 			}
 		}
 
@@ -1442,7 +1442,7 @@ namespace PelraLor
 			if(((DotNetSkin.SkinControls.SkinRadioButton)sender).Checked && !extIllStatus.ToUpper().Equals("ON"))
 			{
 				extIllStatus="ON";
-				ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.EXTILLON, (string)extIllStatus));
+				ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.EXTILLON, extIllStatus));
 			}
 		}
 
@@ -1455,7 +1455,7 @@ namespace PelraLor
 				// A host-driven change consumes the flag here, so only one suppressed
 				// CheckedChanged is expected per IntIll assignment.
 				if(!this._updatingIntIll)
-					ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.INTILLNORMAL, (string)intIllStatus));
+					ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.INTILLNORMAL, intIllStatus));
 				else
 					this._updatingIntIll = false;
 			}
@@ -1467,7 +1467,7 @@ namespace PelraLor
 			{
 				intIllStatus="PWR";
 				if(!this._updatingIntIll)
-					ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.INTILLPWR, (string)intIllStatus));
+					ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.INTILLPWR, intIllStatus));
 				else
 					this._updatingIntIll = false;
 			}
@@ -1479,7 +1479,7 @@ namespace PelraLor
 			{
 				intIllStatus="OFF";
 				if(!this._updatingIntIll)
-					ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.INTILLOFF, (string)intIllStatus));
+					ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.INTILLOFF, intIllStatus));
 				else
 					this._updatingIntIll = false;
 			}
@@ -1507,7 +1507,7 @@ namespace PelraLor
 				// -1 occurs while the items are rebuilt, and it is not reported to the host.
 				if(triggerComboBoxIndex!=-1 && !_updatingTriggerSelection)
 				{
-					ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.TRIGGERINDEX, (int)triggerComboBoxIndex));
+					ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.TRIGGERINDEX, triggerComboBoxIndex));
 				}
 				else
 				{
@@ -1529,7 +1529,7 @@ namespace PelraLor
 				resolutionComboBoxIndex=((ImageComboBox.ImageComboBox)sender).SelectedIndex;
 				if(resolutionComboBoxIndex!=-1 && !this._updatingResolutionSelection)
 				{
-					ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.RESOLUTIONINDEX, (int)this.resolutionComboBoxIndex));
+					ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.RESOLUTIONINDEX, this.resolutionComboBoxIndex));
 				}
 				else
 				{
@@ -1545,7 +1545,7 @@ namespace PelraLor
 			this.triggerDelay = Convert.ToInt32(this.numericUpDown3.Value);
 			if(!_updatingTriggerDelay)
 			{
-				ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.TRIGGERDELAY, (int)this.triggerDelay));
+				ActivateUserEvent(new VisionToolLibrary5.UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.TRIGGERDELAY, this.triggerDelay));
 			}
 			else
 			{

@@ -22,7 +22,7 @@ namespace PelraLor
             // culture.
             rm = new System.Resources.ResourceManager("PelraLor.Labels.OutputsPane2.culture", GetType().Assembly);
             // Shows this pane as a detail view.
-            _viewType = (int) ViewType.DETAIL_VIEW;
+            _viewType = ViewType.DETAIL_VIEW;
             this.dataGridView1.CurrentCellDirtyStateChanged += dataGridView1_CurrentCellDirtyStateChanged;
             this.dataGridView1.CellContentClick += dataGridView1_CellContentClick;
         }
@@ -278,7 +278,7 @@ namespace PelraLor
                 // the model's inputs.
                 foreach (LogicalTool logicalTool in Model.AllowedInputs)
                 {
-                    dataGridView1.Rows.Add(new object[] { (string)logicalTool.ToolName, Model.Inputs.Contains(logicalTool) });
+                    dataGridView1.Rows.Add(new object[] { logicalTool.ToolName, Model.Inputs.Contains(logicalTool) });
                 }
                 // Repaints at once so the rebuilt rows show without waiting for the message loop.
                 Update(); 

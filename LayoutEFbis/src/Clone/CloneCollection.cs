@@ -33,8 +33,7 @@ namespace LayoutEFbis.Clone
             if (copiedTool != null && copiedTool.ToolElement != null)
             {
                 // The stored tool is cast to LogicalTool, so a tool of any other type throws here.
-                LogicalTool logicalToll = (LogicalTool)copiedTool.ToolElement;
-                retTool = SVSToolFactory.CreateSVSTool(logicalToll.ToolType);
+                retTool = SVSToolFactory.CreateSVSTool(((LogicalTool)copiedTool.ToolElement).ToolType);
                 // Returns null when the stored settings cannot be applied to the new tool.
                 if (retTool.SetParamsFromXmlNode(ref cloneNode, copiedTool.Version))
                 {
