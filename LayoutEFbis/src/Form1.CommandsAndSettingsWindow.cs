@@ -374,7 +374,7 @@ namespace LayoutEFbis
                     {
                         if (commandWorker.IsBusy)
                         {
-                            DisplayMessage(2, workerWindow_message32);
+                            DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                             VisionToolLibrary5.Utils.LogUtilities.PrintLogMessage("Ip Worker Window User Event: commandWorker is Busy. ");
                         }
                         else
@@ -411,7 +411,7 @@ namespace LayoutEFbis
                     break;
                 case 2:
                     string message = (string)se._value + workerWindow_message69;
-                    DisplayMessage(3, message, false);
+                    DisplayMessage((int)LogMessageType.INFO_MSG, message, false);
                     break;
             }
         }
@@ -477,7 +477,7 @@ namespace LayoutEFbis
                         newIP = newMask = newName = "";
                         break;
                     case 1:
-                        DisplayMessage(2, workerWindow_message20);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message20);
                         break;
                 }
             }
@@ -490,9 +490,9 @@ namespace LayoutEFbis
                         // Result is 1 only when both the address change and any rename succeeded,
                         // because step1 & step2 is converted to 0 or 1.
                         if ((int)e.Result == 1)
-                            DisplayMessage(3, workerWindow_message18);
+                            DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message18);
                         else
-                            DisplayMessage(2, workerWindow_message17);
+                            DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message17);
                         break;
                 }
             }
@@ -690,7 +690,7 @@ namespace LayoutEFbis
                     // The IP mismatch warning appears only in debug mode, on non-rescue firmware,
                     // with DHCP off.
                     if ((_dhcpStatus == (int)DHCP_STATUS.DHCP_OFF) && (!_staticIP.Equals(_currentSVSIP)) && _debugMODE == 1 && RESCUE_FW == false)
-                        DisplayMessage(3, "ERRORE: gli IP non coincidono!");
+                        DisplayMessage((int)LogMessageType.INFO_MSG, "ERRORE: gli IP non coincidono!");
                     // DELETE_ENABLED is set only inside this branch, which needs newer firmware
                     // and a live link. The offline branch turns it off.
                     sensorSettingsWindow.DELETE_ENABLED = true;

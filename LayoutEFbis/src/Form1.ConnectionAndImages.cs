@@ -217,13 +217,13 @@ namespace LayoutEFbis
                 {
                     this.simConnectionTimer.Start();
                     this.workerWindowMessage = this.workerWindow_message11;
-                    this.DisplayMessage(3, this.workerWindowMessage);
+                    this.DisplayMessage((int)LogMessageType.INFO_MSG, this.workerWindowMessage);
                 }
                 // RunWorkerAsync throws on a busy worker, so the busy case is reported and refused
                 // here.
                 if (this.simConnectionWorker.IsBusy)
                 {
-                    this.DisplayMessage(2, this.workerWindow_message32);
+                    this.DisplayMessage((int)LogMessageType.ERROR_MSG, this.workerWindow_message32);
                     LogUtilities.PrintLogMessage("Connect To SVS Simulator: simConnectionWorker is Busy. ");
                     return false;
                 }
@@ -247,7 +247,7 @@ namespace LayoutEFbis
                 {
                     if (this.simConnectionWorker.IsBusy)
                     {
-                        this.DisplayMessage(2, this.workerWindow_message32);
+                        this.DisplayMessage((int)LogMessageType.ERROR_MSG, this.workerWindow_message32);
                         LogUtilities.PrintLogMessage("Disconnect From SVS Simulator: simConnectionWorker is Busy. ");
                         return false;
                     }
@@ -290,14 +290,14 @@ namespace LayoutEFbis
                     this.connectionTimer.Start();
                     Console.WriteLine("CONNECTION TIMER: start");
                     this.workerWindowMessage = this.workerWindow_message12 + "\n" + this.workerWindow_message28 + " " + this._currentSVSIP + "\n" + this.workerWindow_message13 + " " + this._currentSVSMask;
-                    this.DisplayMessage(3, this.workerWindowMessage, false);
+                    this.DisplayMessage((int)LogMessageType.INFO_MSG, this.workerWindowMessage, false);
                     this.connectionWorker.RunWorkerAsync(0);
                     return true;
                 }
                 this.connectionTimer.Start();
                 Console.WriteLine("CONNECTION TIMER: start");
                 this.workerWindowMessage = this.workerWindow_message12 + "\n" + this.workerWindow_message28 + " " + this._currentSVSIP + "\n" + this.workerWindow_message13 + " " + this._currentSVSMask;
-                this.DisplayMessage(3, this.workerWindowMessage, false);
+                this.DisplayMessage((int)LogMessageType.INFO_MSG, this.workerWindowMessage, false);
                 this.connectionWorker.RunWorkerAsync(0);
                 return true;
             }
@@ -352,7 +352,7 @@ namespace LayoutEFbis
                     }
                     this.connectionTimer.Start();
                     this.workerWindowMessage = this.workerWindow_message14;
-                    this.DisplayMessage(3, this.workerWindowMessage);
+                    this.DisplayMessage((int)LogMessageType.INFO_MSG, this.workerWindowMessage);
                     this.connectionWorker.RunWorkerAsync(1);
                 }
                 return true;
@@ -409,7 +409,7 @@ namespace LayoutEFbis
                     {
                         this.workerWindowMessage = this.workerWindow_message14;
                     }
-                    this.DisplayMessage(3, this.workerWindowMessage);
+                    this.DisplayMessage((int)LogMessageType.INFO_MSG, this.workerWindowMessage);
                     this.connectionWorker.RunWorkerAsync(1);
                 }
                 return true;
@@ -673,7 +673,7 @@ namespace LayoutEFbis
                     }
                     {
                         string workerWindowMessage = this.workerWindow_message25;
-                        this.DisplayMessage(2, workerWindowMessage);
+                        this.DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage);
                     }
                     LogUtilities.PrintLogMessage("Scattato timer di acquisizione immagini: fermato live");
                     return;
@@ -682,7 +682,7 @@ namespace LayoutEFbis
                 // screen state.
                 case 5:
                     this.workerWindowMessage = this.workerWindow_message15 + " " + this._currentSVSIP;
-                    this.DisplayMessage(3, this.workerWindowMessage);
+                    this.DisplayMessage((int)LogMessageType.INFO_MSG, this.workerWindowMessage);
                     this.UpdateAfterCrash();
                     return;
             }
@@ -816,7 +816,7 @@ namespace LayoutEFbis
                 if (!flag2)
                 {
                     workerWindowMessage2 = this.workerWindow_message62;
-                    this.DisplayMessage(2, workerWindowMessage2);
+                    this.DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage2);
                 }
                 // Only the resolution result of the last image picks the message, so a mismatch in
                 // an earlier file is not reported.
@@ -824,17 +824,17 @@ namespace LayoutEFbis
                 {
                     case 1:
                         workerWindowMessage2 = this.workerWindow_message63;
-                        this.DisplayMessage(2, workerWindowMessage2);
+                        this.DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage2);
                         break;
 
                     case 2:
                         workerWindowMessage2 = this.workerWindow_message64;
-                        this.DisplayMessage(2, workerWindowMessage2);
+                        this.DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage2);
                         break;
 
                     case 3:
                         workerWindowMessage2 = this.workerWindow_message65;
-                        this.DisplayMessage(2, workerWindowMessage2);
+                        this.DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage2);
                         break;
                 }
             }

@@ -60,7 +60,7 @@ namespace LayoutEFbis
                 // nothing, rather than pasting a tool copied earlier.
                 cloneCollection.Reset();
 
-                DisplayMessage(3, workerWindow_message73);
+                DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message73);
             }
         }
 

@@ -497,7 +497,7 @@ namespace LayoutEFbis
                 if (e.Error != null)
                 {
                     workerWindowMessage = e.Error.Message;
-                    this.DisplayMessage(3, workerWindowMessage);
+                    this.DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage);
                 }
                 // Statistics and the image panel tab come back only when the session failed or was
                 // cancelled. A successful run leaves that part of the UI as it was.

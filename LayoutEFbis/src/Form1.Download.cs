@@ -276,7 +276,7 @@ namespace LayoutEFbis
                 // then the confirmation message below is not shown.
                 doc.Save(sf_settings.FileName);
 
-                DisplayMessage(3, workerWindow_message86, true);
+                DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message86, true);
             }
         }
        
@@ -295,13 +295,13 @@ namespace LayoutEFbis
                 // throw if the worker were already running.
                 if (downloadAllInspectionsWorker.IsBusy)
                 {
-                    DisplayMessage(2, workerWindow_message32);
+                    DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                     LogUtilities.PrintLogMessage("downloadAllInspectionsWorker busy.");
                     return;
                 }
 
                 workerWindowMessage = workerWindow_message89;
-                DisplayMessage(3, workerWindowMessage, false);
+                DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
 
                 // The 30000 ms (30 s) timer runs while the download is in progress. It is stopped
                 // in RunWorkerCompleted.
@@ -326,13 +326,13 @@ namespace LayoutEFbis
 
                 if (downloadAllInspectionsWorker.IsBusy)
                 {
-                    DisplayMessage(2, workerWindow_message32);
+                    DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                     LogUtilities.PrintLogMessage("downloadAllInspectionsWorker busy.");
                     return;
                 }
 
                 workerWindowMessage = workerWindow_message89;
-                DisplayMessage(3, workerWindowMessage, false);
+                DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
 
                 resetTimer.Interval = 30000;
                 resetTimer.Start();
@@ -368,12 +368,12 @@ namespace LayoutEFbis
                 {
                     string msg = workerWindow.Message + "\n" + workerWindow_message0 + "\n\n";
                     msg += workerWindow_message90;
-                    DisplayMessage(3, msg, true);
+                    DisplayMessage((int)LogMessageType.INFO_MSG, msg, true);
                 }
                 else
                 {
                     string msg2 = workerWindow.Message + "\n" + workerWindow_message90b;
-                    DisplayMessage(2, msg2, true);
+                    DisplayMessage((int)LogMessageType.ERROR_MSG, msg2, true);
                 }
             }
         }

@@ -43,7 +43,7 @@ namespace LayoutEFbis
             catch (Exception ex)
             {
                 LogUtilities.PrintLogMessage(ex);
-                DisplayMessage(2, workerWindow_message50);
+                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message50);
                 return false;
             }
             _curSVSInspPath = saveDlg.FileName;
@@ -162,7 +162,7 @@ namespace LayoutEFbis
             {
                 LogUtilities.PrintLogMessage(ex);
                 ResetState();
-                DisplayMessage(2, workerWindow_message45);
+                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message45);
             }
         }
 

@@ -168,7 +168,7 @@ namespace LayoutEFbis
         {
             if (resetWorker.IsBusy)
             {
-                DisplayMessage(2, workerWindow_message32);
+                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                 LogUtilities.PrintLogMessage("resetWorker busy.");
                 return;
             }
@@ -180,7 +180,7 @@ namespace LayoutEFbis
             if (_live)
                 StopLive();
             workerWindowMessage = workerWindow_message16;
-            DisplayMessage(3, workerWindowMessage, false);
+            DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
             resetTimer.Interval = 30000;
             resetTimer.Start();
             resetWorker.RunWorkerAsync();
@@ -204,7 +204,7 @@ namespace LayoutEFbis
                 return;
             if ((int)e.Result == 0)
             {
-                DisplayMessage(3, _autoReboot ? workerWindow_message60b : workerWindow_message60, true);
+                DisplayMessage((int)LogMessageType.INFO_MSG, _autoReboot ? workerWindow_message60b : workerWindow_message60, true);
                 if (_autoReboot)
                     svsConnManager.Reboot();
                 Thread.Sleep(100);
@@ -212,7 +212,7 @@ namespace LayoutEFbis
             }
             else
             {
-                DisplayMessage(2, workerWindow_message17 + " (" + e.Result + ")", true);
+                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message17 + " (" + e.Result + ")", true);
             }
         }
 

@@ -711,7 +711,7 @@ namespace LayoutEFbis
                     if (!discoveryWorker.IsBusy)
                     {
                         workerWindowMessage = _LayoutEFbis.workerWindow_message10;
-                        DisplayMessage(3, workerWindowMessage, false);
+                        DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
                         stepsPanel1.OffLineEnabled = false;
                         stepsPanel1.OnLineEnabled = false;
                         _discoveryCommand = SVSDiscoveryManager.DISCOVERY_COMMANDS.FINDSVS;
@@ -723,7 +723,7 @@ namespace LayoutEFbis
                     }
                     else
                     {
-                        DisplayMessage(2, _LayoutEFbis.workerWindow_message32, false);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, _LayoutEFbis.workerWindow_message32, false);
                         LogUtilities.PrintLogMessage("Discovery Panel User Event: discoveryWorker is Busy. ");
                     }
                     break;
@@ -1014,7 +1014,7 @@ namespace LayoutEFbis
             if ((_curInspection.InspectionToolsPool.Count >= maxTools))
             {
                 string message = _LayoutEFbis.workerWindow_message68a + maxTools + _LayoutEFbis.workerWindow_message68b;
-                DisplayMessage(3, message, true);
+                DisplayMessage((int)LogMessageType.INFO_MSG, message, true);
                 return false;
 
             }

@@ -261,7 +261,7 @@ namespace LayoutEFbis
             resetWorker.CancelAsync();
             uploadOnSensorWorker.CancelAsync();
             downloadAllInspectionsWorker.CancelAsync();
-            DisplayMessage(2, workerWindow_message20);
+            DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message20);
         }
 
         /// <summary>
@@ -376,7 +376,7 @@ namespace LayoutEFbis
                             VisionToolLibrary5.Utils.LogUtilities.PrintLogMessage(ex2);
                         }
                     }
-                    DisplayMessage(2, workerWindow_message50);
+                    DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message50);
                 }
             }
         }
@@ -489,7 +489,7 @@ namespace LayoutEFbis
                 Console.WriteLine("ERRORE IN CARICAMENTO ISPE: " + e.Message);
                 ResetState();
                 String text = workerWindow_message45;
-                DisplayMessage(2, text);
+                DisplayMessage((int)LogMessageType.ERROR_MSG, text);
             }
 
             return;
@@ -534,7 +534,7 @@ namespace LayoutEFbis
             {
                 if (!SynchronizeSensorWithInspection())
                 {
-                    DisplayMessage(2, workerWindow_message58);
+                    DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message58);
                     ResetState(0);
                     this._currentResolution = 0;
                     return;
@@ -588,13 +588,13 @@ namespace LayoutEFbis
                 // sensor and the file must also map to bytestream version 4.0 or later.
                 if (Convert.ToInt32(elem.InnerText) != _modelType)
                 {
-                    DisplayMessage(2, questionWindowUploadSettings_message2, true);
+                    DisplayMessage((int)LogMessageType.ERROR_MSG, questionWindowUploadSettings_message2, true);
                     return;
                 }
                 else if (InspVersion.CompareVersions(bytestreamVersionSensor, "4.0") < 0 ||
                     InspVersion.CompareVersions(bytestreamVersionSettings, "4.0") < 0)
                 {
-                    DisplayMessage(2, questionWindowUploadSettings_message3, true);
+                    DisplayMessage((int)LogMessageType.ERROR_MSG, questionWindowUploadSettings_message3, true);
                     return;
                 }
                 this.questionWindowUploadSettings = new QuestionWindowUploadSettings(this.culture, this, _xmlDoc);
@@ -619,12 +619,12 @@ namespace LayoutEFbis
                     // A second upload is refused while one is still running.
                     if (this.uploadOnSensorWorker.IsBusy)
                     {
-                        this.DisplayMessage(2, this.workerWindow_message32);
+                        this.DisplayMessage((int)LogMessageType.ERROR_MSG, this.workerWindow_message32);
                         LogUtilities.PrintLogMessage("uploadOnSensorWorker busy.");
                         return;
                     }
                     this.workerWindowMessage = this.workerWindow_message87;
-                    this.DisplayMessage(3, this.workerWindowMessage, false);
+                    this.DisplayMessage((int)LogMessageType.INFO_MSG, this.workerWindowMessage, false);
                     // The same timer used for reset acts as a 30-second guard: 30000 ms.
                     this.resetTimer.Interval = 30000; //30 sec
                     this.resetTimer.Start();
@@ -660,7 +660,7 @@ namespace LayoutEFbis
                     String text = this.workerWindow.Message +
                         "\n" + this.workerWindow_message0;
                     text += "\n\n" + this.workerWindow_message88;
-                    DisplayMessage(3, text, true);
+                    DisplayMessage((int)LogMessageType.INFO_MSG, text, true);
                     // After a successful upload the sensor is rebooted and then disconnected, so
                     // the new network settings take effect. The short pause gives the reboot
                     // command time to go out before the link is dropped.
@@ -672,7 +672,7 @@ namespace LayoutEFbis
                 {
                     String text = this.workerWindow.Message +
                         "\n" + this.workerWindow_message88b;
-                    DisplayMessage(2, text, true);
+                    DisplayMessage((int)LogMessageType.ERROR_MSG, text, true);
                 }
             }
         }

@@ -479,14 +479,14 @@ namespace LayoutEFbis
                                             System.Windows.Forms.MessageBoxIcon.Exclamation,
                                             System.Windows.Forms.MessageBoxDefaultButton.Button1);
                         break;
-                    case 2:
+                    case (int)LogMessageType.ERROR_MSG:
                         workerWindow.DoNotShowAgainVisible = false;
                         workerWindow.ErrorMessage = message;
                         workerWindow.WindowImage = LayoutEFbis.Properties.Resources.errorIcon;
                         workerWindow.ButtonVisible = true;
                         workerWindow.Show();
                         break;
-                    case 3:
+                    case (int)LogMessageType.INFO_MSG:
                         workerWindow.DoNotShowAgainVisible = false;
                         workerWindow.Message = message;
                         workerWindow.WindowImage = LayoutEFbis.Properties.Resources.infoIcon;
@@ -543,14 +543,14 @@ namespace LayoutEFbis
                                             System.Windows.Forms.MessageBoxIcon.Exclamation,
                                             System.Windows.Forms.MessageBoxDefaultButton.Button1);
                         break;
-                    case 2:
+                    case (int)LogMessageType.ERROR_MSG:
                         workerWindow.DoNotShowAgainVisible = false;
                         workerWindow.ErrorMessage = message;
                         workerWindow.WindowImage = LayoutEFbis.Properties.Resources.errorIcon;
                         workerWindow.ButtonVisible = true;
                         workerWindow.Show();
                         break;
-                    case 3:
+                    case (int)LogMessageType.INFO_MSG:
                         workerWindow.DoNotShowAgainVisible = false;
                         workerWindow.Message = message;
                         workerWindow.WindowImage = LayoutEFbis.Properties.Resources.infoIcon;

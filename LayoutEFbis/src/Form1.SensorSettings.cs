@@ -28,7 +28,7 @@ namespace LayoutEFbis
                 case 0: //ERASE ALL
                     if(settingsWorker.IsBusy)
                     {
-                        DisplayMessage(2, workerWindow_message32);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                         LogUtilities.PrintLogMessage("SettingsWorker busy. \nWork request: ERASE ALL \nPrevious work: " + SensorSettingsWindow.GetWork(settingsWorkerWork));
                     }
                     else
@@ -49,7 +49,7 @@ namespace LayoutEFbis
                 case 1: //ERASE SELECTED
                     if(settingsWorker.IsBusy)
                     {
-                        DisplayMessage(2, workerWindow_message32);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                         LogUtilities.PrintLogMessage("SettingsWorker busy. \nWork request: ERASE SELECTED \nPrevious work: " + SensorSettingsWindow.GetWork(settingsWorkerWork));
                     }
                     else
@@ -69,7 +69,7 @@ namespace LayoutEFbis
                 case 2: //CHANGE INSPECTION
                     if(settingsWorker.IsBusy)
                     {
-	                    DisplayMessage(2, workerWindow_message32);
+	                    DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
 	                    LogUtilities.PrintLogMessage("SettingsWorker busy. \nWork request: CHANGE INSPECTION \nPrevious work: " + SensorSettingsWindow.GetWork(settingsWorkerWork));
                     }
                     else
@@ -84,7 +84,7 @@ namespace LayoutEFbis
                 case 3: //CHANGE NETWORK SETTINGS
                     if(settingsWorker.IsBusy)
                     {
-                        DisplayMessage(2, workerWindow_message32);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                         LogUtilities.PrintLogMessage("SettingsWorker busy. \nWork request: CHANGE NETWORK SETTINGS \nPrevious work: " + SensorSettingsWindow.GetWork(settingsWorkerWork));
                     }
                     else
@@ -97,7 +97,7 @@ namespace LayoutEFbis
                             if(newIP.Equals("0.0.0.0") || newMask.Equals("0.0.0.0"))
                             {
                                 //NOTIFY USER THAT THERE WERE SOME PROBLEMS
-                                DisplayMessage(2, workerWindow_message33);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message33);
                                 //SUGGEST STATIC IP
                                 string[] hostIP = LogUtilities.GetMyAddresses().Split('&');
                                 sensorSettingsWindow.S_IP = LogUtilities.CalculateSuggestedIP(hostIP[1]);
@@ -120,7 +120,7 @@ namespace LayoutEFbis
                         {
                             newName = _currentSVSName;
                             sensorSettingsWindow.SVSName = _currentSVSName;
-                            DisplayMessage(3, workerWindow_message74);
+                            DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message74);
                             return;
                         }
 
@@ -143,7 +143,7 @@ namespace LayoutEFbis
                 case 6: //SAVE INSPECTION TO SYSTEM
                     if (settingsWorker.IsBusy)
                     {
-                        DisplayMessage(2, workerWindow_message32);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                         LogUtilities.PrintLogMessage("SettingsWorker busy. \nWork request: SAVE INSPECTION \nPrevious work: " + SensorSettingsWindow.GetWork(settingsWorkerWork));
                     }
                     else
@@ -231,7 +231,7 @@ namespace LayoutEFbis
                     if (settingsWorker.IsBusy)
                     {
                         LogUtilities.PrintLogMessage("SettingsWorker busy. \nWork request: UPDATE FIRMWARE \nPrevious work: " + SensorSettingsWindow.GetWork(settingsWorkerWork));
-                        DisplayMessage(2, workerWindow_message32);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                     }
                     else
                     {
@@ -255,7 +255,7 @@ namespace LayoutEFbis
                 case 10:
                     if (settingsWorker.IsBusy)
                     {
-                        DisplayMessage(2, workerWindow_message32);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                         LogUtilities.PrintLogMessage("SettingsWorker busy. \nWork request: INSPECTION SELECTION PROTOCOL \nPrevious work: " + SensorSettingsWindow.GetWork(settingsWorkerWork));
                     }
                     else
@@ -306,11 +306,11 @@ namespace LayoutEFbis
                             }
                             if (res)
                             {
-                                DisplayMessage(3, str, true);
+                                DisplayMessage((int)LogMessageType.INFO_MSG, str, true);
                             }
                             else
                             {
-                                DisplayMessage(3, workerWindow_message55);
+                                DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message55);
                             }
                             // When only the teach button changed, no worker runs, so the window is
                             // closed here directly.
@@ -732,14 +732,14 @@ namespace LayoutEFbis
                     break;
 
                 case 14:
-                    DisplayMessage(3, (string)se._value + workerWindow_message69, false);
+                    DisplayMessage((int)LogMessageType.INFO_MSG, (string)se._value + workerWindow_message69, false);
                     break;
 
                 case 15: //UPDATE BOOT FIRMWARE
                     if (settingsWorker.IsBusy)
                     {
                         LogUtilities.PrintLogMessage("SettingsWorker busy. \nWork request: UPDATE FIRMWARE \nPrevious work: " + SensorSettingsWindow.GetWork(settingsWorkerWork));
-                        DisplayMessage(2, workerWindow_message32);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                     }
                     else
                     {
@@ -752,7 +752,7 @@ namespace LayoutEFbis
                     if (settingsWorker.IsBusy)
                     {
                         LogUtilities.PrintLogMessage("SettingsWorker busy. \nWork request: SERIAL CONFIGURATION \nPrevious work: " + SensorSettingsWindow.GetWork(settingsWorkerWork));
-                        DisplayMessage(2, workerWindow_message32);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                     }
                     else
                     {
@@ -767,7 +767,7 @@ namespace LayoutEFbis
                     if (settingsWorker.IsBusy)
                     {
                         LogUtilities.PrintLogMessage("SettingsWorker busy. \nWork request: COMMUNICATION CONFIGURATION \nPrevious work: " + SensorSettingsWindow.GetWork(settingsWorkerWork));
-                        DisplayMessage(2, workerWindow_message32);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                     }
                     else
                     {
@@ -835,7 +835,7 @@ namespace LayoutEFbis
                     if (settingsWorker.IsBusy)
                     {
                         LogUtilities.PrintLogMessage("SettingsWorker busy. \nWork request: UPDATE BOOT FIRMWARE \nPrevious work: " + SensorSettingsWindow.GetWork(settingsWorkerWork));
-                        DisplayMessage(2, workerWindow_message32);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                     }
                     else
                     {
@@ -919,7 +919,7 @@ namespace LayoutEFbis
             Console.WriteLine("SENSOR SETTINGS TIMER!!!");
             settingsWorker.CancelAsync();
             sensorSettingsWindow.Close();
-            DisplayMessage(2, workerWindow_message20);
+            DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message20);
             newIP = newName = newMask = "";
         }
         private void settingsWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)

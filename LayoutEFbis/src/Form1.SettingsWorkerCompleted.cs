@@ -45,7 +45,7 @@ namespace LayoutEFbis
                 // A worker exception closes the settings window, clears the pending network values
                 // and reports a generic failure, whatever task was running.
                 sensorSettingsWindow.Close();
-                DisplayMessage(2, workerWindow_message20);
+                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message20);
                 newIP = newName = newMask = "";
                 settingsWorkerWork = WorkRequested.idle;
                 return;
@@ -62,11 +62,11 @@ namespace LayoutEFbis
 
                         if (!_autoReboot)
                         {
-                            DisplayMessage(3, workerWindow_message18);
+                            DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message18);
                         }
                         else
                         {
-                            DisplayMessage(3, workerWindow_message18bis);
+                            DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message18bis);
                         }
                         // The short pause lets the message be shown before the connection is torn
                         // down.
@@ -74,7 +74,7 @@ namespace LayoutEFbis
                         DisconnectFromSVS(true);
                     }                      
                     else
-                        DisplayMessage(2, workerWindow_message17);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message17);
                     sensorSettingsWindow.Close();
                     break;
 
@@ -127,10 +127,10 @@ namespace LayoutEFbis
                         // This blocks the UI thread for that time.
                         Thread.Sleep(1000);
                         sensorSettingsWindow.UpdateProgress(0, SensorSettingsWindow.ProgressType.InspStatus);
-                        DisplayMessage(3, workerWindow_message19);                       
+                        DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message19);                       
                     }                      
                     else
-                        DisplayMessage(2, workerWindow_message20);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message20);
                     break;
 
                 case WorkRequested.checkedItemDelete:
@@ -140,10 +140,10 @@ namespace LayoutEFbis
                         sensorSettingsWindow.UpdateProgress(100, SensorSettingsWindow.ProgressType.InspStatus);
                         Thread.Sleep(1000);
                         sensorSettingsWindow.Close();
-                        DisplayMessage(3, workerWindow_message56);
+                        DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message56);
                     }                    
                     else
-                        DisplayMessage(2, workerWindow_message20);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message20);
                     break;
 
                 case WorkRequested.allDelete:
@@ -153,10 +153,10 @@ namespace LayoutEFbis
                         sensorSettingsWindow.UpdateProgress(100, SensorSettingsWindow.ProgressType.InspStatus);
                         Thread.Sleep(1000);
                         sensorSettingsWindow.Close();
-                        DisplayMessage(3, workerWindow_message57);
+                        DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message57);
                     }                      
                     else
-                        DisplayMessage(2, workerWindow_message20);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message20);
                     break;
 
                 // After a save, the current script is marked on the status table and
@@ -194,7 +194,7 @@ namespace LayoutEFbis
                             {
                                 if (diagnosticWorker.IsBusy)
                                 {
-                                    DisplayMessage(2, workerWindow_message32);
+                                    DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                                     LogUtilities.PrintLogMessage("Save inspection on SVS: diagnosticWorker is Busy. ");
                                     return;
                                 }
@@ -206,7 +206,7 @@ namespace LayoutEFbis
                             }
                             else if (fastDiagnosticWorker.IsBusy)
                             {
-                                DisplayMessage(2, workerWindow_message32);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                                 LogUtilities.PrintLogMessage("Save inspection on SVS: fastDiagnosticWorker is Busy. ");
                                 return;
                             }
@@ -223,7 +223,7 @@ namespace LayoutEFbis
                         sensorSettingsWindow.Close();
                     }
                     else
-                        DisplayMessage(2, workerWindow_message20);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message20);
                     break;
                     // The firmware result code picks the message: 0 means success, 1 to 7 and -2
                     // mean failures. Every code, including any not listed, ends with a disconnect.
@@ -254,40 +254,40 @@ namespace LayoutEFbis
                                 else
                                     workerWindowMessage = workerWindowMessage + workerWindow.Message + "\n\n" + workerWindow_message23ter;
                                 
-                                DisplayMessage(3, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
                                 break;
                             case 1:
                                 workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message49 + workerWindow_message49a;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                             case 2:
                                 workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message49 + workerWindow_message49b;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                             case 3:
                                 workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message49 + workerWindow_message49c;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                             case 4:
                                 workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message48 + "\n";
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                             case 5:
                                 workerWindowMessage = workerWindow.Message + workerWindow_message51;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                             case 6:
                                 // Codes 6 and 7 append _rescueInsp after the message text.
                                 workerWindowMessage = workerWindow.Message + workerWindow_message71 + _rescueInsp;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                             case 7:
                                 workerWindowMessage = workerWindow.Message + workerWindow_message72 + _rescueInsp;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                             case -2:
                                 workerWindowMessage = workerWindow.Message + workerWindow_message84;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                         }
                         Console.WriteLine("Chiamo la DisconnectFromSVS");
@@ -375,7 +375,7 @@ namespace LayoutEFbis
                                 // idle.
                                 if (!SynchronizeSensorWithInspection())
                                 {
-                                    DisplayMessage(2, workerWindow_message58);
+                                    DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message58);
                                     ResetState(0);
                                     _currentResolution = 0;
                                     return;
@@ -430,28 +430,28 @@ namespace LayoutEFbis
                                 Console.WriteLine("ERRORE IN CARICAMENTO ISPE: " + e1.Message);
                                 ResetState();
                                 string eText = workerWindow_message45;
-                                DisplayMessage(2, eText);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, eText);
                             }
                             Thread.Sleep(1000);
                             sensorSettingsWindow.Close();
                         }
                         else
                         {
-                            DisplayMessage(2, workerWindow_message20);
+                            DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message20);
                         }
                         break;
                     // The protocol (inspection selection) was set: result 1.
                     case WorkRequested.SetDigitalIO:
                         if ((int)e.Result == 1)
                         {
-                            DisplayMessage(3, workerWindow_message70);
+                            DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message70);
                             sensorSettingsWindow.UpdateProgress(100, SensorSettingsWindow.ProgressType.Flasher);
                             Thread.Sleep(1000);
                             sensorSettingsWindow.UpdateProgress(0, SensorSettingsWindow.ProgressType.Flasher);
                         }
                         else
                         {
-                            DisplayMessage(2, workerWindow_message20);
+                            DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message20);
                         }
                         break;
 
@@ -462,15 +462,15 @@ namespace LayoutEFbis
                         if ((int)e.Result == 1)
                         {
                             if(!_autoReboot)
-                                DisplayMessage(3, workerWindow_message60);
+                                DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message60);
                             else
-                                DisplayMessage(3, workerWindow_message60b);
+                                DisplayMessage((int)LogMessageType.INFO_MSG, workerWindow_message60b);
                             Thread.Sleep(100);
                             DisconnectFromSVS(true);
                         }
                         else
                         {
-                            DisplayMessage(2, workerWindow_message17);
+                            DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message17);
                         }
                         sensorSettingsWindow.Close();
                         break;
@@ -492,7 +492,7 @@ namespace LayoutEFbis
                                     rebootReboot_message0 = workerWindow_message70 + "\n\n" + workerWindow_message60;
                                 else
                                     rebootReboot_message0 = workerWindow_message70 + "\n\n" + workerWindow_message60b;
-                                DisplayMessage(3, rebootReboot_message0);
+                                DisplayMessage((int)LogMessageType.INFO_MSG, rebootReboot_message0);
 
                                 Thread.Sleep(1000);
                                 DisconnectFromSVS(true);
@@ -506,19 +506,19 @@ namespace LayoutEFbis
                                 else
                                     rebootReboot_message1 = workerWindow_message20 + "\n\n" + workerWindow_message60b;
                                  
-                                DisplayMessage(2, rebootReboot_message1);                              
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, rebootReboot_message1);                              
                                 Thread.Sleep(1000);
                                 DisconnectFromSVS(true);
                                 sensorSettingsWindow.Close();
                                 break;
                             case 2:
                                 string rebootReboot_message2 = workerWindow_message70 + "\n\n" + workerWindow_message17;
-                                DisplayMessage(2, rebootReboot_message2);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, rebootReboot_message2);
                                 Thread.Sleep(100);
                                 break;
                             case 3:
                                 string rebootReboot_message3 = workerWindow_message20 + "\n\n" + workerWindow_message17;
-                                DisplayMessage(2, rebootReboot_message3);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, rebootReboot_message3);
                                 Thread.Sleep(100);
                                 break;
                         }
@@ -545,19 +545,19 @@ namespace LayoutEFbis
                                 }
                                 else
                                     workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message23;
-                                DisplayMessage(3, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
                                 break;
                             case 1:
                                 workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message49 + workerWindow_message49a;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                             case 2:
                                 workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message49 + workerWindow_message49b;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;                      
                             case -2:
                                 workerWindowMessage = workerWindow.Message + workerWindow_message75;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                         }
                         Console.WriteLine("Chiamo la DisconnectFromSVS");
@@ -580,19 +580,19 @@ namespace LayoutEFbis
                                 }
                                 else
                                     workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message23;
-                                DisplayMessage(3, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
                                 break;
                             case 1:
                                 workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message49 + workerWindow_message49a;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                             case 2:
                                 workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message49 + workerWindow_message49b;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                             case -2:
                                 workerWindowMessage = workerWindow.Message + workerWindow_message75;
-                                DisplayMessage(2, workerWindowMessage, false);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindowMessage, false);
                                 break;
                         }
                         Console.WriteLine("Chiamo la DisconnectFromSVS");
@@ -606,12 +606,12 @@ namespace LayoutEFbis
                         if ((int)e.Result == 0)
                         {
                             workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message82;
-                            DisplayMessage(3, workerWindowMessage, false);
+                            DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
                         }
                         else
                         {
                             workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message83;
-                            DisplayMessage(3, workerWindowMessage, false);
+                            DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
                         }
                         break;
                 case WorkRequested.SetTriggerOnly:
@@ -619,12 +619,12 @@ namespace LayoutEFbis
                         if ((int)e.Result == 0)
                         {
                             workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message82;
-                            DisplayMessage(3, workerWindowMessage, false);
+                            DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
                         }
                         else
                         {
                             workerWindowMessage = workerWindow.Message + "\n\n" + workerWindow_message83;
-                            DisplayMessage(3, workerWindowMessage, false);
+                            DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
                         }
                         break;
                    }

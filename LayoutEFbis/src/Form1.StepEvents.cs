@@ -579,13 +579,13 @@ namespace LayoutEFbis
                         {
                             if (discoveryWorker.IsBusy)
                             {
-                                DisplayMessage(2, workerWindow_message32);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                                 LogUtilities.PrintLogMessage("Steps Panel - on line selection: discoveryWorker is Busy. ");
                                 return;
                             }
                             _chooseOnLineOption = true;
                             workerWindowMessage = workerWindow_message10;
-                            DisplayMessage(3, workerWindowMessage, false);
+                            DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
                             this.stepsPanel1.OffLineEnabled = false;
                             this.stepsPanel1.OnLineEnabled = false;
                             this._discoveryCommand = DISCOVERY_COMMANDS.FINDSVS;
@@ -916,7 +916,7 @@ namespace LayoutEFbis
                         {
                             if (diagnosticWorker.IsBusy)
                             {
-                                DisplayMessage(2, workerWindow_message32);
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                                 LogUtilities.PrintLogMessage("Question Window - save on SVS: diagnosticWorker is Busy. ");
                                 return;
                             }
@@ -929,7 +929,7 @@ namespace LayoutEFbis
                             
                                 if (fastDiagnosticWorker.IsBusy)
                                 {
-                                    DisplayMessage(2, workerWindow_message32);
+                                    DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                                     LogUtilities.PrintLogMessage("Question Window - save on SVS: fastDiagnosticWorker is Busy. ");
                                     return;
                                 }
@@ -959,12 +959,12 @@ namespace LayoutEFbis
 
                     if (discoveryWorker.IsBusy)
                     {
-                        DisplayMessage(2, workerWindow_message32);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message32);
                         LogUtilities.PrintLogMessage("Connection Window - activate discovery: discoveryWorker is Busy. ");
                         return;
                     }
                     workerWindowMessage = workerWindow_message10;
-                    DisplayMessage(3, workerWindowMessage, false);
+                    DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
                     this.stepsPanel1.OffLineEnabled = false;
                     this.stepsPanel1.OnLineEnabled = false;
                     this._discoveryCommand = DISCOVERY_COMMANDS.FINDSVS;
@@ -1016,13 +1016,13 @@ namespace LayoutEFbis
                     // at this point.
                     if (discoveryWorker.IsBusy)
                     {
-                        DisplayMessage(2, workerWindow_message59);
+                        DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message59);
                         LogUtilities.PrintLogMessage("StartUp Window - activate discovery: discoveryWorker is Busy. ");
                         return;
                     }
                     this.stepsPanel1.OnLineChecked = true;
                     workerWindowMessage = workerWindow_message10;
-                    DisplayMessage(3, workerWindowMessage, false);
+                    DisplayMessage((int)LogMessageType.INFO_MSG, workerWindowMessage, false);
                     this.stepsPanel1.OffLineEnabled = false;
                     this.stepsPanel1.OnLineEnabled = false;
                     this._discoveryCommand = DISCOVERY_COMMANDS.FINDSVS;

@@ -398,10 +398,10 @@ namespace LayoutEFbis
                         switch (returnCode)
                         {
                             case 1:
-                                DisplayMessage(2, workerWindow_message26); //I've not received an image after the last statement
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message26); //I've not received an image after the last statement
                                 break;
                             case 2:
-                                DisplayMessage(2, workerWindow_message27); //I've not received a result after the last execution
+                                DisplayMessage((int)LogMessageType.ERROR_MSG, workerWindow_message27); //I've not received a result after the last execution
                                 break;
                         }
                         return false;
