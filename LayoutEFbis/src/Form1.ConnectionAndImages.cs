@@ -262,6 +262,20 @@ namespace LayoutEFbis
             }
         }
 
+        /// <summary>
+        /// Puts a new connectionWorker, wired as the designer wires it, in place of a busy one.
+        /// </summary>
+        private void ReplaceConnectionWorker()
+        {
+            this.connectionWorker.Dispose();
+            this.connectionWorker = new BackgroundWorker();
+            this.connectionWorker.WorkerReportsProgress = true;
+            this.connectionWorker.WorkerSupportsCancellation = true;
+            this.connectionWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.connectionWorker_RunWorkerCompleted);
+            this.connectionWorker.DoWork += new DoWorkEventHandler(this.connectionWorker_DoWork);
+            this.connectionWorker.ProgressChanged += new ProgressChangedEventHandler(this.connectionWorker_ProgressChanged);
+        }
+
         private bool ConnectToSVS(string svsIP)
         {
             LogUtilities.PrintLogMessage("Connect to SVS: " + svsIP);
@@ -280,13 +294,7 @@ namespace LayoutEFbis
                 {
                     LogUtilities.PrintLogMessage("Connect To SVS: connectionWorker is Busy. ");
                     this.connectionWorker.CancelAsync();
-                    this.connectionWorker.Dispose();
-                    this.connectionWorker = new BackgroundWorker();
-                    this.connectionWorker.WorkerReportsProgress = true;
-                    this.connectionWorker.WorkerSupportsCancellation = true;
-                    this.connectionWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.connectionWorker_RunWorkerCompleted);
-                    this.connectionWorker.DoWork += new DoWorkEventHandler(this.connectionWorker_DoWork);
-                    this.connectionWorker.ProgressChanged += new ProgressChangedEventHandler(this.connectionWorker_ProgressChanged);
+                    this.ReplaceConnectionWorker();
                     this.connectionTimer.Start();
                     Console.WriteLine("CONNECTION TIMER: start");
                     this.workerWindowMessage = this.workerWindow_message12 + "\n" + this.workerWindow_message28 + " " + this._currentSVSIP + "\n" + this.workerWindow_message13 + " " + this._currentSVSMask;
@@ -338,13 +346,7 @@ namespace LayoutEFbis
                     {
                         LogUtilities.PrintLogMessage("Disconnect From SVS: connectionWorker is Busy. ");
                         this.connectionWorker.CancelAsync();
-                        this.connectionWorker.Dispose();
-                        this.connectionWorker = new BackgroundWorker();
-                        this.connectionWorker.WorkerReportsProgress = true;
-                        this.connectionWorker.WorkerSupportsCancellation = true;
-                        this.connectionWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.connectionWorker_RunWorkerCompleted);
-                        this.connectionWorker.DoWork += new DoWorkEventHandler(this.connectionWorker_DoWork);
-                        this.connectionWorker.ProgressChanged += new ProgressChangedEventHandler(this.connectionWorker_ProgressChanged);
+                        this.ReplaceConnectionWorker();
                     }
                     if (this._live)
                     {
@@ -386,13 +388,7 @@ namespace LayoutEFbis
                     {
                         LogUtilities.PrintLogMessage("DisconnectFromSVS: connectionWorker is Busy. ");
                         this.connectionWorker.CancelAsync();
-                        this.connectionWorker.Dispose();
-                        this.connectionWorker = new BackgroundWorker();
-                        this.connectionWorker.WorkerReportsProgress = true;
-                        this.connectionWorker.WorkerSupportsCancellation = true;
-                        this.connectionWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.connectionWorker_RunWorkerCompleted);
-                        this.connectionWorker.DoWork += new DoWorkEventHandler(this.connectionWorker_DoWork);
-                        this.connectionWorker.ProgressChanged += new ProgressChangedEventHandler(this.connectionWorker_ProgressChanged);
+                        this.ReplaceConnectionWorker();
                     }
                     if (this._live)
                     {
