@@ -637,17 +637,7 @@ namespace LayoutEFbis
                 LogUtilities.PrintLogMessage("ECCEZIONE BW DIAGNOSTICA (statistiche)");
                 LogUtilities.PrintLogMessage(ex);
                 if (runStatusSet)
-                {
-                    try
-                    {
-                        if (svsConnManager.IsConnected && !svsConnManager.SetLiveStatus())
-                            LogUtilities.PrintLogMessage("BW DIAGNOSTICA (statistiche): ERRORE in SetLiveStatus. ");
-                    }
-                    catch (Exception liveExc)
-                    {
-                        LogUtilities.PrintLogMessage(liveExc);
-                    }
-                }
+                    PutLiveBackAfterFailedRun("statistiche");
             }
             
         }

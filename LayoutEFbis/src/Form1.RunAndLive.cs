@@ -276,17 +276,24 @@ namespace LayoutEFbis
                 LogUtilities.PrintLogMessage("ECCEZIONE BW DIAGNOSTICA (grafica)");
                 LogUtilities.PrintLogMessage(exc);
                 if (runStatusSet)
-                {
-                    try
-                    {
-                        if (svsConnManager.IsConnected && !svsConnManager.SetLiveStatus())
-                            LogUtilities.PrintLogMessage("BW DIAGNOSTICA (grafica): ERRORE in SetLiveStatus. ");
-                    }
-                    catch (Exception liveExc)
-                    {
-                        LogUtilities.PrintLogMessage(liveExc);
-                    }
-                }
+                    PutLiveBackAfterFailedRun("grafica");
+            }
+        }
+
+        /// <summary>
+        /// After an exception in a run that had set run mode, puts the sensor back in live while
+        /// it is still connected; a failure here is only logged.
+        /// </summary>
+        private void PutLiveBackAfterFailedRun(string run)
+        {
+            try
+            {
+                if (svsConnManager.IsConnected && !svsConnManager.SetLiveStatus())
+                    LogUtilities.PrintLogMessage("BW DIAGNOSTICA (" + run + "): ERRORE in SetLiveStatus. ");
+            }
+            catch (Exception liveExc)
+            {
+                LogUtilities.PrintLogMessage(liveExc);
             }
         }
 
