@@ -16,12 +16,6 @@ namespace VisionToolLibrary5.ROIShapeChange
             double element_oldLeft = Canvas.GetLeft(element);
             double element_oldTop = Canvas.GetTop(element);
 
-            // The centre is taken before NaN sizes are replaced, so an auto-sized element uses its
-            // measured size here.
-            double element_oldCenterX = element_oldLeft + (Double.IsNaN(element.Width) ? element.DesiredSize.Width : element.Width) / 2 + deltaCX;
-            double element_oldCenterY = element_oldTop + (Double.IsNaN(element.Height) ? element.DesiredSize.Height : element.Height) / 2 + deltaCY;
-
-
             // An auto-sized element has NaN Width or Height; adding a delta to NaN would stay NaN,
             // so the measured size is used instead.
             if (element.Width.Equals(Double.NaN))
@@ -29,6 +23,10 @@ namespace VisionToolLibrary5.ROIShapeChange
 
             if (element.Height.Equals(Double.NaN))
                 element.Height = element.DesiredSize.Height;
+
+            // The centre is taken after NaN sizes are replaced by the measured ones.
+            double element_oldCenterX = element_oldLeft + element.Width / 2 + deltaCX;
+            double element_oldCenterY = element_oldTop + element.Height / 2 + deltaCY;
 
             double oldHeight = element.Height;
             double oldWidth = element.Width;
