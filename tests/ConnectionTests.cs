@@ -104,6 +104,53 @@ public class ConnectionTests
         }
     }
 
+    // A sensor that answers GETINSP with an error of one field, and then closes the link: each
+    // command ends at once with false, well inside the 40 s watchdog that would otherwise end it.
+    [Fact]
+    public void CommandsEndOnAShortErrorAnswerAndOnAClosedLink()
+    {
+        TcpListener sensor = new TcpListener(IPAddress.Loopback, 0);
+        sensor.Start();
+        new Thread(() =>
+        {
+            using (TcpClient client = sensor.AcceptTcpClient())
+            {
+                NetworkStream stream = client.GetStream();
+                string command = "";
+                for (int b; (b = stream.ReadByte()) > 0;)
+                {
+                    command += (char)b;
+                }
+
+                while (command.StartsWith("RUALIVE") || command.StartsWith("GETINSP"))
+                {
+                    byte[] answer = System.Text.Encoding.ASCII.GetBytes(command.StartsWith("RUALIVE") ? "IMALIVE\0" : "ERR\0");
+                    stream.Write(answer, 0, answer.Length);
+                    command = "";
+                    for (int b; (b = stream.ReadByte()) > 0;)
+                    {
+                        command += (char)b;
+                    }
+                }
+            }
+        }) { IsBackground = true }.Start();
+        SVSConnectionHandler link = new SVSConnectionHandler();
+        try
+        {
+            Assert.True(link.ConnectToSVS("127.0.0.1", Port(sensor), Worker()));
+            Stopwatch elapsed = Stopwatch.StartNew();
+            byte[] loaded;
+            Assert.False(link.LoadInspection(out loaded, 1, Worker()));
+            Assert.False(link.SetExposureTime(100));
+            Assert.InRange(elapsed.ElapsedMilliseconds, 0, 10000);
+        }
+        finally
+        {
+            link.DisconnectFromSVS();
+            sensor.Stop();
+        }
+    }
+
     // The simulator link on its fixed 127.0.0.1:2045: connect, version, an inspection sent and
     // executed on a frame gives its result, and the disconnect is told with CLOSECONNECTION.
     [Fact]

@@ -2042,7 +2042,8 @@ namespace LayoutEFbis
                         int Slashcounter = 0;
                         // The header is read byte by byte because the binary payload follows at
                         // once. A string reader would run past the header into the program bytes.
-                        while (Slashcounter < 2)
+                        // An answer that ends before its second '&' (an error) ends at its zero.
+                        while (Slashcounter < 2 && !answer.EndsWith("\0", StringComparison.Ordinal))
                         {
                             int readByte = this._socketStream.ReadByte();
                             if (Convert.ToChar(readByte).Equals('&'))
@@ -2054,9 +2055,9 @@ namespace LayoutEFbis
                         }
 
                         LogUtilities.PrintLogMessage("GETINSP answer: " + answer);
-                        // Discards the rest of the header up to its zero terminator, so the
-                        // payload starts on a clean boundary.
-                        while (!Convert.ToChar(this._socketStream.ReadByte()).Equals('\0'))
+                        // Discards the rest of the header up to its zero terminator, unless read
+                        // already, so the payload starts on a clean boundary.
+                        while (!answer.EndsWith("\0", StringComparison.Ordinal) && !Convert.ToChar(this._socketStream.ReadByte()).Equals('\0'))
                         {
                             LogUtilities.PrintLogMessage("SKIPPING UNEXPECTED BYTES");
                         }
@@ -2127,7 +2128,7 @@ namespace LayoutEFbis
 
                         string answer = "";
                         int Slashcounter = 0;
-                        while (Slashcounter < 2)
+                        while (Slashcounter < 2 && !answer.EndsWith("\0", StringComparison.Ordinal))
                         {
                             int readByte = this._socketStream.ReadByte();
                             if (Convert.ToChar(readByte).Equals('&'))
@@ -2139,7 +2140,7 @@ namespace LayoutEFbis
                         }
 
                         LogUtilities.PrintLogMessage("GETINSP answer: " + answer);
-                        while (!Convert.ToChar(this._socketStream.ReadByte()).Equals('\0'))
+                        while (!answer.EndsWith("\0", StringComparison.Ordinal) && !Convert.ToChar(this._socketStream.ReadByte()).Equals('\0'))
                         {
                             LogUtilities.PrintLogMessage("SKIPPING UNEXPECTED BYTES");
                         }
@@ -5301,9 +5302,9 @@ namespace LayoutEFbis
 
             try
             {
-                // Keeps reading while the answer is empty. Nothing ends this loop except an answer
-                // or an exception, so the watchdog is what bounds the wait.
-                while (result.Equals(""))
+                // Keeps reading while the answer is empty and the link is up. A closed link ends
+                // the loop with what has been read, which is empty for no answer.
+                while (result.Equals("") && this._connectedToSVS)
                 {
                     if (this._connectedToSVS)
                     {
@@ -5313,6 +5314,11 @@ namespace LayoutEFbis
                         {
                             result += Convert.ToChar(currByte).ToString();
                             currByte = this._socketStream.ReadByte();
+                        }
+
+                        if (currByte < 0)
+                        {
+                            break;
                         }
                     }
                 }
@@ -5337,7 +5343,7 @@ namespace LayoutEFbis
 
             try
             {
-                while (result.Equals(""))
+                while (result.Equals("") && this._connectedToSVS)
                 {
                     if (this._connectedToSVS)
                     {
