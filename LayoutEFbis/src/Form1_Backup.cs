@@ -379,10 +379,8 @@ namespace LayoutEFbis
                     catch (Exception ex)
                     {
                         LogUtilities.PrintLogMessage(ex);
-                        e.Result = 8;
+                        result = 8;
                     }
-                    // This line runs after the catch and overwrites its 8 with the last result, so
-                    // an exception reports the code reached before it.
                     e.Result = result;
                     break;
                 #endregion
