@@ -152,6 +152,16 @@ public class Form1Tests
         // The top-left pixel, blue, green and red, as any reader of the file sees it.
         using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(file))
             Assert.Equal(System.Drawing.Color.FromArgb(colour.FramePixel[2], colour.FramePixel[1], colour.FramePixel[0]).ToArgb(), bitmap.GetPixel(0, 0).ToArgb());
+
+        // Rows of 5 pixels, 15 bytes, are padded to 16 in the file, as any reader expects.
+        colour.FrameWidth = 5;
+        colour.FrameHeight = 2;
+        colour.SizeImg = 30;
+        colour.FramePixel = Enumerable.Range(1, 30).Select(i => (byte)(i * 7)).ToArray();
+        Assert.Equal(0, BitmapUtilities.FrameToBmpFile(colour, file + "5"));
+        Assert.Equal(colour.FramePixel, BitmapUtilities.FileBmpToFrame(file + "5").FramePixel);
+        using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(file + "5"))
+            Assert.Equal(System.Drawing.Color.FromArgb(colour.FramePixel[17], colour.FramePixel[16], colour.FramePixel[15]).ToArgb(), bitmap.GetPixel(0, 1).ToArgb());
     }
 
     [Fact]

@@ -214,10 +214,9 @@ namespace LayoutEFbis
                 // value 8 adds a palette below.
                 bmpinfohdr.BitPerPixel = (UInt16)(frame.FrameBPP * 8);
                 bmpinfohdr.Compression = 0;
-                // Uses uint arithmetic. For example, 640*480*1 = 307200 bytes. No row padding is
-                // added, so the stated size only matches the file when each row's byte count is a
-                // multiple of 4.
-                bmpinfohdr.ImageSize = frame.FrameWidth * frame.FrameHeight * frame.FrameBPP;
+                // Uses uint arithmetic. Each row is padded to a multiple of 4 bytes. For example,
+                // 640*480*1 = 307200 bytes.
+                bmpinfohdr.ImageSize = (frame.FrameWidth * frame.FrameBPP + 3) / 4 * 4 * frame.FrameHeight;
                 bmpinfohdr.XPixelPerMeter = 0;
                 bmpinfohdr.YPixelPerMeter = 0;
                 bmpinfohdr.ColorUsed = 0;
@@ -274,12 +273,11 @@ namespace LayoutEFbis
 
                         // Image
                         wr.Seek((int)bmphdr.BitmapOffset, SeekOrigin.Begin);
-                        // Sized from frame.SizeImg, not from the header. The copy loop below
-                        // writes Width*Height*BPP bytes, so SizeImg must be at least that.
-                        byte[] tmp = new byte[frame.SizeImg];
+                        // Sized from the header, padding included.
+                        byte[] tmp = new byte[bmpinfohdr.ImageSize];
                         int k = 0;
                         // BMP rows are stored bottom-up, so the last frame row is written first.
-                        // This loop copies Width*BPP bytes per row.
+                        // This loop copies Width*BPP bytes per row and leaves the padding zero.
                         int rowBytes = (int)(bmpinfohdr.BitmapWidth * frame.FrameBPP);
                         for (int i = ((int)bmpinfohdr.BitmapHeight - 1); i >= 0; i--)
                         {
@@ -287,7 +285,7 @@ namespace LayoutEFbis
                             {
                                 tmp[j + k] = frame.FramePixel[i * rowBytes + j];
                             }
-                            k += rowBytes;
+                            k += (rowBytes + 3) / 4 * 4;
                         }
                         wr.Write(tmp);
                     }
@@ -330,25 +328,27 @@ namespace LayoutEFbis
                 // Converts bits to bytes, so 8 bits gives 1 byte per pixel and 24 bits gives 3.
                 // TipoFrame, ratioXY and SizeBuffer are left at zero.
                 ret.FrameBPP = (UInt16)(bmpinfohdr.BitPerPixel / 8);
-                // Assumes unpadded rows. For example, a 640x480 8-bit file gives 307200.
+                // For example, a 640x480 8-bit file gives 307200.
                 ret.SizeImg = ret.FrameWidth * ret.FrameHeight * ret.FrameBPP;
                 ret.FramePixel = new byte[ret.SizeImg];
                 // Jumps past any palette using the offset stored in the file, so 8-bit and 24-bit
                 // files both land on the pixels.
                 fs.Seek(bmphdr.BitmapOffset, SeekOrigin.Begin);
-                byte[] tmp = new byte[ret.SizeImg];
+                // Each file row is padded to a multiple of 4 bytes.
+                int fileRowBytes = (int)(ret.FrameWidth * ret.FrameBPP + 3) / 4 * 4;
+                byte[] tmp = new byte[fileRowBytes * ret.FrameHeight];
                 // A single Read may return fewer bytes than asked for, and the return value is not
                 // checked. Bytes that are not read stay zero.
-                r.Read(tmp, 0, (int)ret.SizeImg);
+                r.Read(tmp, 0, tmp.Length);
                 int k = 0;
                 // Flips the bottom-up file rows into top-down order. Like the writer, it moves
-                // Width*BPP bytes per row.
+                // Width*BPP bytes per row and skips the padding.
                 int rowBytes = (int)(bmpinfohdr.BitmapWidth * ret.FrameBPP);
                 for (int i = ((int)bmpinfohdr.BitmapHeight - 1); i >= 0; i--)
                 {
                     for (int j = 0; j < rowBytes; j++)
                     {
-                        ret.FramePixel[j + k] = tmp[i * rowBytes + j];
+                        ret.FramePixel[j + k] = tmp[i * fileRowBytes + j];
                     }
                     k += rowBytes;
                 }
