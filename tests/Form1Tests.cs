@@ -185,6 +185,10 @@ public class Form1Tests
                 shown[i] = 0;
 
             Assert.Equal(Image(3), ((BitmapUtilities.SVSFrame)Get(form, "_refImageFrame")).FramePixel);
+
+            // The pane's trigger mode, chosen while no inspection is loaded, is kept by the window.
+            Call(form, "refImageSetupPanel_UserEvent", form, new UserEventArgs(0, 3, 1));
+            Assert.Equal(1, Get(form, "_currentTriggerMode"));
         }
         finally
         {

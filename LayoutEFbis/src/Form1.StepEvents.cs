@@ -362,9 +362,10 @@ namespace LayoutEFbis
                         _curInspection.InspectionTriggerParams = tmp;
                     }
 
-                    // The mode is pushed to the connected sensor unless FW_114 is set. In either
-                    // case both saved flags are cleared, so the change counts as unsaved.
-                    if (!this.FW_114)
+                    // The inspection's mode is pushed to the connected sensor unless FW_114 is set
+                    // or no inspection is loaded. In every case both saved flags are cleared, so the
+                    // change counts as unsaved.
+                    if (!this.FW_114 && _curInspection != null)
                     {
                         string mode = InspManagerDLL.ParamsTable.GetTriggerModeAsString(_curInspection.InspectionTriggerParams.TriggerMode);
                         string polarity = InspManagerDLL.ParamsTable.GetTriggerPolarityAsString(_curInspection.InspectionTriggerParams.TriggerPolarity);
