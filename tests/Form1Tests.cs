@@ -781,6 +781,12 @@ public class Form1Tests
         OnSensor((form, sensor, check) =>
         {
             PelraLor.LivePane live = (PelraLor.LivePane)Get(form, "livePanel2");
+            EventHandler cancel = (sender, e) =>
+            {
+                Form question = (Form)Get(form, "questionWindow");
+                if (question != null && question.Visible)
+                    question.DialogResult = DialogResult.Cancel;
+            };
             try
             {
                 // An inspection open in the window when it connects: the handshake sets its resolution.
@@ -793,9 +799,20 @@ public class Form1Tests
                 Assert.True((int)Get(form, "absoluteFrameCounter") > 2);
                 Assert.StartsWith("FRAME N: ", Item(form, "frameNbrLabel").Text);
                 Assert.False(((FilmStripContainer)Get(form, "filmStripContainer1")).FilmStrip.IsEmpty);
+
+                // The resolution chosen limits the exposure in PWR mode alone, by its own size,
+                // before the question that a reference image brings is answered.
+                Set(form, "_refImage", new System.Drawing.Bitmap(1, 1));
+                Application.Idle += cancel;
+                live.ActivateUserEvent(new UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.RESOLUTIONINDEX, 1));
+                Assert.Equal(100000, live.MaximumExpTime);
+                Set(form, "_currentIntIllStatus", "PWR");
+                live.ActivateUserEvent(new UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.RESOLUTIONINDEX, 2));
+                Assert.Equal(3000, live.MaximumExpTime);
             }
             finally
             {
+                Application.Idle -= cancel;
                 live.ActivateUserEvent(new UserEventArgs((int)SVSGUILib.Events.CAMERACONFIG, (int)SVSGUILib.Camera.STOPLIVE, null));
             }
         });

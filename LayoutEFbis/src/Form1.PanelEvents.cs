@@ -567,12 +567,11 @@ namespace LayoutEFbis
                     gaddonataEnabled = true;
                     newResolution = Convert.ToInt32(se._value);
 
-                    // The PWR exposure ceiling depends on the hardware version and on
-                    // _currentResolution, which still holds the resolution in use before this
-                    // change. For example, hardware 4 gives 5000, 2000 and 1000 for indexes 0, 1
-                    // and 2, hardware 3 gives 16000, 6000 and 3000, and any other hardware gives
-                    // 100000.
-                    switch (_currentResolution)
+                    // The PWR exposure ceiling depends on the hardware version and on the
+                    // resolution chosen. For example, hardware 4 gives 5000, 2000 and 1000 for
+                    // indexes 0, 1 and 2, hardware 3 gives 16000, 6000 and 3000, and any other
+                    // hardware gives 100000.
+                    switch (newResolution)
                     {
                         case 0: //RESOLUTION_FULL_INDEX
                             if (_hwVersion == 4)       // SXGA
@@ -607,9 +606,13 @@ namespace LayoutEFbis
                                 PWR_MaximumExpTime = 100000;
                             break;
                     }
-                    // Setting the maximum may make the panel change its own exposure value. If it
-                    // did, the new value is sent to the sensor and stored in the inspection below.
-                    livePanel2.MaximumExpTime = PWR_MaximumExpTime;
+                    // The ceiling applies only in PWR mode. Setting the maximum may make the panel
+                    // change its own exposure value. If it did, the new value is sent to the
+                    // sensor and stored in the inspection below.
+                    if (_currentIntIllStatus.Equals("PWR"))
+                    {
+                        livePanel2.MaximumExpTime = PWR_MaximumExpTime;
+                    }
 
                     if (_currentExpTime != livePanel2.ExposureTime)
                     {
