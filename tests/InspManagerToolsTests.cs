@@ -111,6 +111,8 @@ public class InspManagerToolsTests
             tool.ToolRoi.RifSize = new Size(60, 40);
             if (type == ToolType.SVEPatternMatch)
                 tool.ExternalToolRoi = new ROI(false) { RifLocation = new Point(50, 40), RifSize = new Size(200, 150) };
+            if (type == ToolType.Brightness)
+                tool.SetAdjustableFlag("MaxValue_Adjustable", true);
 
             byte[] stream = new byte[element.GetToolDim(version)];
             int offset = 0;
@@ -119,6 +121,8 @@ public class InspManagerToolsTests
             int readOffset = 0;
             Assert.True(fromStream.SetParamsFromStream(ref stream, ref readOffset, version));
             Assert.Equal(offset, readOffset);
+            if (type == ToolType.Brightness)
+                Assert.True(((Tool)fromStream).GetAdjustableFlag("MaxValue_Adjustable"));
             byte[] again = new byte[stream.Length];
             int againOffset = 0;
             Assert.True(fromStream.GetParamsAsStream(ref again, ref againOffset, version));

@@ -1727,7 +1727,7 @@ namespace InspManagerDLL
                     this.ToolType);
             }
 
-            stream[offset] = Convert.ToByte(GreyValue_Adjustable);
+            stream[offset] = Convert.ToByte(MaxValue_Adjustable);
             offset++;
             stream[offset] = ParamsTable.GetByte("INT");
             offset++;
@@ -1868,7 +1868,7 @@ namespace InspManagerDLL
                     this.ToolType);
             }
 
-            stream[offset] = Convert.ToByte(GreyValue_Adjustable);
+            stream[offset] = Convert.ToByte(MaxValue_Adjustable);
             offset++;
             stream[offset] = ParamsTable.GetByte("INT");
             offset++;
@@ -1993,7 +1993,7 @@ namespace InspManagerDLL
                 throw new SVSToolException("BinGenError_ErrorWritingBrightnessGain",
                     this.ToolType);
 
-            if (!ByteStreamUtilities.BSWrite(GreyValue_Adjustable, ref stream, ref offset))
+            if (!ByteStreamUtilities.BSWrite(MaxValue_Adjustable, ref stream, ref offset))
                 throw new SVSToolException("BinGenError_ErrorWritingAdjustable",
                     this.ToolType);
             if (!ByteStreamUtilities.BSWrite(this.BrightnessMaxValue,
