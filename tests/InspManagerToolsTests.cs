@@ -157,6 +157,8 @@ public class InspManagerToolsTests
         Assert.Equal(-1, (int)ParamsTable.GetToolTypeFromString("NO SUCH TOOL"));
         Assert.Equal("", ParamsTable.GetToolTypeAsString(ToolType.NONE));
         Assert.Throws<NullReferenceException>(() => ParamsTable.GetByte("NO SUCH NAME"));
+        Assert.Equal("XNOR", ParamsTable.GetOutputLogicAsString(ParamsTable.GetByte("xnor")));
+        Assert.Equal(11, VisionToolLibrary5.ParamsTable.GetByte(VisionToolLibrary5.ParamsTable.GetToolTypeAsString((int)ToolType.BLOBLOCATOR)));
     }
 
     [Fact]

@@ -95,16 +95,15 @@ namespace InspManagerDLL
 
             codingTable.Add("POSITIVE", (byte)0);
             codingTable.Add("NEGATIVE", (byte)1);
-            // These codes start at 32. GetOutputLogicAsString uses its own numbering, so a name
-            // looked up here and the number passed to that method are separate ranges.
-            codingTable.Add("AND", (byte)32);
-            codingTable.Add("OR", (byte)33);
-            codingTable.Add("XOR", (byte)34);
-            codingTable.Add("NAND", (byte)35);
-            codingTable.Add("NOR", (byte)36);
-            codingTable.Add("XNOR", (byte)37);
-            codingTable.Add("NOT", (byte)38);
-            codingTable.Add("MAJORITY", (byte)39);
+            // The gate codes 20 to 27 are the ones the logical tools write and GetOutputLogicAsString reads.
+            codingTable.Add("AND", (byte)20);
+            codingTable.Add("OR", (byte)21);
+            codingTable.Add("XOR", (byte)22);
+            codingTable.Add("NAND", (byte)23);
+            codingTable.Add("NOR", (byte)24);
+            codingTable.Add("XNOR", (byte)25);
+            codingTable.Add("NOT", (byte)26);
+            codingTable.Add("MAJORITY", (byte)27);
 
             codingTable.Add("UCHAR", (byte)0);
             codingTable.Add("CHAR", (byte)1);
@@ -249,8 +248,7 @@ namespace InspManagerDLL
         }
 
         /// <summary>
-        /// Returns names only for codes 20 to 27. Every other value, including the 32 to 39 stored
-        /// in the coding table, gives an empty string.
+        /// Returns names only for codes 20 to 27. Every other value gives an empty string.
         /// </summary>
         public static string GetOutputLogicAsString(byte modeValue)
         {

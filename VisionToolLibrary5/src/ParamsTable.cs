@@ -159,8 +159,8 @@ namespace VisionToolLibrary5
         }
 
         /// <summary>
-        /// The names come from ToolType. EDGELOCATOR and BLOBLOCATOR have no entry in the table, so
-        /// GetByte cannot turn them back into a code.
+        /// The names are the table's keys, so GetByte turns each back into its code. EDGELOCATOR and
+        /// BLOBLOCATOR share the codes of POSITIONLOCATOR and WIDTHLOCATOR.
         /// </summary>
         public static string GetToolTypeAsString(int type)
         {
@@ -187,9 +187,9 @@ namespace VisionToolLibrary5
                 case (byte)ToolType.WIDTH:
                     return "WIDTH";
                 case (byte)ToolType.EDGELOCATOR:
-                    return "EDGELOCATOR";
+                    return "POSITIONLOCATOR";
                 case (byte)ToolType.BLOBLOCATOR:
-                    return "BLOBLOCATOR";
+                    return "WIDTHLOCATOR";
                 case (byte)ToolType.PATTERNMATCHLOCATOR:
                     return "PATTERNMATCHLOCATOR";
                 default:
