@@ -192,6 +192,13 @@ public class PelraLorTests
             }
             Assert.Equal(new[] { mode.Item2 }, ticked.ToArray());
         }
+
+        // Disabling the output removes the mode it had, whose name is not a row's label.
+        output.Mode = OUTPUT_MODES.BUSY_READY;
+        output.AllowedModes = new System.Collections.ArrayList { new LogicalOutputMode(OUTPUT_MODES.BUSY_READY) };
+        pane.DisableOutput();
+        Assert.Empty(output.Inputs);
+        Assert.Equal(OUTPUT_MODES.DISABLED, output.Mode);
     }
 
     [Fact]

@@ -415,12 +415,12 @@ namespace PelraLor
         public void DisableOutput()
         {
             // Ticks the disabled row and clears every other row, raising one added event and one
-            // removed event per other row.
+            // removed event per other row. The mode is set last, so the removed events carry the
+            // previous mode.
             foreach (DataGridViewRow row in this.dataGridView1.Rows)
             {
                 // Exact, case-sensitive match against the stored label.
                 if (row.Cells[0].Value.ToString().Equals(outputMode_disabled)){
-                    ((LogicalOutput)this.Model).Mode = OUTPUT_MODES.DISABLED;
                     row.Cells[1].Value = true;
                     // Update original params
                     ParamEventArgs parameter = new ParamEventArgs((int)ParamEventHandling.PARAM_ADDED, outputMode_disabled);
@@ -438,6 +438,7 @@ namespace PelraLor
                     ActivateParamEvent(parameter);
                 }
             }
+            ((LogicalOutput)this.Model).Mode = OUTPUT_MODES.DISABLED;
         }
 
         private void SingleOutputPane_EnabledChanged(object sender, EventArgs e)
