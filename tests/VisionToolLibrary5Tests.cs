@@ -191,6 +191,16 @@ public class VisionToolLibrary5Tests
         tool.ToolRoi.CurrentLocation = new System.Drawing.Point(100, 50);
         Assert.Equal(new System.Drawing.Point(50, 25), tool.ToolRoi.RifLocation);
         Assert.StartsWith("R\nROI: \nX: 50  Y: 25", tool.GetInfo());
+
+        // An external region assigned twice moves the tool once.
+        ROI outer = new ROI(false);
+        tool.ExternalToolRoi = outer;
+        tool.ExternalToolRoi = outer;
+        tool.PreRunMode = 1;
+        int moves = 0;
+        tool.ToolEvent += (sender, args) => moves++;
+        outer.UpdateRoiPosition(new System.Windows.Point(4, 4));
+        Assert.Equal(1, moves);
     }
 
     [Fact]

@@ -308,10 +308,14 @@ namespace VisionToolLibrary5
             }
             set
             {
-                // Takes over the restore point from the inner ROI. Null is not accepted.
-                _externalROI = value;
+                // Takes over the restore point from the inner ROI. Null is not accepted. As with
+                // ToolRoi, subscribes only when the reference changes.
+                if (_externalROI != value)
+                {
+                    _externalROI = value;
+                    _externalROI.ROIEvent += ExternalRoiChanged;
+                }
                 _extRoiShape = _externalROI.Type;
-                _externalROI.ROIEvent += ExternalRoiChanged;
                 _extXRoi = _externalROI.RifLocation.X;
                 _extYRoi = _externalROI.RifLocation.Y;
                 _extWRoi = _externalROI.RifSize.Width;
