@@ -136,6 +136,10 @@ public class VisionToolLibrary5Tests
             mediator.AddImagePanelROITool(tool);
             mediator.AddImagePanelROITool(tool);
             Assert.Same(tool, mediator.ImagePanelRoiElementList[tool.LogicalToolGraphicID]);
+            // A rename onto an ID already registered keeps both tools.
+            mediator.ImagePanelRoiElementList["OTHER"] = tool;
+            mediator.RenameImagePanelROITool("OTHER", tool.LogicalToolGraphicID);
+            Assert.True(mediator.ImagePanelRoiElementList.Remove("OTHER"));
             mediator.RemoveImagePanelROITool(tool);
             mediator.RemoveImagePanelROITool(tool);
             Assert.Equal(1, added);

@@ -59,13 +59,12 @@ namespace VisionToolLibrary5
         public void RenameImagePanelROITool(string oldName, string newName)
         {
             LogicalTool tool;
-            // An unknown oldName leaves the registry unchanged. No event is raised on rename.
+            // An unknown oldName, or a newName already registered, leaves the registry unchanged,
+            // as a duplicate is ignored on add. No event is raised on rename.
             ImagePanelRoiElementList.TryGetValue(oldName, out tool);
-            if (tool != null)
+            if (tool != null && !ImagePanelRoiElementList.ContainsKey(newName))
             {
                 ImagePanelRoiElementList.Remove(oldName);
-                // newName must not already be registered: Add throws, and by then oldName has
-                // already been removed.
                 ImagePanelRoiElementList.Add(newName, tool);
             }
         }
