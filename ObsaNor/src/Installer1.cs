@@ -130,15 +130,15 @@ namespace ObsaNor
 
 
                 string folderName = "DataVS2 GUI";
-                // The folder name is the second-to-last part of INSTALLDIR split on
-                // backslashes, so a trailing backslash changes the result. Example:
-                // "C:\A\B\C\" splits into five parts and gives "C", while "C:\A\B\C"
-                // splits into four and gives "B". With fewer than three parts the
-                // default name is kept.
+                // The folder name is the company and product folders that end INSTALLDIR, as the
+                // install gives them with a trailing backslash, so that the projects go to the
+                // company\product folder that the install set up. Example: "C:\A\B\C\" splits
+                // into five parts and gives "B\C". With fewer than four parts the default name is
+                // kept.
                 string[] directories = directory0.Split(new char[] { '\\' });
-                if (directories.Length > 2)
+                if (directories.Length > 3)
                 {
-                    folderName = directories[directories.Length - 2];
+                    folderName = System.IO.Path.Combine(directories[directories.Length - 3], directories[directories.Length - 2]);
                 }
 
                 System.IO.DirectoryInfo di0 = new System.IO.DirectoryInfo(directory0);
