@@ -5302,24 +5302,17 @@ namespace LayoutEFbis
 
             try
             {
-                // Keeps reading while the answer is empty and the link is up. A closed link ends
-                // the loop with what has been read, which is empty for no answer.
-                while (result.Equals("") && this._connectedToSVS)
+                // Keeps reading while the answer is empty, the stream has not ended (ReadByte gives
+                // -1 once the sensor closes the link) and the link is up. An ended or dropped link
+                // leaves the answer empty.
+                while (result.Equals("") && currByte >= 0 && this._connectedToSVS)
                 {
-                    if (this._connectedToSVS)
+                    currByte = 0;
+                    currByte = this._socketStream.ReadByte();
+                    while (currByte > 0)
                     {
-                        currByte = 0;
+                        result += Convert.ToChar(currByte).ToString();
                         currByte = this._socketStream.ReadByte();
-                        while (currByte > 0)
-                        {
-                            result += Convert.ToChar(currByte).ToString();
-                            currByte = this._socketStream.ReadByte();
-                        }
-
-                        if (currByte < 0)
-                        {
-                            break;
-                        }
                     }
                 }
             }
@@ -5345,14 +5338,11 @@ namespace LayoutEFbis
             {
                 while (result.Equals("") && this._connectedToSVS)
                 {
-                    if (this._connectedToSVS)
-                    {
-                        byte[] buf = new byte[16320];
+                    byte[] buf = new byte[16320];
 
-                        int bytesRead = this._socketStream.Read(buf, 0, 16320);
+                    int bytesRead = this._socketStream.Read(buf, 0, 16320);
 
-                        result = Encoding.UTF8.GetString(buf, 0, bytesRead - 1);
-                    }
+                    result = Encoding.UTF8.GetString(buf, 0, bytesRead - 1);
                 }
             }
             catch (Exception ex)
