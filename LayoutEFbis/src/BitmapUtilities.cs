@@ -178,6 +178,14 @@ namespace LayoutEFbis
         }
 
         /// <summary>
+        /// The bytes a row of the frame takes in a BMP file: Width*BPP padded to a multiple of 4.
+        /// </summary>
+        private static int FileRowBytes(SVSFrame frame)
+        {
+            return (int)(frame.FrameWidth * frame.FrameBPP + 3) / 4 * 4;
+        }
+
+        /// <summary>
         /// Writes the whole array, so an 8-bit file gets exactly 1024 palette bytes when palette is
         /// the generated table.
         /// </summary>
@@ -216,7 +224,7 @@ namespace LayoutEFbis
                 bmpinfohdr.Compression = 0;
                 // Uses uint arithmetic. Each row is padded to a multiple of 4 bytes. For example,
                 // 640*480*1 = 307200 bytes.
-                bmpinfohdr.ImageSize = (frame.FrameWidth * frame.FrameBPP + 3) / 4 * 4 * frame.FrameHeight;
+                bmpinfohdr.ImageSize = (uint)FileRowBytes(frame) * frame.FrameHeight;
                 bmpinfohdr.XPixelPerMeter = 0;
                 bmpinfohdr.YPixelPerMeter = 0;
                 bmpinfohdr.ColorUsed = 0;
@@ -279,13 +287,14 @@ namespace LayoutEFbis
                         // BMP rows are stored bottom-up, so the last frame row is written first.
                         // This loop copies Width*BPP bytes per row and leaves the padding zero.
                         int rowBytes = (int)(bmpinfohdr.BitmapWidth * frame.FrameBPP);
+                        int fileRowBytes = FileRowBytes(frame);
                         for (int i = ((int)bmpinfohdr.BitmapHeight - 1); i >= 0; i--)
                         {
                             for (int j = 0; j < rowBytes; j++)
                             {
                                 tmp[j + k] = frame.FramePixel[i * rowBytes + j];
                             }
-                            k += (rowBytes + 3) / 4 * 4;
+                            k += fileRowBytes;
                         }
                         wr.Write(tmp);
                     }
@@ -334,8 +343,7 @@ namespace LayoutEFbis
                 // Jumps past any palette using the offset stored in the file, so 8-bit and 24-bit
                 // files both land on the pixels.
                 fs.Seek(bmphdr.BitmapOffset, SeekOrigin.Begin);
-                // Each file row is padded to a multiple of 4 bytes.
-                int fileRowBytes = (int)(ret.FrameWidth * ret.FrameBPP + 3) / 4 * 4;
+                int fileRowBytes = FileRowBytes(ret);
                 byte[] tmp = new byte[fileRowBytes * ret.FrameHeight];
                 // A single Read may return fewer bytes than asked for, and the return value is not
                 // checked. Bytes that are not read stay zero.
