@@ -116,21 +116,17 @@ public class ConnectionTests
             using (TcpClient client = sensor.AcceptTcpClient())
             {
                 NetworkStream stream = client.GetStream();
-                string command = "";
-                for (int b; (b = stream.ReadByte()) > 0;)
+                Func<string> read = () =>
                 {
-                    command += (char)b;
-                }
-
-                while (command.StartsWith("RUALIVE") || command.StartsWith("GETINSP"))
+                    string text = "";
+                    for (int b; (b = stream.ReadByte()) > 0;)
+                        text += (char)b;
+                    return text;
+                };
+                for (string command = read(); command.StartsWith("RUALIVE") || command.StartsWith("GETINSP"); command = read())
                 {
                     byte[] answer = System.Text.Encoding.ASCII.GetBytes(command.StartsWith("RUALIVE") ? "IMALIVE\0" : "ERR\0");
                     stream.Write(answer, 0, answer.Length);
-                    command = "";
-                    for (int b; (b = stream.ReadByte()) > 0;)
-                    {
-                        command += (char)b;
-                    }
                 }
             }
         }) { IsBackground = true }.Start();
